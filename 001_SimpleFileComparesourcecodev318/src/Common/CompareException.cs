@@ -1,0 +1,10 @@
+using System;
+
+internal class CompareException : ApplicationException
+  {
+  public CompareException(
+    string message
+    ) : base(message)
+    {
+    }
+  }

@@ -1,0 +1,779 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Text;
+using System.ComponentModel;
+using System.Drawing;
+using System.Reflection;
+using System.Security.Permissions;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Diagnostics;
+using System.Management;
+using System.Windows.Forms;
+
+#region class CompareForm
+/// <summary>
+/// This class represents the folder comparison window of the application.
+/// </summary>
+class CompareForm : Form
+{
+	//---------------------------------------------------------------------
+	private const string CancelFolderComparisonMessage =
+		"User cancelled folder comparison.";
+	//---------------------------------------------------------------------
+	private const string CancelComparisonOfWorkbooksMessage =
+		"User cancelled comparison of a pair of Excel workbooks.";
+	//---------------------------------------------------------------------
+	private volatile ComparisonJob dp = null;
+	private volatile ProgressForm2 pf = null;
+	private List<FilePair> comparisonItems = null;
+	private List<string> filters = null;
+	private List<string> extensions = null;
+	private ComparisonForm.SummaryFlags options;
+	private string toolBoxMessage;
+	private ComparisonForm excelLib = null;
+
+	//---------------------------------------------------------------------
+	private System.ComponentModel.IContainer components = null;
+	private TextBox txtLeftFolder;
+	private TextBox txtRightFolder;
+	private Button btnBrowseLeftFolder;
+	private Button btnBrowseRightFolder;
+	private Button btnCompare;
+	private Label lblLeftFolder;
+	private Label lblRightFolder;
+	private ListView lvList;
+	private ColumnHeader colMessage;
+	private Label lblRootTentmost;
+	private TextBox txtRootTentmost;
+	private Label lblRootBentmost;
+	private TextBox txtRootBentmost;
+	private Label lblIntro;
+	private ToolTip toolTip;
+	private Button btnUserGuide;
+
+	//---------------------------------------------------------------------
+	public CompareForm(
+		List<string> filters,
+		List<string> extensions,
+		ComparisonForm.SummaryFlags options,
+		ComparisonForm excelLib)
+	{
+		this.filters = filters;
+		this.extensions = extensions;
+		this.options = options;
+		this.toolBoxMessage = ResourceStrings.GetString(40414);
+		this.excelLib = excelLib;
+		InitializeComponent();
+		FillControlsFromStorage();
+	}
+	//---------------------------------------------------------------------
+	public void PostResults(
+		List<string> messages,
+		List<FilePair> comparisonItems,
+		List<RowHighlight> colorMessages)
+	{
+		ResultsDelegate d = new ResultsDelegate
+			(FolderComparisonFinishedImpl);
+		this.BeginInvoke(d, new object[] { messages, comparisonItems, colorMessages });
+	}
+	//---------------------------------------------------------------------
+	private void FolderComparisonFinishedImpl(
+		List<string> messages,
+		List<FilePair> comparisonItems,
+		List<RowHighlight> colorMessages)
+	{
+		StreamWriter sw = null;
+		try
+		{
+			string storageFolder = AppHelpers.BuildDataFolderPath();
+			String fileName =
+				storageFolder + ResourceStrings.GetString(40444);
+			DirectoryInfo di = new DirectoryInfo(storageFolder);
+			if (di.Exists == false)
+			{
+				di.Create();
+			}
+			sw = AppHelpers.CreateFileWriter(fileName);
+			string left = txtLeftFolder.Text.Trim();
+			string right = txtRightFolder.Text.Trim();
+			sw.WriteLine(ResourceStrings.GetString(40211) +
+				left + ResourceStrings.GetString(40207) + right);
+			sw.WriteLine();
+			string s = ResourceStrings.GetString(40201) +
+				DateTime.Now.ToString(ResourceStrings.GetString(40253)) +
+				ResourceStrings.GetString(40251);
+			sw.WriteLine(s);
+			sw.WriteLine();
+			this.comparisonItems = comparisonItems;
+			ListView.ListViewItemCollection items = this.lvList.Items;
+			this.lvList.BeginUpdate();
+			foreach (string m in messages)
+			{
+				items.Add(m);
+				sw.WriteLine(m);
+			}
+			foreach (RowHighlight cm in colorMessages)
+			{
+				ListViewItem lvi = items[cm.RowIndex];
+				lvi.ForeColor = cm.HighlightColor;
+				lvi.Font = new Font(lvi.Font,
+					lvi.Font.Style | FontStyle.Bold | FontStyle.Underline);
+			}
+			this.lvList.AutoResizeColumns(ColumnHeaderAutoResizeStyle.ColumnContent);
+			this.lvList.EndUpdate();
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+		}
+		finally
+		{
+			if (sw != null)
+			{
+				sw.Flush();
+				sw.Close();
+				sw = null;
+			}
+		}
+	}
+	//---------------------------------------------------------------------
+	private void CompareFolders(object sender, EventArgs e)
+	{
+		try
+		{
+			toolBoxMessage = ResourceStrings.GetString(40286);
+			comparisonItems = null;
+			this.lvList.Items.Clear();
+			if (CheckValidFolders() == false ||
+				CheckValidRulesAndPatterns() == false)
+			{
+				return;
+			}
+			DoCompare();
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+		}
+	}
+	//---------------------------------------------------------------------
+	private void CompareWorkbooks(string leftPath, string rightPath)
+	{
+		CacheFolders.CollectGarbage();
+		int[] startTentmost;
+		int[] startBentmost;
+		if (CreateTweakingLists(out startTentmost, out startBentmost) == false)
+		{
+			return;
+		}
+		excelLib.CompareFiles
+			(leftPath, rightPath, startTentmost, startBentmost);
+	}
+	//---------------------------------------------------------------------
+	private void DoCompare()
+	{
+		CacheFolders.CollectGarbage();
+		DoCompareImpl(new MethodInvoker(StartWorker));
+	}
+	//---------------------------------------------------------------------
+	/// <summary>
+	/// This method is supposed to be run in the main UI thread.
+	/// </summary>
+	public void StartWorker()
+	{
+		string left = txtLeftFolder.Text.Trim();
+		string right = txtRightFolder.Text.Trim();
+		string rt = txtRootTentmost.Text.ToUpper().Trim();
+		string rb = txtRootBentmost.Text.Trim();
+		ComparisonRequest compainer = new ComparisonRequest(left, right, rt, rb,
+			filters, options);
+		Thread t = new Thread(new ParameterizedThreadStart(RunWorker));
+		t.Start(compainer);
+	}
+	/// <summary>
+	/// This method is supposed to be run in a new, temporary
+	/// thread specifically for the folder comparison.
+	/// </summary>
+	public void RunWorker(object obj)
+	{
+		dp = new ComparisonRun(this, (ComparisonRequest) obj);
+		dp.Start(pf);
+	}
+
+	//---------------------------------------------------------------------
+	/// <summary>
+	/// Display the progress form, which will run until it is cancelled,
+	/// or it completes successfully.
+	/// </summary>
+	/// <param name="methodInvoker">The method to invoke when the
+	/// form is displayed.</param>
+	private void DoCompareImpl(MethodInvoker methodInvoker)
+	{
+		try
+		{
+			pf = new ProgressForm2();
+			pf.CompletionCallback = methodInvoker;
+			pf.ShowDialog();
+			if (dp != null)
+			{
+				if ( dp.Completed )
+				{
+					ComparisonJob.JobResult bpr = dp.Result;
+					if ( bpr.Cancelled )
+					{
+						MessageBox.Show(toolBoxMessage);
+					}
+					else
+					{
+						if ( bpr.Erroneous )
+						{
+							string line = bpr.ExceptionType +
+								ResourceStrings.GetString(40316) +
+								bpr.ExceptionMessage +
+								ResourceStrings.GetString(40313) +
+								bpr.StackTrace;
+							MessageBox.Show(line);
+						}
+						if ( bpr.Warnings != null )
+						{
+							MessageBox.Show(bpr.Warnings);
+						}
+					}
+				}
+				else
+				{
+					MessageBox.Show(ResourceStrings.GetString(40295));
+				}
+			}
+		}
+		catch (Exception e)
+		{
+			string S0 = e.GetType().ToString() +
+				ResourceStrings.GetString(40316) +
+				e.Message +
+				ResourceStrings.GetString(40313) +
+				e.StackTrace;
+			MessageBox.Show(S0);
+		}
+		finally
+		{
+			if (pf != null)
+			{
+				pf.Dispose();
+			}
+			pf = null;
+			dp = null;
+		}
+	}
+	//---------------------------------------------------------------------
+	private void btnBrowseLeftFolder_Click(object sender, EventArgs e)
+	{
+		FolderBrowserDialog dialog = new FolderBrowserDialog();
+		try
+		{
+			dialog.Description = ResourceStrings.GetString(40081);
+			DialogResult result = dialog.ShowDialog();
+			if ( result == DialogResult.OK )
+			{
+				txtLeftFolder.Text = dialog.SelectedPath;
+			}
+		}
+		finally
+		{
+			if (dialog != null)
+			{
+				dialog.Dispose();
+			}
+		}
+	}
+	//---------------------------------------------------------------------
+	private void btnBrowseRightFolder_Click(object sender, EventArgs e)
+	{
+		FolderBrowserDialog dialog = new FolderBrowserDialog();
+		try
+		{
+			dialog.Description = ResourceStrings.GetString(40078);
+			DialogResult result = dialog.ShowDialog();
+			if ( result == DialogResult.OK )
+			{
+				txtRightFolder.Text = dialog.SelectedPath;
+			}
+		}
+		finally
+		{
+			if (dialog != null)
+			{
+				dialog.Dispose();
+			}
+		}
+	}
+	//---------------------------------------------------------------------
+	/// <summary>
+	/// Check for validity of only the tentmost rules,
+	/// because the user could enter invalid bentmost rules.
+	/// </summary>
+	private bool CheckValidTentmostRules()
+	{
+		bool success = true;
+		try
+		{
+			string rootTentmost = txtRootTentmost.Text;
+			List<string> tentmostRules =
+				CacheFolders.SplitTrimmedNames
+				(rootTentmost);
+			CacheFolders.ParseCodeList(tentmostRules);
+		}
+		catch
+		{
+			success = false;
+		}
+		return success;
+	}
+	//---------------------------------------------------------------------
+	/// <summary>
+	/// Check for validity of only the bentmost rules,
+	/// because the user could enter invalid tentmost rules.
+	/// </summary>
+	private bool CheckValidBentmostRules()
+	{
+		bool success = true;
+		try
+		{
+			string rootBentmost = txtRootBentmost.Text;
+			List<int> bentmostRules =
+				CacheFolders.ParseIntegerList
+				(rootBentmost);
+			CacheFolders.ParseCodeList(bentmostRules);
+		}
+		catch
+		{
+			success = false;
+		}
+		return success;
+	}
+	//---------------------------------------------------------------------
+	private bool CheckValidRulesAndPatterns()
+	{
+		int[] startTentmost, startBentmost;
+		return
+			CreateTweakingLists(out startTentmost, out startBentmost);
+	}
+	//---------------------------------------------------------------------
+	private bool CreateTweakingLists(
+		out int[] startTentmost, out int[] startBentmost)
+	{
+		startTentmost = null;
+		startBentmost = null;
+		string rootTentmost;
+		List<string> rules;
+		try
+		{
+			rootTentmost = txtRootTentmost.Text.Trim();
+			if (String.Compare(rootTentmost, "") != 0)
+			{
+				rules =
+					CacheFolders.SplitTrimmedNames
+					(rootTentmost);
+				startTentmost =
+					CacheFolders.ParseCodeList(rules);
+			}
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+			return false;
+		}
+		string rootBentmost;
+		List<int> rulesb;
+		try
+		{
+			rootBentmost = txtRootBentmost.Text.Trim();
+			if (String.Compare(rootBentmost, "") != 0)
+			{
+				rulesb =
+					CacheFolders.ParseIntegerList
+					(rootBentmost);
+				startBentmost =
+					CacheFolders.ParseCodeList(rulesb);
+			}
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+			return false;
+		}
+		return true;
+	}
+	//---------------------------------------------------------------------
+	private bool CheckValidFolders()
+	{
+		string left = txtLeftFolder.Text.Trim();
+		string right = txtRightFolder.Text.Trim();
+		if (Directory.Exists(left) == false)
+		{
+			MessageBox.Show(ResourceStrings.GetString(40123));
+			return false;
+		}
+		if (Directory.Exists(right) == false)
+		{
+			MessageBox.Show(ResourceStrings.GetString(40152));
+			return false;
+		}
+		if (String.Compare(left, right,
+			StringComparison.OrdinalIgnoreCase) == 0)
+		{
+			MessageBox.Show(ResourceStrings.GetString(40166));
+			return false;
+		}
+		return true;
+	}
+	//---------------------------------------------------------------------
+	private void FillControlsFromStorage()
+	{
+		string left = UserSettings.LeftFolderPath;
+		string right = UserSettings.RightFolderPath;
+		if (left != null)
+		{
+			this.txtLeftFolder.Text = left;
+		}
+		if (right != null)
+		{
+			this.txtRightFolder.Text = right;
+		}
+		string rt = UserSettings.RootTentmost;
+		if (rt != null)
+		{
+			this.txtRootTentmost.Text = rt;
+		}
+		string rb = UserSettings.RootBentmost;
+		if (rb != null)
+		{
+			this.txtRootBentmost.Text = rb;
+		}
+	}
+	//---------------------------------------------------------------------
+	private void CompareForm_FormClosing(object sender, FormClosingEventArgs e)
+	{
+		string left = txtLeftFolder.Text.Trim();
+		string right = txtRightFolder.Text.Trim();
+		AssignFolderRetainerToDir(left, true);
+		AssignFolderRetainerToDir(right, false);
+		string rt = txtRootTentmost.Text.ToUpper().Trim();
+		string rb = txtRootBentmost.Text.Trim();
+		if (String.Compare(rt, "") == 0)
+		{
+			UserSettings.RootTentmost = "";
+		}
+		else if (CheckValidTentmostRules())
+		{
+			UserSettings.RootTentmost = rt;
+		}
+		if (String.Compare(rb, "") == 0)
+		{
+			UserSettings.RootBentmost = "";
+		}
+		else if (CheckValidBentmostRules())
+		{
+			UserSettings.RootBentmost = rb;
+		}
+	}
+	//---------------------------------------------------------------------
+	private void AssignFolderRetainerToDir(
+		string path, bool left)
+	{
+		try
+		{
+			if (Directory.Exists(path))
+			{
+				if (left)
+				{
+					UserSettings.LeftFolderPath = path;
+				}
+				else
+				{
+					UserSettings.RightFolderPath = path;
+				}
+			}
+		}
+		catch
+		{ }
+	}
+	//---------------------------------------------------------------------
+	private void DoItemActionImpl()
+	{
+		try
+		{
+			toolBoxMessage = ResourceStrings.GetString(39941);
+			if (lvList.SelectedIndices != null &&
+				lvList.SelectedIndices.Count == 1 &&
+				comparisonItems != null)
+			{
+				int index = lvList.SelectedIndices[0];
+				FilePair ci = comparisonItems[index];
+				if (ci != null)
+				{
+					CompareWorkbooks(ci.LeftPath, ci.RightPath);
+				}
+			}
+		}
+		catch (Exception ex)
+		{
+			MessageBox.Show(ex.Message);
+		}
+	}
+	//---------------------------------------------------------------------
+	private void lvList_DoubleClick(object sender, EventArgs e)
+	{
+		DoItemActionImpl();
+	}
+	//---------------------------------------------------------------------
+	private void lvList_KeyPress(object sender, KeyPressEventArgs e)
+	{
+		if (e.KeyChar == '\r')
+		{
+			DoItemActionImpl();
+		}
+	}
+	//---------------------------------------------------------------------
+	private void btnUserGuide_Click(object sender, EventArgs e)
+	{
+		try
+		{
+			string helpFile = AppHelpers.GetEmptyString();
+			if (helpFile != "")
+			{
+				Help.ShowHelp(this, helpFile,
+					HelpNavigator.KeywordIndex, ResourceStrings.GetString(40029));
+			}
+			else
+			{
+				Process.Start(ResourceStrings.GetString(40005));
+			}
+		}
+		catch
+		{
+			MessageBox.Show(ResourceStrings.GetString(40041));
+		}
+	}
+	//---------------------------------------------------------------------
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && (components != null))
+		{
+			components.Dispose();
+		}
+		base.Dispose(disposing);
+	}
+	//---------------------------------------------------------------------
+	private void InitializeComponent()
+	{
+		this.components = new System.ComponentModel.Container();
+		System.ComponentModel.ComponentResourceManager resources =
+			new System.ComponentModel.ComponentResourceManager(typeof(CompareForm));
+		this.txtLeftFolder = new TextBox();
+		this.txtRightFolder = new TextBox();
+		this.btnBrowseLeftFolder = new Button();
+		this.btnBrowseRightFolder = new Button();
+		this.btnCompare = new Button();
+		this.lblLeftFolder = new Label();
+		this.lblRightFolder = new Label();
+		this.lvList = new ListView();
+		this.colMessage = new ColumnHeader();
+		this.lblRootTentmost = new Label();
+		this.txtRootTentmost = new TextBox();
+		this.lblRootBentmost = new Label();
+		this.txtRootBentmost = new TextBox();
+		this.lblIntro = new Label();
+		this.toolTip = new ToolTip(this.components);
+		this.btnUserGuide = new Button();
+		this.SuspendLayout();
+		//
+		// txtLeftFolder
+		//
+		this.txtLeftFolder.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.txtLeftFolder.Location = new Point(12, 106);
+		this.txtLeftFolder.Name = ResourceStrings.GetString(37770);
+		this.txtLeftFolder.Size = new Size(665, 20);
+		this.txtLeftFolder.TabIndex = 2;
+		//
+		// txtRightFolder
+		//
+		this.txtRightFolder.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.txtRightFolder.Location = new Point(12, 164);
+		this.txtRightFolder.Name = ResourceStrings.GetString(37808);
+		this.txtRightFolder.Size = new Size(663, 20);
+		this.txtRightFolder.TabIndex = 5;
+		//
+		// btnBrowseLeftFolder
+		//
+		this.btnBrowseLeftFolder.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right));
+		this.btnBrowseLeftFolder.Location = new Point(697, 105);
+		this.btnBrowseLeftFolder.Name = ResourceStrings.GetString(37798);
+		this.btnBrowseLeftFolder.Size = new Size(75, 23);
+		this.btnBrowseLeftFolder.TabIndex = 3;
+		this.btnBrowseLeftFolder.Text = ResourceStrings.GetString(37846);
+		this.btnBrowseLeftFolder.UseVisualStyleBackColor = true;
+		this.btnBrowseLeftFolder.Click += new EventHandler(this.btnBrowseLeftFolder_Click);
+		//
+		// btnBrowseRightFolder
+		//
+		this.btnBrowseRightFolder.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right));
+		this.btnBrowseRightFolder.Location = new Point(697, 163);
+		this.btnBrowseRightFolder.Name = ResourceStrings.GetString(37855);
+		this.btnBrowseRightFolder.Size = new Size(75, 23);
+		this.btnBrowseRightFolder.TabIndex = 6;
+		this.btnBrowseRightFolder.Text = ResourceStrings.GetString(37846);
+		this.btnBrowseRightFolder.UseVisualStyleBackColor = true;
+		this.btnBrowseRightFolder.Click += new EventHandler(this.btnBrowseRightFolder_Click);
+		//
+		// btnCompare
+		//
+		this.btnCompare.Location = new Point(12, 319);
+		this.btnCompare.Name = ResourceStrings.GetString(37839);
+		this.btnCompare.Size = new Size(142, 23);
+		this.btnCompare.TabIndex = 11;
+		this.btnCompare.Text = ResourceStrings.GetString(37875);
+		this.btnCompare.UseVisualStyleBackColor = true;
+		this.btnCompare.Click += new EventHandler(this.CompareFolders);
+		//
+		// lblLeftFolder
+		//
+		this.lblLeftFolder.AutoSize = true;
+		this.lblLeftFolder.Location = new Point(12, 90);
+		this.lblLeftFolder.Name = ResourceStrings.GetString(37866);
+		this.lblLeftFolder.Size = new Size(89, 13);
+		this.lblLeftFolder.TabIndex = 1;
+		this.lblLeftFolder.Text = ResourceStrings.GetString(37651);
+		//
+		// lblRightFolder
+		//
+		this.lblRightFolder.AutoSize = true;
+		this.lblRightFolder.Location = new Point(12, 144);
+		this.lblRightFolder.Name = ResourceStrings.GetString(37632);
+		this.lblRightFolder.Size = new Size(89, 13);
+		this.lblRightFolder.TabIndex = 4;
+		this.lblRightFolder.Text = ResourceStrings.GetString(37641);
+		//
+		// lvList
+		//
+		this.lvList.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom)
+			| AnchorStyles.Left) | AnchorStyles.Right)));
+		this.lvList.Columns.AddRange(new ColumnHeader[] { this.colMessage });
+		this.lvList.Font = new Font(ResourceStrings.GetString(37670), 12F,
+			FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+		this.lvList.Location = new Point(12, 348);
+		this.lvList.MultiSelect = false;
+		this.lvList.Name = ResourceStrings.GetString(37674);
+		this.lvList.Size = new Size(760, 371);
+		this.lvList.TabIndex = 12;
+		this.lvList.UseCompatibleStateImageBehavior = false;
+		this.lvList.View = View.Details;
+		this.lvList.DoubleClick += new EventHandler(this.lvList_DoubleClick);
+		this.lvList.KeyPress += new KeyPressEventHandler(this.lvList_KeyPress);
+		//
+		// colMessage
+		//
+		this.colMessage.Text = ResourceStrings.GetString(37722);
+		this.colMessage.Width = 596;
+		//
+		// lblRootTentmost
+		//
+		this.lblRootTentmost.AutoSize = true;
+		this.lblRootTentmost.Location = new Point(12, 206);
+		this.lblRootTentmost.Name = ResourceStrings.GetString(37699);
+		this.lblRootTentmost.Size = new Size(643, 13);
+		this.lblRootTentmost.TabIndex = 7;
+		this.lblRootTentmost.Text = ResourceStrings.GetString(37708);
+		this.toolTip.SetToolTip(this.lblRootTentmost,
+			resources.GetString(ResourceStrings.GetString(37617)));
+		//
+		// txtRootTentmost
+		//
+		this.txtRootTentmost.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.txtRootTentmost.Location = new Point(12, 222);
+		this.txtRootTentmost.Name = ResourceStrings.GetString(37602);
+		this.txtRootTentmost.Size = new Size(665, 20);
+		this.txtRootTentmost.TabIndex = 8;
+		//
+		// lblRootBentmost
+		//
+		this.lblRootBentmost.AutoSize = true;
+		this.lblRootBentmost.Location = new Point(12, 266);
+		this.lblRootBentmost.Name = ResourceStrings.GetString(37395);
+		this.lblRootBentmost.Size = new Size(428, 13);
+		this.lblRootBentmost.TabIndex = 9;
+		this.lblRootBentmost.Text = ResourceStrings.GetString(37404);
+		this.toolTip.SetToolTip(this.lblRootBentmost, ResourceStrings.GetString(37503));
+		//
+		// txtRootBentmost
+		//
+		this.txtRootBentmost.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.txtRootBentmost.Location = new Point(12, 280);
+		this.txtRootBentmost.Name = ResourceStrings.GetString(37300);
+		this.txtRootBentmost.Size = new Size(665, 20);
+		this.txtRootBentmost.TabIndex = 10;
+		//
+		// lblIntro
+		//
+		this.lblIntro.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.lblIntro.AutoSize = true;
+		this.lblIntro.Location = new Point(12, 9);
+		this.lblIntro.Name = ResourceStrings.GetString(37282);
+		this.lblIntro.Size = new Size(605, 65);
+		this.lblIntro.TabIndex = 0;
+		this.lblIntro.Text = resources.GetString(ResourceStrings.GetString(37291));
+		//
+		// toolTip
+		//
+		this.toolTip.AutoPopDelay = 30000;
+		this.toolTip.InitialDelay = 500;
+		this.toolTip.ReshowDelay = 100;
+		//
+		// btnUserGuide
+		//
+		this.btnUserGuide.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Right));
+		this.btnUserGuide.Location = new Point(697, 9);
+		this.btnUserGuide.Name = ResourceStrings.GetString(37343);
+		this.btnUserGuide.Size = new Size(75, 23);
+		this.btnUserGuide.TabIndex = 13;
+		this.btnUserGuide.Text = ResourceStrings.GetString(37316);
+		this.btnUserGuide.UseVisualStyleBackColor = true;
+		this.btnUserGuide.Click += new EventHandler(this.btnUserGuide_Click);
+		//
+		// CompareForm
+		//
+		this.AutoScaleDimensions = new SizeF(6F, 13F);
+		this.AutoScaleMode = AutoScaleMode.Font;
+		this.ClientSize = new Size(784, 722);
+		this.Controls.Add(this.btnUserGuide);
+		this.Controls.Add(this.lblIntro);
+		this.Controls.Add(this.txtRootBentmost);
+		this.Controls.Add(this.lblRootBentmost);
+		this.Controls.Add(this.txtRootTentmost);
+		this.Controls.Add(this.lblRootTentmost);
+		this.Controls.Add(this.lvList);
+		this.Controls.Add(this.lblRightFolder);
+		this.Controls.Add(this.lblLeftFolder);
+		this.Controls.Add(this.btnCompare);
+		this.Controls.Add(this.btnBrowseRightFolder);
+		this.Controls.Add(this.btnBrowseLeftFolder);
+		this.Controls.Add(this.txtRightFolder);
+		this.Controls.Add(this.txtLeftFolder);
+		this.Icon = ((Icon)(resources.GetObject(ResourceStrings.GetString(37326))));
+		this.MinimumSize = new Size(640, 480);
+		this.Name = ResourceStrings.GetString(37363);
+		this.StartPosition = FormStartPosition.CenterParent;
+		this.Text = ResourceStrings.GetString(37359);
+		this.FormClosing += new FormClosingEventHandler(this.CompareForm_FormClosing);
+		this.ResumeLayout(false);
+		this.PerformLayout();
+	}
+	//---------------------------------------------------------------------
+	private delegate void ResultsDelegate(
+		List<string> messages,
+		List<FilePair> comparisonItems,
+		List<RowHighlight> colorMessages);
+}
+#endregion

@@ -1,0 +1,58 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+using CyraRen;
+
+internal sealed class ExcelVersionInfo
+{
+    private const int MaxRowsModern = 1048576;
+    public const int MaxColumnsModern = 16384;
+    public const int MaxRowsLegacy = 65536;
+    public const int MaxColumnsLegacy = 256;
+    public static readonly int ExcelMajorVersion;
+    public static readonly int MaxRows;
+    public static readonly int MaxColumns;
+
+    static ExcelVersionInfo()
+    {
+        System.Threading.Thread currentThread = System.Threading.Thread.CurrentThread;
+        CultureInfo culture = currentThread.CurrentCulture;
+        try
+        {
+            currentThread.CurrentCulture = new CultureInfo(ResourceStrings.GetString(19976));
+            Type type = Type.GetTypeFromProgID(ResourceStrings.GetString(20018));
+            object o = Activator.CreateInstance(type);
+            ExcelMajorVersion = Utility.GetExcelMajorVersion(o);
+
+            if (ExcelMajorVersion >= 12)
+            {
+                MaxRows = MaxRowsModern;
+                MaxColumns = 16384;
+            }
+            else
+            {
+                MaxRows = 65536;
+                MaxColumns = MaxColumnsLegacy;
+            }
+
+            type.InvokeMember(ResourceStrings.GetString(20000), BindingFlags.InvokeMethod, null, o, null);
+            type = null;
+            o = null;
+        }
+        catch
+        {
+            AppHelpers.ShowInfoDialog(ResourceStrings.GetString(20011));
+
+            MaxRows = 1048576;
+            MaxColumns = 16384;
+            ExcelMajorVersion = 10;
+        }
+        finally
+        {
+            currentThread.CurrentCulture = culture;
+        }
+    }
+
+    private ExcelVersionInfo()
+    { }
+}

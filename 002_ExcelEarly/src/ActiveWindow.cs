@@ -1,0 +1,12 @@
+namespace ExcelWrapperInterfaces
+{
+    public interface ActiveWindow
+    {
+        bool DisplayGridlines
+        {
+            set;
+
+        }
+    }
+
+}

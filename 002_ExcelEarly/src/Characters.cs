@@ -1,0 +1,22 @@
+namespace ExcelWrapperInterfaces
+{
+    public interface Characters
+    {
+
+        string Text
+        {
+            set;
+            get;
+        }
+        Font Font
+        {
+            get;
+
+        }
+
+        int Count
+        {
+            get;
+        }
+    }
+}

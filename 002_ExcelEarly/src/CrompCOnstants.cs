@@ -1,0 +1,10 @@
+namespace ExcelWrapperInterfaces
+{
+    public enum Constants
+    {
+        xlLeft = -4131,
+        xlRight = -4152,
+        xlJustify = -4130
+    }
+
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ExcelWrapperInterfaces
+{
+    public interface IExcelWrapperOptional
+    {
+        Object GetUnderlyingObject();
+    }
+
+}

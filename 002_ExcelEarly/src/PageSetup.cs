@@ -1,0 +1,28 @@
+using System;
+
+namespace ExcelWrapperInterfaces
+{
+    public interface PageSetup
+    {
+        XlPageOrientation Orientation
+        {
+            set;
+        }
+
+        Object FitToPagesTall
+        {
+            set;
+        }
+
+
+        Object FitToPagesWide
+        {
+            set;
+        }
+
+        Object Zoom
+        {
+            set;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ExcelWrapperInterfaces
+{
+    public enum XlPageOrientation
+    {
+        xlLandscape = 2,
+        xlPortrait = 1
+    }
+
+}

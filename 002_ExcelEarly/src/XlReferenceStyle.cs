@@ -1,0 +1,9 @@
+namespace ExcelWrapperInterfaces
+{
+    public enum XlReferenceStyle
+    {
+        xlA1 = 1,
+        xlR1C1 = -4150
+    }
+
+}

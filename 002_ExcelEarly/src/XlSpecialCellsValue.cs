@@ -1,0 +1,11 @@
+namespace ExcelWrapperInterfaces
+{
+    public enum XlSpecialCellsValue
+    {
+        xlErrors = 16,
+        xlLogical = 4,
+        xlNumbers = 1,
+        xlTextValues = 2
+    }
+
+}

@@ -1,0 +1,23 @@
+using Microsoft.Vbe.Interop;
+using CyraRen.ExcelInteropLayerInterfaces;
+
+namespace CyraRen.EarlyBinding
+{
+    public class CodeModule : ExcelInteropLayerInterfaces.CodeModule
+    {
+        Microsoft.Vbe.Interop.CodeModule codeModule;
+
+        public CodeModule(Microsoft.Vbe.Interop.CodeModule codeModule)
+        {
+            this.codeModule = codeModule;
+        }
+
+        public int CountOfLines
+        {
+            get
+            {
+                return codeModule.CountOfLines;
+            }
+        }
+    }    
+}

@@ -1,0 +1,10 @@
+using Microsoft.Office.Interop.Excel;
+
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public interface VBProject
+    {
+        VBComponents VBComponents { get;}
+    }
+
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using IFace = CyraRen.ExcelInteropLayerInterfaces;
+using Excel = Microsoft.Office.Interop.Excel;
+using System.Collections;
+using System.Reflection;
+
+namespace CyraRen.EarlyBinding
+{
+    public partial class Sheets : IFace.Sheets, IEnumerable<object>
+    {
+        private Excel.Sheets sheets = null;
+
+        public Sheets(Excel.Sheets sheets)
+        {
+            this.sheets = sheets;
+        }
+
+        #region Sheets Members
+
+        public void Add(object before, object after, object count, object type)
+        {
+            object b = Missing.Value;
+            object a = Missing.Value;
+
+            if (before is IFace.IExcelInteropLayerOptional)
+            {
+                IFace.IExcelInteropLayerOptional copyableObject =
+                    (IFace.IExcelInteropLayerOptional)before;
+                b = copyableObject.GetUnderlyingObject();
+            }
+            if (after is IFace.IExcelInteropLayerOptional)
+            {
+                IFace.IExcelInteropLayerOptional copyableObject =
+                    (IFace.IExcelInteropLayerOptional)after;
+                a = copyableObject.GetUnderlyingObject();
+            }
+
+            this.sheets.Add(b, a, count, type);
+        }
+
+        public int Count
+        {
+            get { return this.sheets.Count; }
+        }
+
+        #endregion Sheets Members
+
+        IEnumerator<object> IEnumerable<object>.GetEnumerator()
+        {
+            int count = this.Count;
+            for (int i = 1; i <= count; i++)
+            {
+                yield return this.get_Item(i);
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return ((IEnumerable<object>)this).GetEnumerator();
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public interface ActiveWindow
+    {
+        Boolean DisplayGridlines { set; }
+    }
+}

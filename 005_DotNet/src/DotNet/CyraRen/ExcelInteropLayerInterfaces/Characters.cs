@@ -1,0 +1,9 @@
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public interface Characters
+    {
+        int Count { get; }
+        Font Font { get; }
+        string Text { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public enum Constants
+    {
+        xlLeft = -4131,
+        xlRight = -4152,
+        xlJustify = -4130,
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public class ExcelInteropLayerException : ApplicationException
+    {
+        public ExcelInteropLayerException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public interface IExcelInteropLayerOptional
+    {
+        /// <summary>
+        /// Gets the underlying "native" object.
+        /// </summary>
+        object GetUnderlyingObject();
+    }
+}
