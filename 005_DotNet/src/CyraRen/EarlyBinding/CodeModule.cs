@@ -19,5 +19,10 @@ namespace CyraRen.EarlyBinding
                 return codeModule.CountOfLines;
             }
         }
+
+        public string Lines(int startLine, int count)
+        {
+            return codeModule.get_Lines(startLine, count);
+        }
     }    
 }

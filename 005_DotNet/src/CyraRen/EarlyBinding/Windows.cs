@@ -21,6 +21,20 @@ namespace CyraRen.EarlyBinding
             }
         }
 
+        public ExcelInteropLayerInterfaces.Window this[int index]
+        {
+            get
+            {
+                Microsoft.Office.Interop.Excel.Window window = windows[index];
+                return (window == null) ? null : new Window(window);
+            }
+        }
+
+        ExcelInteropLayerInterfaces.Window ExcelInteropLayerInterfaces.Windows.get_Item(int index)
+        {
+            return this[index];
+        }
+
         #region IEnumerable<Window> Members
         IEnumerator<ExcelInteropLayerInterfaces.Window> System.Collections.Generic.IEnumerable<ExcelInteropLayerInterfaces.Window>.GetEnumerator()
         {

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Office.Interop.Excel;
+using Wrappers = CyraRen.ExcelInteropLayerInterfaces;
 
 namespace CyraRen.ExcelInteropLayerInterfaces
 {

@@ -32,5 +32,10 @@ namespace CyraRen.LateBinding
                 return (obj == null) ? null : new Range(obj);
             }
         }
+
+        ExcelInteropLayerInterfaces.Range ExcelInteropLayerInterfaces.Areas.get_Item(int i)
+        {
+            return this[i];
+        }
     }
 }

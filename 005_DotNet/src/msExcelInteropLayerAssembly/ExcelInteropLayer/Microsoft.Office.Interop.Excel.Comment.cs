@@ -6,7 +6,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     [ComImport]
     [Guid("00024427-0000-0000-C000-000000000046")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Comment
     {
@@ -22,5 +21,9 @@ namespace Microsoft.Office.Interop.Excel
         [MethodImpl(MethodImplOptions.PreserveSig)]
         [return: MarshalAs(UnmanagedType.BStr)]
         string Text([In, Optional, MarshalAs(UnmanagedType.Struct)] object Text, [In, Optional, MarshalAs(UnmanagedType.Struct)] object Start, [In, Optional, MarshalAs(UnmanagedType.Struct)] object Overwrite);
+
+        bool Visible { get; set; }
+
+        void Delete();
     }
 }

@@ -6,7 +6,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     [ComImport]
     [Guid("0002084D-0000-0000-C000-000000000046")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Font
     {

@@ -8,7 +8,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     [ComImport, DefaultMember("_Default")]
     [Guid("00024430-0000-0000-C000-000000000046")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Hyperlinks : IEnumerable
     {

@@ -8,7 +8,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     [ComImport, DefaultMember("_Default")]
     [Guid("000208B8-0000-0000-C000-000000000046")]
-    [TypeIdentifier]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface Names : IEnumerable
     {

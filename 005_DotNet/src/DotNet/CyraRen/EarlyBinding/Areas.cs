@@ -22,6 +22,17 @@ namespace CyraRen.EarlyBinding
             }
         }
 
+        public IFace.Range get_Item(int i)
+        {
+            Excel.Range range = this.areas[i];
+            Range frameworkObject = null;
+            if (range != null)
+            {
+                frameworkObject = new Range(range);
+            }
+            return frameworkObject;
+        }
+
         #endregion Areas Members
     }
 }

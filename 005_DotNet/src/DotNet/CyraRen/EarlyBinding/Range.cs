@@ -170,6 +170,11 @@ namespace CyraRen.EarlyBinding
             }
         }
 
+        public string get_Address(object rowAbsolute, object columnAbsolute, IFace.XlReferenceStyle referenceStyle, object external, object relativeTo)
+        {
+            return this.range.get_Address(rowAbsolute, columnAbsolute, (Excel.XlReferenceStyle)referenceStyle, external, relativeTo);
+        }
+
         public object get_Item(int row, int column)
         {
             Excel.Range range = this.range.get_Item(row, column);

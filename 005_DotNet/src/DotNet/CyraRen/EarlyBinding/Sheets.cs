@@ -43,6 +43,27 @@ namespace CyraRen.EarlyBinding
             get { return this.sheets.Count; }
         }
 
+        public object get_Item(int i)
+        {
+            object sheet = this.sheets[i];
+            Excel.Worksheet worksheet = sheet as Excel.Worksheet;
+            Excel.Chart chart = sheet as Excel.Chart;
+            object frameworkObject = null;
+            if (worksheet != null)
+            {
+                frameworkObject = new Worksheet(worksheet);
+            }
+            else if (chart != null)
+            {
+                frameworkObject = new Chart(chart);
+            }
+            else if (sheet != null)
+            {
+                frameworkObject = new Unknown(sheet);
+            }
+            return frameworkObject;
+        }
+
         #endregion Sheets Members
 
         IEnumerator<object> IEnumerable<object>.GetEnumerator()

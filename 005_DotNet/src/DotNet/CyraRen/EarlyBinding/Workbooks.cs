@@ -33,6 +33,17 @@ namespace CyraRen.EarlyBinding
             }
         }
 
+        public IFace.Workbook get_Item(int i)
+        {
+            Excel.Workbook book = this.books[i];
+            Workbook frameworkObject = null;
+            if (book != null)
+            {
+                frameworkObject = new Workbook(book);
+            }
+            return frameworkObject;
+        }
+
         #endregion Workbooks Members
     }
 }

@@ -137,6 +137,17 @@ namespace CyraRen.EarlyBinding
             }
         }
 
+        public IFace.Range get_Range(object cell1, object cell2)
+        {
+            Excel.Range range = this.worksheet.get_Range(cell1, cell2);
+            Range frameworkObject = null;
+            if (range != null)
+            {
+                frameworkObject = new Range(range);
+            }
+            return frameworkObject;
+        }
+
         public bool ProtectContents
         {
             get

@@ -1,0 +1,6 @@
+namespace ExcelWrapperInterfaces
+{
+    public interface Unknown
+    {
+    }
+}

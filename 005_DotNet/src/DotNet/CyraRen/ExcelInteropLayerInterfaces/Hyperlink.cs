@@ -1,0 +1,6 @@
+namespace CyraRen.ExcelInteropLayerInterfaces
+{
+    public interface Hyperlink
+    {
+    }
+}

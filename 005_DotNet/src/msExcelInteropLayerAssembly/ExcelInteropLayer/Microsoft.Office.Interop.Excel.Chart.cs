@@ -1,0 +1,9 @@
+namespace Microsoft.Office.Interop.Excel
+{
+    public interface Chart
+    {
+        string Name { get; }
+        bool ProtectContents { get; }
+        XlSheetVisibility Visible { get; }
+    }
+}

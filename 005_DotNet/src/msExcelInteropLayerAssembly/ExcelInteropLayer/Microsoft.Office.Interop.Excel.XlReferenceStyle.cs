@@ -1,0 +1,8 @@
+namespace Microsoft.Office.Interop.Excel
+{
+    public enum XlReferenceStyle
+    {
+        xlA1 = 1,
+        xlR1C1 = -4150
+    }
+}

@@ -1,0 +1,8 @@
+namespace Microsoft.Vbe.Interop
+{
+    public interface VBComponents
+    {
+        int Count { get; }
+        VBComponent Item(object index);
+    }
+}

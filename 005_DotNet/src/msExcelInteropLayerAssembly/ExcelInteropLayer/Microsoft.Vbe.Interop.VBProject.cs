@@ -1,0 +1,7 @@
+namespace Microsoft.Vbe.Interop
+{
+    public interface VBProject
+    {
+        VBComponents VBComponents { get; }
+    }
+}

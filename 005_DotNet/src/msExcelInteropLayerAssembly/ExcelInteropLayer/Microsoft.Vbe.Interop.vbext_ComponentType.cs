@@ -1,0 +1,11 @@
+namespace Microsoft.Vbe.Interop
+{
+    public enum vbext_ComponentType
+    {
+        vbext_ct_StdModule = 1,
+        vbext_ct_ClassModule = 2,
+        vbext_ct_MSForm = 3,
+        vbext_ct_ActiveXDesigner = 11,
+        vbext_ct_Document = 100
+    }
+}
