@@ -172,6 +172,14 @@ class CompareForm : Form
 			(leftPath, rightPath, startTentmost, startBentmost);
 	}
 	//---------------------------------------------------------------------
+	/// <summary>
+	/// Compares one pair of the folder comparison; called on the worker thread.
+	/// </summary>
+	public int ComparePair(string leftPath, string rightPath, int[] keyColumns, int[] keyRows)
+	{
+		return excelLib.ComparePair(leftPath, rightPath, keyColumns, keyRows);
+	}
+	//---------------------------------------------------------------------
 	private void DoCompare()
 	{
 		CacheFolders.CollectGarbage();

@@ -335,6 +335,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
     Identical = 0,
     Changed = 1,
     FormatOnly = 2,
+    LineBreaksDifferent = FormatOnly,
     }
   }
 #endregion

@@ -510,7 +510,7 @@ internal class WorkbookComparer : BackgroundTask
                     if (isSourceSheet)
                     {
                         namesSheet.AppendRow(new object[] {
-                            stripSheetPrefix(name.Name),
+                            stripSheetPrefix(name.get_Name()),
                             string.Concat(ResourceStrings.GetString(35914), name.RefersToR1C1),
                             ""
                         });
@@ -519,7 +519,7 @@ internal class WorkbookComparer : BackgroundTask
                     else
                     {
                         namesSheet.AppendRow(new object[] {
-                            stripSheetPrefix(name.Name),
+                            stripSheetPrefix(name.get_Name()),
                             "",
                             string.Concat(ResourceStrings.GetString(35914), name.RefersToR1C1)
                         });
@@ -659,7 +659,7 @@ internal class WorkbookComparer : BackgroundTask
         string sourceName;
         foreach (Excel.Name name in sourceNames)
         {
-            sourceName = stripSheetPrefix(name.Name);
+            sourceName = stripSheetPrefix(name.get_Name());
             sourceNameList.Add(sourceName);
             sourceFormulas.Add(sourceName, (string)name.RefersToR1C1);
         }
@@ -667,7 +667,7 @@ internal class WorkbookComparer : BackgroundTask
         string targetName;
         foreach (Excel.Name name in targetNames)
         {
-            targetName = stripSheetPrefix(name.Name);
+            targetName = stripSheetPrefix(name.get_Name());
             targetNameList.Add(targetName);
             targetFormulas.Add(targetName, (string)name.RefersToR1C1);
         }
@@ -705,7 +705,7 @@ internal class WorkbookComparer : BackgroundTask
         string sourceName;
         foreach (Excel.Name name in sourceNames)
         {
-            sourceName = name.Name;
+            sourceName = name.get_Name();
             if (!sourceName.Contains(ResourceStrings.GetString(33658)))
             {
                 sourceNameList.Add(sourceName);
@@ -716,7 +716,7 @@ internal class WorkbookComparer : BackgroundTask
         string targetName;
         foreach (Excel.Name name in targetNames)
         {
-            targetName = name.Name;
+            targetName = name.get_Name();
             if (!targetName.Contains(ResourceStrings.GetString(33658)))
             {
                 targetNameList.Add(targetName);
@@ -2745,7 +2745,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             for (int areasCount = formulaCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
-                Excel.Range area = formulaCells.Areas[areaIndex];
+                Excel.Range area = formulaCells.Areas.get_Item(areaIndex);
                 if (session.IsLocked && getArrayState(area) != ArrayState.NoArray)
                 {
                     loadArrayCells(area, grid);
@@ -2781,7 +2781,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             for (int areasCount = constantCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
-                Excel.Range area = constantCells.Areas[areaIndex];
+                Excel.Range area = constantCells.Areas.get_Item(areaIndex);
                 object value = area.get_Value(missing);
                 storeCellArea(area, value, null, grid);
             }
@@ -2894,7 +2894,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             for (int areasCount = formulaCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
-                Excel.Range area = formulaCells.Areas[areaIndex];
+                Excel.Range area = formulaCells.Areas.get_Item(areaIndex);
                 if (session.IsLocked && getArrayState(area) != ArrayState.NoArray)
                 {
                     loadArrayValues(area, tracker);
@@ -2927,7 +2927,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             for (int areasCount = constantCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
-                Excel.Range area = constantCells.Areas[areaIndex];
+                Excel.Range area = constantCells.Areas.get_Item(areaIndex);
                 object value = area.get_Value(missing);
                 storeValueArea(area, value, tracker);
             }
@@ -3712,7 +3712,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             for (int areasCount = formulaCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
-                area = formulaCells.Areas[areaIndex];
+                area = formulaCells.Areas.get_Item(areaIndex);
                 if (session.IsLocked)
                 {
                     content = area.FormulaR1C1;
@@ -3731,7 +3731,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             for (int areasCount = constantCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
-                Excel.Range constantArea = constantCells.Areas[areaIndex];
+                Excel.Range constantArea = constantCells.Areas.get_Item(areaIndex);
                 object value = constantArea.Value2;
                 storeAreaText(constantArea, value, cells, rowOffset, columnOffset);
             }

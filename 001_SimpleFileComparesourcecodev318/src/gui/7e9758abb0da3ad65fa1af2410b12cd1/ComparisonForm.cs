@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Diagnostics;
 using DragAndDropFileControlLibrary;
+using JaldaRel;
 
 
 
@@ -1489,7 +1490,7 @@ class ComparisonForm :
         }
 
         // check for any exception that was thrown during the comparison operation
-        if (comWorker.GetHasDifferences())
+        if (comWorker.GetHasDifferences() && comWorker.GetResult() != null)
         {
           BackgroundTask.TaskSnapshot snapshot = comWorker.GetResult();
           if (snapshot.Aborted)
@@ -1650,11 +1651,11 @@ class ComparisonForm :
     string baseDirectory = UpdateDownloadTask.EnsureBaseDirectory();
     string assemblyDirectory = AppHelpers.GetAssemblyDirectory();
 
-    string sourcePath = assemblyDirectory + @"dse\DiffEngineXS.exe";
-    string targetPath = baseDirectory + @"PelsaRix.exe";
+    string sourcePath = Path.Combine(assemblyDirectory, AppConstants.UpdaterExeName);
+    string targetPath = Path.Combine(baseDirectory, AppConstants.UpdaterExeName);
     System.IO.File.Copy(sourcePath, targetPath, true);
 
-    string repairPath = baseDirectory + @"PelsaRix Repair.exe";
+    string repairPath = Path.Combine(baseDirectory, ResourceStrings.GetString(65293));
 
     StringBuilder sb = new StringBuilder();
     sb.Append("You are about to repair your ");
@@ -1837,7 +1838,7 @@ class ComparisonForm :
     if (!licensed)
     {
       if (TrialTracker.IsTrialExpired())
-        return;
+        { AppHelpers.ShowWarning("The trial period is over.  Please refer to the registration page."); return; }
 
       UsageCounter.IncrementUsage();
 
@@ -2371,7 +2372,7 @@ class ComparisonForm :
       }
       else
       {
-        Process.Start("http://www.pelsarix.example/modules.php?name=pelsarix-how-to");
+        Process.Start(AppConstants.HelpUrl);
       }
     }
     catch
@@ -2727,7 +2728,7 @@ class ComparisonForm :
     if (!licensed)
     {
       if (TrialTracker.IsTrialExpired())
-        return -1;
+        { AppHelpers.ShowWarning("The trial period is over.  Please refer to the registration page."); return -1; }
 
       UsageCounter.IncrementUsage();
     }
@@ -2792,7 +2793,7 @@ class ComparisonForm :
             StartFileComparison();
           }
 
-          if (comWorker.GetHasDifferences())
+          if (comWorker.GetHasDifferences() && comWorker.GetResult() != null)
           {
             BackgroundTask.TaskSnapshot snapshot = comWorker.GetResult();
             if (snapshot.Aborted)
@@ -2895,6 +2896,46 @@ class ComparisonForm :
 
       // Launch the comparison operation
       comWorker.RunComparison(progressForm, session, new List<string>(), new List<string>(), true);
+    }
+  }
+
+
+  // Folder comparison (CompareForm's worker thread): compares one pair in an Excel of its own, returns the exit code
+  public int ComparePair
+    (string first, string second, int[] keyColumns, int[] keyRows)
+  {
+    ExcelComWorker comWorker = new ExcelComWorker();
+    comWorker.StartThread();
+    try
+    {
+      if (!comWorker.StartExcel(stopAtFirstDifference) ||
+          !comWorker.OpenFirstWorkbook(first, new List<string>(), new List<bool>(), new StringBuilder(), lineEndEnabled, lineEndText, showFirstOnlySheets) ||
+          !comWorker.OpenSecondWorkbook(second, new List<string>(), new List<bool>(), new StringBuilder(), lineEndEnabled, lineEndText, showFirstOnlySheets))
+      {
+        return -1;
+      }
+
+      WorkbookSession session = (WorkbookSession)Invoke(new Func<WorkbookSession>(() => CurrentSession));
+      session.Mode = WorkbookSession.ModeKind.Normal;
+      session.HasSelection = (keyColumns != null);
+      session.HasFilter = (keyRows != null);
+      session.ColumnWidths = keyColumns;
+      session.RowHeights = keyRows;
+      session.Password = first;
+      session.Prefix = second;
+      comWorker.RunComparison(null, session, new List<string>(), new List<string>(), false);
+
+      BackgroundTask.TaskSnapshot snapshot = comWorker.GetHasDifferences() ? comWorker.GetResult() : null;
+      if (snapshot == null || snapshot.Aborted || snapshot.Faulted)
+      {
+        return -1;
+      }
+      return snapshot.ExitCode;
+    }
+    finally
+    {
+      comWorker.RequestQuit();
+      comWorker.Shutdown();
     }
   }
 

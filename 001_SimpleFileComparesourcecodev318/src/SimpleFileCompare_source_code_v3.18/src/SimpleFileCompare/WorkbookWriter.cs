@@ -31,7 +31,7 @@ internal class WorkbookWriter
 
         while (count > 0)
         {
-            Worksheet after = (Worksheet)workbook.Worksheets[index];
+            Worksheet after = (Worksheet)workbook.Worksheets.get_Item(index);
             if (count >= 60)
             {
                 workbook.Worksheets.Add(missing, after, 60, missing);
@@ -99,7 +99,7 @@ internal class WorkbookWriter
 
         foreach (string name in sheetNames)
         {
-            Worksheet sheet = (Worksheet)workbook.Worksheets[sheetIndex++];
+            Worksheet sheet = (Worksheet)workbook.Worksheets.get_Item(sheetIndex++);
             int size = sheetSizes[sizeIndex++];
 
             ExcelSheetWriter writer;

@@ -179,7 +179,8 @@ class ExcelComWorker
             state = WorkerCommand.StartComparison;
             Monitor.Pulse(this);
 
-            if (wait == false)
+            // without a progress window nothing else waits for the worker
+            if (wait == false || progress == null)
                 Monitor.Wait(this);
         }
     }
@@ -267,7 +268,7 @@ class ExcelComWorker
                             OpenWorkbook(ref secondWorkbook);
                             break;
                         case WorkerCommand.StartComparison:
-                            StartComparisonCore();
+                            TryStartComparison();
                             break;
 
                         case WorkerCommand.GetHasDifferences:
@@ -342,7 +343,7 @@ class ExcelComWorker
         bool created = false;
         try
         {
-            Type excelType = Type.GetTypeFromProgID(ResourceStrings.GetString(19984));
+            Type excelType = AppUtilities.GetTypeFromProgID(ResourceStrings.GetString(19984));
             if (excelType != null)
             {
                 object instance = Activator.CreateInstance(excelType);
@@ -432,6 +433,21 @@ class ExcelComWorker
                 if (!wn.Visible)
                     wn.Visible = true;
             }
+        }
+    }
+
+    private void TryStartComparison()
+    {
+        try
+        {
+            StartComparisonCore();
+        }
+        catch (Exception)
+        {
+            // the task never ran: the caller reports it as not captured; this thread must live on
+            engDiff = null;
+            if (progressForm != null)
+                progressForm.TaskDone();
         }
     }
 

@@ -1,0 +1,58 @@
+using System;
+using System.Threading;
+
+/// <summary>
+/// Runs the update download (UpdateDownloadTask) on a thread of its own while the progress form is shown.
+/// </summary>
+class SessionRunner
+{
+    private ProgressForm progressForm;
+    private UpdateDownloadTask task;
+
+    public SessionRunner(
+        ProgressForm form,
+        string updateFileUrl,
+        string browser,
+        string proxyServerPort,
+        string proxyUser,
+        string proxyPassword,
+        string scoreFileUrl,
+        string sourceDictFileUrl,
+        string targetDictFileUrl)
+    {
+        progressForm = form;
+        task = new UpdateDownloadTask(updateFileUrl, browser, proxyServerPort, proxyUser, proxyPassword,
+            scoreFileUrl, sourceDictFileUrl, targetDictFileUrl);
+    }
+
+    /// <summary>
+    /// Starts the download; the progress form's CompletedCallback. The task closes the form when it ends.
+    /// </summary>
+    public void ang()
+    {
+        Thread thread = new Thread(new ThreadStart(Run));
+        thread.IsBackground = true;
+        thread.Start();
+    }
+
+    private void Run()
+    {
+        task.SetObserver(progressForm);
+    }
+
+    /// <summary>
+    /// Whether the download ended and left its result.
+    /// </summary>
+    public bool dmu
+    {
+        get { return task.IsFinished && task.Snapshot != null; }
+    }
+
+    /// <summary>
+    /// The result of the download.
+    /// </summary>
+    public BackgroundTask.TaskSnapshot dmt
+    {
+        get { return task.Snapshot; }
+    }
+}

@@ -1,0 +1,65 @@
+/// <summary>
+/// A run of adjacent nodes of the same kind. Start and End are character offsets; OldFirst/OldLast are
+/// the first and last node, AnchorLine/AnchorLineEnd the first and last line, NewFirst and MatchFirst the
+/// counterpart's first node and line. The engine and the writers use two names for some members:
+/// End = EndLine, OldLast = OldLastLine, NewFirst = NewFirstLine, MatchFirst = MatchFirstLine.
+/// </summary>
+internal sealed class DiffBlock
+{
+	public ChangeType Owner;
+	public CellMarker Marker;
+	public int Start;
+	public int End;
+	public int OldFirst;
+	public int OldLast;
+	public int NewFirst;
+	public int NewLastLine;
+	public int AnchorLine;
+	public int AnchorLineEnd;
+	public int MatchFirst;
+	public int MatchLastLine;
+	public int SelectionStart;
+	public int SelectionEnd;
+	public bool IsSelected;
+	public int Cursor;
+
+	public DiffBlock(ChangeType owner, int start, int end, int firstNode, int firstToken)
+	{
+		Owner = owner;
+		Marker = CellMarker.Pending;
+		Start = start;
+		End = end;
+		OldFirst = OldLast = firstNode;
+		AnchorLine = AnchorLineEnd = firstToken;
+		Cursor = -1;
+	}
+
+	public int EndLine
+	{
+		get { return End; }
+		set { End = value; }
+	}
+
+	public int OldLastLine
+	{
+		get { return OldLast; }
+		set { OldLast = value; }
+	}
+
+	public int NewFirstLine
+	{
+		get { return NewFirst; }
+		set { NewFirst = value; }
+	}
+
+	public int MatchFirstLine
+	{
+		get { return MatchFirst; }
+		set { MatchFirst = value; }
+	}
+
+	public int LineCount
+	{
+		get { return End - Start + 1; }
+	}
+}

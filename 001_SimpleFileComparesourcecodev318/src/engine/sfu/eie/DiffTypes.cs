@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+
+// The engine (SequenceDiffer) and the writers (DiffHtmlRenderer, PagedIndexWriter) name the same
+// values differently: each alias below is the same value, never a separate one.
+
+internal enum DiffSide
+{
+	Left = 0,
+	Right = 1,
+	Original = Left,
+	Modified = Right
+}
+
+internal enum ChangeType
+{
+	None = 0,
+	TokenChanged = 1,
+	TokenMatched = 2,
+	TokenMoved = 3,
+	SpanChanged = 4,
+	SpanMatched = 5,
+	SpanMoved = 6,
+	Deleted = TokenChanged,
+	Changed = TokenMatched,
+	Replaced = TokenMoved,
+	Added = SpanChanged,
+	Moved = SpanMatched,
+	MovedChanged = SpanMoved
+}
+
+internal enum CellMarker
+{
+	Pending = 0,
+	Aligned = 1,
+	MovedUp = 2,
+	MovedDown = 3,
+	Moved = Aligned,
+	Changed = MovedUp,
+	Conflict = MovedDown
+}
+
+// kind of a line (TextToken.Kind); 0 means not matched
+internal enum ChangeKind
+{
+	None = 0,
+	Unmatched = None,
+	Matched = 1,
+	Moved = 2
+}
+
+// kind of a word or character (TextSpan.Highlight)
+internal enum EditKind
+{
+	Unmatched = 0,
+	Matched = 1,
+	Moved = 2
+}
+
+// level of the differences: paragraph/line, word, character
+internal enum DiffMode
+{
+	None = 0,
+	Tokens = None,
+	Words = 1,
+	Characters = 2,
+	IgnoreWhiteSpace = Characters
+}
+
+internal enum ComparisonMode
+{
+	All = 0,
+	Context = 1,
+	ChangesOnly = 2,
+	PendingOnly = 3
+}
+
+// line numbering (tables)
+internal enum DisplayMode
+{
+	Always = 0,
+	Never = 1
+}
+
+// output spacing: a blank line between paragraphs or none
+internal enum AlgorithmLevel
+{
+	Enabled = 0,
+	Disabled = 1
+}
+
+internal enum StepKind
+{
+	None = 0,
+	Exhausted = 1,
+	Resume = 2,
+	Paired = 3
+}
+
+internal enum StepState
+{
+	None = 0,
+	Exhausted = 1,
+	Following = 2,
+	Returning = 3
+}
+
+// a matching pair: bfs = index on the left, bft = index on the right
+internal struct CharPosition
+{
+	public int bfs;
+	public int bft;
+}
+
+internal interface IndexBase : IEnumerable<CharPosition>
+{
+	void ClearPositions();
+	void BuildIndex();
+}
