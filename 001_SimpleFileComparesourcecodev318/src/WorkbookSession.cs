@@ -649,14 +649,31 @@ sealed class WorkbookSession
         Regular = 1,
         Bold,
         Italic,
-        Underline
+        Underline,
+        Exact = 0,
+        NoHyperlinkSheet = Exact,
+        RoundedDigits = Regular,
+        Rounded = Regular,
+        HyperlinkSheet = Regular,
+        AbsoluteDifference = Bold,
+        Absolute = Bold,
+        NoHyperlinkSheets = Bold,
+        PercentDifference = Italic,
+        Relative = Italic,
+        HyperlinkSheets = Italic
     }
 
     public enum EncodingKind
     {
         Ascii = 1,
         Utf8,
-        Unicode
+        Unicode,
+        Default = 0,
+        asBackupRule = Default,
+        KeepWhitespace = Ascii,
+        leaveRule = Ascii,
+        ordinal = Ascii,
+        removeRule = Utf8
     }
 
     public enum ImportKind
@@ -665,13 +682,26 @@ sealed class WorkbookSession
         Partial,
         Delta,
         Sparse,
-        Custom
+        Custom,
+        KeepAllRows = Full,
+        Default = Full,
+        First = Full,
+        HideUnchangedRows = Partial,
+        Second = Partial,
+        HideUnchangedRowsWithMargin = Delta,
+        Third = Delta,
+        HideChangedRows = Sparse,
+        Fourth = Sparse,
+        HideChangedRowsWithMargin = Custom,
+        Fifth = Custom
     }
 
     public enum ModeKind
     {
         Default,
         Fast,
-        Safe
+        Safe,
+        Normal = Default,
+        Reversed = Fast
     }
 }

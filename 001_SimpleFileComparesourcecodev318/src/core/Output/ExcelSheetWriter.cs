@@ -88,7 +88,9 @@ internal class ExcelSheetWriter
         Subheader = 2,
         Title = 3,
         Note = 4,
-        Warning = 5
+        Warning = 5,
+        Bold = Header,
+        Error = Note
     }
 
     public void SetLinkTexts(string sourceTarget, string targetTarget)

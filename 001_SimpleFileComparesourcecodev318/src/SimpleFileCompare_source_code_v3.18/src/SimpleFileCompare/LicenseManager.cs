@@ -4,6 +4,7 @@ using System.Management;
 using System.Windows.Forms;
 using System.Collections;
 using Microsoft.Win32;
+using JaldaRel;
 
 
 internal class LicenseChecker
