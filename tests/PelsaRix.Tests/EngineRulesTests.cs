@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PelsaRix.Tests
+{
+    public class EngineRulesTests
+    {
+        [Fact]
+        public void IndexMapperMapsAlignedRowsBackToTheOriginalRows()
+        {
+            IndexMapper mapper = new IndexMapper(true, false);
+            mapper.AddRowSpan(3, 2);   // rows 3-4 inserted: original row 3 is now 5
+            mapper.AddRowSpan(1, 1);   // row 1 inserted: the earlier block is now rows 4-5
+            mapper.AddRowSpan(5, 1);   // inserted inside that block: rows 4, 5 and 6 are blank
+            mapper.BuildTables();
+
+            Assert.Equal(new[] { 0, 1, 2, 0, 0, 0, 3, 4 }, new[] { 1, 2, 3, 4, 5, 6, 7, 8 }.Select(mapper.MapRow));
+            Assert.Equal(7, mapper.MapColumn(7));
+        }
+
+        [Fact]
+        public void TextDiffWritesMatchedChangedAndMovedLinesOnTheirSide()
+        {
+            DirectoryInfo folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "EngineRulesTests" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                HtmlRenderOptions options = new HtmlRenderOptions();
+                options.LeftName = "alpha\nbeta\ngamma delta\nepsilon\nmoved\nomega\n";
+                options.RightName = "moved\nalpha\nbeta\ngamma DELTA\nepsilon\nomega\nadded\n";
+                options.KeepBlankLines = true;
+                options.Formatting = DiffMode.Words;
+                options.ContextLines = 5;
+                options.Display = DisplayMode.Never;
+                options.Highlighting = AlgorithmLevel.Disabled;
+                options.AddedColor = 0x102030;     // deleted text
+                options.RemovedColor = 0x405060;   // added text
+                options.ChangedColor = 0x708090;   // moved up
+                options.ConflictColor = 0x0A0B0C;  // moved down
+                options.MovedColor = 0x010203;     // not changed
+
+                new SequenceDiffer(options).Compare(folder, "test");
+
+                string basePath = folder.FullName + ResourceStrings.GetString(14996);
+                string left = File.ReadAllText(basePath + ResourceStrings.GetString(15014));
+                string right = File.ReadAllText(basePath + ResourceStrings.GetString(15071));
+                Assert.Contains(Span(0x010203) + "alpha", right);
+                Assert.Contains(Span(0x010203) + "gamma", right);
+                Assert.Contains(Span(0x405060) + "DELTA", right);
+                Assert.Contains(Span(0x405060) + "added", right);
+                Assert.Contains(Span(0x708090) + "moved", right);
+                Assert.Contains(Span(0x102030) + "delta", left);
+                Assert.DoesNotContain("delta", right);
+                Assert.DoesNotContain("DELTA", left);
+                Assert.DoesNotContain("added", left);
+            }
+            finally
+            {
+                folder.Delete(true);
+            }
+        }
+
+        // the colour span the renderer writes in front of a text (Win32 colour 0x00BBGGRR)
+        private static string Span(int color)
+        {
+            string html = string.Format("#{0:X2}{1:X2}{2:X2}", color & 0xFF, (color >> 8) & 0xFF, (color >> 16) & 0xFF);
+            return string.Format(ResourceStrings.GetString(8201), html);
+        }
+    }
+}
