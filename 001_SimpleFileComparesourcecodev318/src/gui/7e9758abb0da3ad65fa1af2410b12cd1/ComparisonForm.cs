@@ -1655,7 +1655,7 @@ class ComparisonForm :
     string targetPath = Path.Combine(baseDirectory, AppConstants.UpdaterExeName);
     System.IO.File.Copy(sourcePath, targetPath, true);
 
-    string repairPath = Path.Combine(baseDirectory, ResourceStrings.GetString(65293));
+    string repairPath = baseDirectory + ResourceStrings.GetString(65293);
 
     StringBuilder sb = new StringBuilder();
     sb.Append("You are about to repair your ");
