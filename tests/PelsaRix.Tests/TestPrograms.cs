@@ -57,5 +57,25 @@ namespace PelsaRix.Tests
                 return process.ExitCode;
             }
         }
+
+        // Runs PelsaRix.exe on the Excel stand-in as a fresh install: its own HOME and machine registry under folder.
+        // A Unix exit code is one byte: read back as signed, it gives the small counts and negative codes of the tests.
+        public static int RunPelsaRix(string arguments, string folder, IDictionary<string, string> environment = null)
+        {
+            Dictionary<string, string> variables = new Dictionary<string, string>
+            {
+                { "PELSARIX_EXCEL_TYPE", "ExcelStandIn.Application, " + Exe("stubs/ExcelStandIn", "ExcelStandIn.dll") },
+                { "HOME", Path.Combine(folder, "home") },
+                { "MONO_REGISTRY_PATH", Path.Combine(folder, "registry") },
+            };
+            if (environment != null)
+            {
+                foreach (KeyValuePair<string, string> pair in environment)
+                {
+                    variables[pair.Key] = pair.Value;
+                }
+            }
+            return (sbyte)Run(Exe("001_SimpleFileComparesourcecodev318", "PelsaRix.exe"), arguments, variables, 120000);
+        }
     }
 }

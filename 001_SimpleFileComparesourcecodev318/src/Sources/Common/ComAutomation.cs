@@ -31,7 +31,7 @@ internal sealed class ComAutomation
 		try
 		{
 			thread.CurrentCulture = new CultureInfo(ResourceStrings.GetString(19304));
-			type = Type.GetTypeFromProgID(ResourceStrings.GetString(19090));
+			type = AppUtilities.GetTypeFromProgID(ResourceStrings.GetString(19090));
 			application = Activator.CreateInstance(type);
 			System.Reflection.Missing.Value.GetType();
 			try

@@ -1838,7 +1838,7 @@ class ComparisonForm :
     if (!licensed)
     {
       if (TrialTracker.IsTrialExpired())
-        { AppHelpers.ShowWarning("The trial period is over.  Please refer to the registration page."); return; }
+        return;
 
       UsageCounter.IncrementUsage();
 
@@ -2728,7 +2728,7 @@ class ComparisonForm :
     if (!licensed)
     {
       if (TrialTracker.IsTrialExpired())
-        { AppHelpers.ShowWarning("The trial period is over.  Please refer to the registration page."); return -1; }
+        return -1;
 
       UsageCounter.IncrementUsage();
     }

@@ -20,7 +20,7 @@ internal sealed class ExcelVersionInfo
         try
         {
             currentThread.CurrentCulture = new CultureInfo(ResourceStrings.GetString(19976));
-            Type type = Type.GetTypeFromProgID(ResourceStrings.GetString(20018));
+            Type type = AppUtilities.GetTypeFromProgID(ResourceStrings.GetString(20018));
             object o = Activator.CreateInstance(type);
             ExcelMajorVersion = Utility.GetExcelMajorVersion(o);
 
