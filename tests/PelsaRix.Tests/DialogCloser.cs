@@ -35,10 +35,11 @@ namespace PelsaRix.Tests
             timer.Start();
         }
 
-        // The form's title and the text of its controls, one line each
+        // The form's title and the text of its controls, one line each (Mono's message box draws its message itself)
         public static string TextOf(Control control)
         {
-            string text = control.Text;
+            System.Reflection.FieldInfo message = control.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            string text = control.Text + (message == null ? "" : "\n" + message.GetValue(control));
             foreach (Control child in control.Controls)
             {
                 text += "\n" + TextOf(child);

@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DragAndDropFileControlLibrary;
+using Microsoft.Win32;
+using Xunit;
+
+namespace PelsaRix.Tests
+{
+    // The main window (ComparisonForm) in this process on the Excel stand-in, driven through its own handlers; a fresh trial.
+    [Collection("Registry")]
+    public class MainWindowTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        public MainWindowTests()
+        {
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("PELSARIX_EXCEL_TYPE", "ExcelStandIn.Application, ExcelStandIn");
+            Environment.SetEnvironmentVariable("EXCEL_STANDIN_DISPLAY_DIR", Path.Combine(folder, "display"));
+            ClearRegistry();
+        }
+
+        public void Dispose()
+        {
+            ClearRegistry();
+            Directory.Delete(folder, true);
+        }
+
+        private static void ClearRegistry()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
+            Registry.LocalMachine.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
+            Registry.CurrentUser.DeleteSubKeyTree(AppUtilities.GetAppTitle(), false);
+        }
+
+        public static object Call(object target, string method, params object[] arguments)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+        }
+
+        public static object Field(object target, string name)
+        {
+            return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        [Fact]
+        public void DroppedWorkbooksLoadAndCompareEndsWithTheReportShownInExcel()
+        {
+            string first = BatchTests.WriteBook(Path.Combine(folder, "first.xlsx"), BatchTests.Sheet("Data", new[,] { { "a", "1" } }));
+            string second = BatchTests.WriteBook(Path.Combine(folder, "second.xlsx"), BatchTests.Sheet("Data", new[,] { { "a", "2" } }));
+            using (ComparisonForm form = new ComparisonForm())
+            using (DialogCloser closer = new DialogCloser(dialog => DialogResult.OK))
+            {
+                Call(form, "OnFileDropped", null, new FileDroppedEventArgs(new[] { first, second }));
+                Assert.Equal(new object[] { "Data" }, ((ListBox)Field(form, "listFrom")).Items.Cast<object>());
+                Assert.Equal(new object[] { "Data" }, ((ListBox)Field(form, "listTo")).Items.Cast<object>());
+
+                ((ListBox)Field(form, "listFrom")).SetSelected(0, true);  // the selected-sheets mode: the user picks the pair
+                ((ListBox)Field(form, "listTo")).SetSelected(0, true);
+                Call(form, "OnCompareClick", null, EventArgs.Empty);
+
+                Assert.Empty(closer.Texts);  // no status to report
+                Assert.Empty(((ListBox)Field(form, "listFrom")).Items);  // the window is ready for the next pair
+            }
+            string[] shown = Directory.GetFiles(Path.Combine(folder, "display"));
+            Assert.Single(shown);
+            Assert.Contains("C14=2", BatchTests.ReadSheet(shown[0], "Data"));
+        }
+
+        [Fact]
+        public void OptionsDialogOkIsStoredAndReadByTheNextSession()
+        {
+            bool before = UserSettings.dul;
+            using (ComparisonForm form = new ComparisonForm())
+            using (new DialogCloser(dialog =>
+            {
+                ((CheckBox)Field(dialog, "showSheetNamesCheckBox")).Checked = !before;
+                return DialogResult.OK;
+            }))
+            {
+                Call(form, "ShowOptions");
+            }
+
+            Assert.Equal(!before, UserSettings.dul);
+            using (ComparisonForm next = new ComparisonForm())
+            {
+                WorkbookSession session = (WorkbookSession)next.GetType().GetProperty("CurrentSession", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(next);
+                Assert.Equal(!before, session.IsHidden);
+            }
+        }
+    }
+}
