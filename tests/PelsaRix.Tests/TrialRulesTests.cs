@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using JaldaRel;
 using Microsoft.Win32;
 using Xunit;
@@ -29,6 +30,45 @@ namespace PelsaRix.Tests
             }
             Assert.True(UsageCounter.HasReachedRunLimit());
             Assert.True(UsageCounter.IsLimitReached());
+            Assert.Equal(-1, StartBatch());
+
+            // RunState's marks last for the process: a fresh application domain reads the counter as a new start would
+            AppDomain fresh = AppDomain.CreateDomain("fresh start", null, AppDomain.CurrentDomain.SetupInformation);
+            fresh.DoCallBack(MarkTrialAndRuns);
+            Assert.True((bool)fresh.GetData("ShouldRun"));  // true: the engine does not compare
+            AppDomain.Unload(fresh);
+        }
+
+        private static void MarkTrialAndRuns()
+        {
+            TrialManager.IsTrialValid();
+            UsageCounter.IsLimitReached();
+            AppDomain.CurrentDomain.SetData("ShouldRun", RunState.ShouldRun());
+        }
+
+        // A batch start as the command line makes it; the windows it shows are closed
+        private static int StartBatch()
+        {
+            using (new DialogCloser(dialog => DialogResult.OK))
+            {
+                return ComparisonForm.Main(new[] { "/inbook1:first.xlsx", "/inbook2:second.xlsx" });
+            }
+        }
+
+        [Theory]
+        [InlineData("W3100999123")]  // the online key format (LicenseRegistry.ValidateKey)
+        [InlineData("1234567")]      // the machine key format (LicenseChecker.ValidateKey)
+        public void AWrongKeyIsRefusedAndNothingIsStored(string key)
+        {
+            using (AboutForm form = new AboutForm())
+            using (DialogCloser closer = new DialogCloser(dialog => DialogResult.OK))
+            {
+                ((TextBox)MainWindowTests.Field(form, "keyTextBox")).Text = key;
+                MainWindowTests.Call(form, "RegisterButton_Click", null, EventArgs.Empty);
+                Assert.Contains(closer.Texts, text => text.Contains(ResourceStrings.GetString(31728)));
+            }
+            Assert.False(LicenseChecker.IsLicensed());
+            Assert.Null(Registry.CurrentUser.OpenSubKey(AppHelpers.GetAppIdentity())?.GetValue(AppConstants.GetPlaceholderText()));
         }
 
         [Fact]
@@ -62,6 +102,7 @@ namespace PelsaRix.Tests
             }
             Assert.True(TrialManager.IsTrialValid());
             Assert.True(TrialTracker.IsTrialExpired());
+            Assert.Equal(-1, StartBatch());
         }
     }
 }
