@@ -71,6 +71,25 @@ namespace PelsaRix.Tests
         }
 
         [Fact]
+        public void HelpMenuOpensTheHelpAddressInTheBrowser()
+        {
+            string log = Path.Combine(folder, "xdg-open.log");
+            Environment.SetEnvironmentVariable("XDG_OPEN_LOG", log);
+            Environment.SetEnvironmentVariable("PATH", TestPrograms.Stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            using (ComparisonForm form = new ComparisonForm())
+            using (DialogCloser closer = new DialogCloser(dialog => DialogResult.OK))
+            {
+                Call(form, "OnHelpClick", null, EventArgs.Empty);
+                Assert.Empty(closer.Texts);
+            }
+            for (int waited = 0; waited < 100 && !File.Exists(log); waited++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal(new[] { "http://www.pelsarix.example/modules.php?name=pelsarix-how-to" }, File.ReadAllLines(log));
+        }
+
+        [Fact]
         public void OptionsDialogOkIsStoredAndReadByTheNextSession()
         {
             bool before = UserSettings.dul;

@@ -39,6 +39,19 @@ internal static class AppHelpers
 
     // folders and files
 
+    /// <summary>Opens an address in the browser; where starting it through the shell fails (Mono on Unix), through xdg-open.</summary>
+    public static void OpenAddress(string address)
+    {
+        try
+        {
+            System.Diagnostics.Process.Start(address);
+        }
+        catch (System.ComponentModel.Win32Exception) when (Environment.OSVersion.Platform == PlatformID.Unix)
+        {
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + address + "\"") { UseShellExecute = false });
+        }
+    }
+
     /// <summary>The program's folder, with the last separator.</summary>
     public static string GetAssemblyDirectory()
     {

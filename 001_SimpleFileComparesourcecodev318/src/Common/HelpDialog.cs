@@ -65,7 +65,7 @@ internal class HelpDialog : Form
     helpTextBox.ReadOnly = true;
     helpTextBox.ScrollBars = ScrollBars.Vertical;
     helpTextBox.Size = new Size(480, 300);
-    helpTextBox.TabIndex = 0;
+    helpTextBox.TabIndex = 2;
     showAtStartupCheckBox.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
     showAtStartupCheckBox.Location = new Point(16, 328);
     showAtStartupCheckBox.Name = "showAtStartupCheckBox";
@@ -77,7 +77,7 @@ internal class HelpDialog : Form
     okButton.Location = new Point(421, 329);
     okButton.Name = "okButton";
     okButton.Size = new Size(75, 23);
-    okButton.TabIndex = 2;
+    okButton.TabIndex = 0;
     okButton.Text = "OK";
 
     AcceptButton = okButton;

@@ -2372,7 +2372,7 @@ class ComparisonForm :
       }
       else
       {
-        Process.Start(AppConstants.HelpUrl);
+        AppHelpers.OpenAddress("http://www.pelsarix.example/modules.php?name=pelsarix-how-to");
       }
     }
     catch
