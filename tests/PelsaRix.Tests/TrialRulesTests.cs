@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using JaldaRel;
 using Microsoft.Win32;
@@ -46,13 +48,27 @@ namespace PelsaRix.Tests
             AppDomain.CurrentDomain.SetData("ShouldRun", RunState.ShouldRun());
         }
 
-        // A batch start as the command line makes it; the windows it shows are closed
-        private static int StartBatch()
+        // A batch start as the command line makes it; the windows it shows are closed and their texts kept
+        private static int StartBatch(List<string> shown = null, params string[] arguments)
         {
-            using (new DialogCloser(dialog => DialogResult.OK))
+            using (DialogCloser closer = new DialogCloser(dialog => DialogResult.OK))
             {
-                return ComparisonForm.Main(new[] { "/inbook1:first.xlsx", "/inbook2:second.xlsx" });
+                int exitCode = ComparisonForm.Main(arguments.Length > 0 ? arguments : new[] { "/inbook1:first.xlsx", "/inbook2:second.xlsx" });
+                shown?.AddRange(closer.Texts);
+                return exitCode;
             }
+        }
+
+        [Fact]
+        public void ABadSwitchIsShownAndHelpShowsTheSwitches()
+        {
+            List<string> shown = new List<string>();
+            Assert.Equal(-1, StartBatch(shown, "/inbook1:first.xlsx", "/colour:3"));
+            Assert.Contains("Unknown command line option: /colour:3", shown.Single());
+
+            shown.Clear();
+            StartBatch(shown, "/help");
+            Assert.Contains("/inbook1", shown.Single());
         }
 
         [Theory]
