@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -47,12 +48,22 @@ namespace PelsaRix.Tests
         }
 
         [Fact]
-        public void DroppedWorkbooksLoadAndCompareEndsWithTheReportShownInExcel()
+        public void DroppedWorkbooksLoadAndCompareAlignedOnTheKeyColumnEndsWithTheReportShownInExcel()
         {
-            string first = BatchTests.WriteBook(Path.Combine(folder, "first.xlsx"), BatchTests.Sheet("Data", new[,] { { "a", "1" } }));
-            string second = BatchTests.WriteBook(Path.Combine(folder, "second.xlsx"), BatchTests.Sheet("Data", new[,] { { "a", "2" } }));
+            string first = BatchTests.WriteBook(Path.Combine(folder, "first.xlsx"),
+                BatchTests.Sheet("Data", new[,] { { "apple", "3" }, { "pear", "5" } }));
+            string second = BatchTests.WriteBook(Path.Combine(folder, "second.xlsx"),
+                BatchTests.Sheet("Data", new[,] { { "apple", "3" }, { "kiwi", "9" }, { "pear", "5" } }));
             using (ComparisonForm form = new ComparisonForm())
-            using (DialogCloser closer = new DialogCloser(dialog => DialogResult.OK))
+            using (DialogCloser closer = new DialogCloser(dialog =>
+            {
+                if (dialog is RightMapDialog)  // the key columns: A
+                {
+                    ((ListBox)Field(dialog, "selectableListBox")).SetSelected(0, true);
+                    Call(dialog, "OnAddClick", null, EventArgs.Empty);
+                }
+                return DialogResult.OK;
+            }))
             {
                 Call(form, "OnFileDropped", null, new FileDroppedEventArgs(new[] { first, second }));
                 Assert.Equal(new object[] { "Data" }, ((ListBox)Field(form, "listFrom")).Items.Cast<object>());
@@ -60,14 +71,20 @@ namespace PelsaRix.Tests
 
                 ((ListBox)Field(form, "listFrom")).SetSelected(0, true);  // the selected-sheets mode: the user picks the pair
                 ((ListBox)Field(form, "listTo")).SetSelected(0, true);
+                ((CheckBox)Field(form, "checkExcludeB")).Checked = true;
                 Call(form, "OnCompareClick", null, EventArgs.Empty);
 
-                Assert.Empty(closer.Texts);  // no status to report
+                Assert.Single(closer.Texts);  // the key columns dialog; no status to report
                 Assert.Empty(((ListBox)Field(form, "listFrom")).Items);  // the window is ready for the next pair
             }
+            // Excel shows the report and, aligned, the two workbooks
             string[] shown = Directory.GetFiles(Path.Combine(folder, "display"));
-            Assert.Single(shown);
-            Assert.Contains("C14=2", BatchTests.ReadSheet(shown[0], "Data"));
+            Assert.Equal(3, shown.Length);
+            List<string> pair = BatchTests.ReadSheet(shown.Single(path => !Path.GetFileName(path).StartsWith("first") &&
+                !Path.GetFileName(path).StartsWith("second")), "Data");
+            Assert.Contains("C16=kiwi", pair);  // the new row's two cells are the only differences: pear was aligned with pear
+            Assert.Contains("C17=9", pair);
+            Assert.DoesNotContain(pair, cell => cell.StartsWith("A18="));
         }
 
         [Fact]
