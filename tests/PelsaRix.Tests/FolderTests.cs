@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using Xunit;
 
 namespace PelsaRix.Tests
@@ -20,14 +19,12 @@ namespace PelsaRix.Tests
             left = Directory.CreateDirectory(Path.Combine(folder, "left")).FullName;
             right = Directory.CreateDirectory(Path.Combine(folder, "right")).FullName;
             Environment.SetEnvironmentVariable("PELSARIX_EXCEL_TYPE", "ExcelStandIn.Application, ExcelStandIn");
-            Registry.CurrentUser.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
-            Registry.LocalMachine.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
+            TrialRulesTests.ClearRegistry();
         }
 
         public void Dispose()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
-            Registry.LocalMachine.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
+            TrialRulesTests.ClearRegistry();
             Directory.Delete(folder, true);
         }
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DragAndDropFileControlLibrary;
-using Microsoft.Win32;
 using Xunit;
 
 namespace PelsaRix.Tests
@@ -21,20 +20,13 @@ namespace PelsaRix.Tests
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("PELSARIX_EXCEL_TYPE", "ExcelStandIn.Application, ExcelStandIn");
             Environment.SetEnvironmentVariable("EXCEL_STANDIN_DISPLAY_DIR", Path.Combine(folder, "display"));
-            ClearRegistry();
+            TrialRulesTests.ClearRegistry();
         }
 
         public void Dispose()
         {
-            ClearRegistry();
+            TrialRulesTests.ClearRegistry();
             Directory.Delete(folder, true);
-        }
-
-        private static void ClearRegistry()
-        {
-            Registry.CurrentUser.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
-            Registry.LocalMachine.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
-            Registry.CurrentUser.DeleteSubKeyTree(AppUtilities.GetAppTitle(), false);
         }
 
         public static object Call(object target, string method, params object[] arguments)

@@ -16,6 +16,12 @@ namespace PelsaRix.Tests
 
         public void Dispose()
         {
+            ClearRegistry();
+        }
+
+        // A fresh install: the product's key (trial, run count, licence key, settings) gone from HKCU and HKLM
+        public static void ClearRegistry()
+        {
             Registry.CurrentUser.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
             Registry.LocalMachine.DeleteSubKeyTree(AppHelpers.GetUserAgent(), false);
         }
