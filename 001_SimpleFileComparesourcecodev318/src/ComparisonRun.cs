@@ -88,7 +88,7 @@ class ComparisonRun : ComparisonJob
 			compared++;
 			if (code != 0)
 			{
-				bool differs = code > 0 || code == -101 || code == -102;
+				bool differs = code > 0 || code == -2 || code == -4 || code == -101 || code == -102;
 				if (differs)
 				{
 					different++;

@@ -60,13 +60,17 @@ namespace PelsaRix.Tests
             Book(Path.Combine(left, "changed.xlsx"), "1");
             Book(Path.Combine(right, "changed.xlsx"), "2");
             Book(Path.Combine(left, "alone.xlsx"), "1");
+            // a sheet only in the first workbook (-4): compared, and counted with the differences
+            BatchTests.WriteBook(Path.Combine(left, "extra.xlsx"), BatchTests.Sheet("Data", new[,] { { "a", "1" } }), BatchTests.Sheet("More", new[,] { { "b" } }));
+            Book(Path.Combine(right, "extra.xlsx"), "2");
 
             List<string> shown = new List<string>();
             List<string> lines = CompareFolders(left, right, "", shown);
 
             Assert.Empty(shown);
-            Assert.Equal(new[] { "", "alone.xlsx: only in " + left, "changed.xlsx: 1 differences", "same.xlsx: No differences",
-                "2 of 2 workbook pairs compared, 1 with differences, 0 could not be compared." }, lines);
+            Assert.Equal(new[] { "", "alone.xlsx: only in " + left, "changed.xlsx: 1 differences",
+                "extra.xlsx: " + ResourceStrings.GetString(36889), "same.xlsx: No differences",
+                "3 of 3 workbook pairs compared, 2 with differences, 0 could not be compared." }, lines);
             Assert.Equal(lines, File.ReadAllLines(AppHelpers.BuildDataFolderPath() + ResourceStrings.GetString(40444)).Skip(4));
         }
 
