@@ -557,7 +557,7 @@ class CompareForm : Form
 			}
 			else
 			{
-				Process.Start(ResourceStrings.GetString(40005));
+				AppHelpers.OpenAddress(ResourceStrings.GetString(40005));
 			}
 		}
 		catch

@@ -136,7 +136,7 @@ internal class OptionsDialog2 : Form
     {
       string helpFile = AppHelpers.GetEmptyString();
       if (helpFile != ResourceStrings.GetString(12988)) { Help.ShowHelp(this, helpFile, HelpNavigator.KeywordIndex, ResourceStrings.GetString(37937)); }
-      else { Process.Start(ResourceStrings.GetString(37944)); }
+      else { AppHelpers.OpenAddress(ResourceStrings.GetString(37944)); }
     }
     catch { MessageBox.Show(ResourceStrings.GetString(37964)); }
   }

@@ -423,7 +423,7 @@ internal class RangeSelectionDialog : Form
     {
       string helpFile = AppHelpers.GetEmptyString();
       if (helpFile != ResourceStrings.GetString(12988)) { Help.ShowHelp(this, helpFile, HelpNavigator.KeywordIndex, ResourceStrings.GetString(44952)); }
-      else { Process.Start(ResourceStrings.GetString(44928)); }
+      else { AppHelpers.OpenAddress(ResourceStrings.GetString(44928)); }
     }
     catch { AppHelpers.ShowWarning(ResourceStrings.GetString(45012)); }
   }

@@ -33,7 +33,7 @@ internal class AboutDialog : Form
   {
     try
     {
-      Process.Start("http://" + AppConstants.VendorSite);
+      AppHelpers.OpenAddress("http://" + AppConstants.VendorSite);
     }
     catch
     {

@@ -279,7 +279,7 @@ namespace JaldaRel {
 			this.infoLinkLabel.Links[this.infoLinkLabel.Links.IndexOf(args.Link)].Visited = true;
 			string s1 = args.Link.LinkData as string;
 			if(s1 != null && s1.StartsWith(ResourceStrings.GetString(31535))) {
-				System.Diagnostics.Process.Start(s1);
+				AppHelpers.OpenAddress(s1);
 			}
 		}
 	}

@@ -559,7 +559,7 @@ internal class ColorOptionsForm : Form {
                     HelpNavigator.KeywordIndex,
                     ResourceStrings.GetString(54400));
             } else {
-                _ = Process.Start(ResourceStrings.GetString(54410));
+                AppHelpers.OpenAddress(ResourceStrings.GetString(54410));
             }
         } catch {
             AppHelpers.ShowWarning(ResourceStrings.GetString(54494));

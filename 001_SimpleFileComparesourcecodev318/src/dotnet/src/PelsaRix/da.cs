@@ -1029,7 +1029,7 @@ class OptionsDialog : Form
             }
             else
             {
-                Process.Start("https://manuals.example/p/diffengine-x-manual-en.html#h1d6bbb5b0d2a52b26e56bc3a41e83e");
+                AppHelpers.OpenAddress("https://manuals.example/p/diffengine-x-manual-en.html#h1d6bbb5b0d2a52b26e56bc3a41e83e");
             }
         }
         catch
