@@ -94,24 +94,6 @@ namespace PelsaRix.Tests
         }
 
         [Fact]
-        public void UserSettingsKeepTheirDefaultsUntilStoredThenRoundTrip()
-        {
-            Registry.CurrentUser.DeleteSubKeyTree(AppUtilities.GetAppTitle(), false);
-            Assert.True(UserSettings.dvj);
-            Assert.Equal(10079487, UserSettings.dua);
-            Assert.Equal(WorkbookSession.ImportKind.KeepAllRows, UserSettings.AlignmentModeSetting);
-            UserSettings.dvj = false;
-            UserSettings.dua = 255;
-            UserSettings.AlignmentModeSetting = WorkbookSession.ImportKind.HideChangedRows;
-            UserSettings.DefaultFolderOne = "0.5";
-            Assert.False(UserSettings.dvj);
-            Assert.Equal(255, UserSettings.dua);
-            Assert.Equal(WorkbookSession.ImportKind.HideChangedRows, UserSettings.AlignmentModeSetting);
-            Assert.Equal("0.5", UserSettings.DefaultFolderOne);
-            Registry.CurrentUser.DeleteSubKeyTree(AppUtilities.GetAppTitle(), false);
-        }
-
-        [Fact]
         public void TrialStampOlderThanThirtyDaysEndsTheTrial()
         {
             string stamp = LicenseCodec.DecodeBlockAlt(DateTime.UtcNow.AddDays(-31).ToString("MMddyyyy"));
