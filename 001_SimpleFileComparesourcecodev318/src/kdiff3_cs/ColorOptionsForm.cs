@@ -1,7 +1,6 @@
 #nullable disable
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
