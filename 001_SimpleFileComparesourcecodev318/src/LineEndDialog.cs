@@ -80,9 +80,9 @@ internal class LineEndDialog : Form
     cancelButton = new Button();
     SuspendLayout();
 
-    unprotectCheckBox.Location = new Point(16, 16);
+    unprotectCheckBox.Location = new Point(16, 12);
     unprotectCheckBox.Name = "unprotectCheckBox";
-    unprotectCheckBox.Size = new Size(330, 24);
+    unprotectCheckBox.Size = new Size(330, 36);
     unprotectCheckBox.TabIndex = 0;
     unprotectCheckBox.Text = "Unprotect protected worksheets when a workbook is opened";
     unprotectCheckBox.CheckedChanged += new EventHandler(OnUnprotectChanged);
