@@ -31,8 +31,10 @@ internal class HelpDialog : Form
       "only the sheets selected in the two lists.",
       "3. Optionally check \"Exclude all b_s\" to align the rows on key columns, or \"Exclude a_s\" to align the " +
       "columns on key rows; you are asked for the keys when you compare.",
-      "4. Press Compare. A progress window is shown, then the report opens in Excel and a message tells how " +
-      "the comparison ended.",
+      "4. Press Compare. A progress window is shown, then the report opens in Excel and both sides are cleared; " +
+      "when all went well no message is shown. A message comes up when a selected sheet is protected (nothing is " +
+      "compared), when the comparison is cancelled or fails, or when rows or columns could not be inserted, hidden " +
+      "or shown.",
       "The Compare menu sets how cells are compared (Options), the marking colours (Set Colors), the unprotecting " +
       "of protected sheets (Set Mixed Cell Output Sensitivity) and how Excel is run (Set Delimiters for " +
       "Comparison Method 2a); the settings are kept for the next start.",
