@@ -31,6 +31,8 @@ namespace PelsaRix.Tests
             Assert.Equal("1295", BaseConverter2.ToBase("ZZ", 36));
             Assert.Equal("K3", BaseConverter.ConvertBase(BaseConverter.ConvertBase("K3", 36, 24), 24, 36));
             Assert.Equal("0", BaseConverter.ConvertBase("0", 10, 62));
+            Assert.Equal(1, DigitAlphabet.CompareNumeric("1A", "19"));
+            Assert.Equal(-1, DigitAlphabet.CompareNumeric("Zz", "zZ"));
         }
     }
 }

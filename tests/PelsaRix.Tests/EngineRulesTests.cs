@@ -20,6 +20,33 @@ namespace PelsaRix.Tests
             Assert.Equal(7, mapper.MapColumn(7));
         }
 
+        // A row whose last cell was cleared as equal takes new cells; a grid without flags (the second workbook's) clears and answers too
+        [Fact]
+        public void SparseRowsStayUsableAfterTheirLastCellIsCleared()
+        {
+            SparseCellGrid cells = new SparseCellGrid(16384, true);
+            cells.SetCell(1, 5, "a", null);
+            cells.ClearCell(4);
+            cells.SetCell(1, 70, "b", null);
+            cells.SetCellFlag(100, true);
+            Assert.Equal("b", cells[69].text);
+            Assert.True(cells[100].isShared);
+            Assert.True(cells.IsFlagSet(4));
+
+            SparseTextStore texts = new SparseTextStore(16384, true);
+            texts[5] = "a";
+            texts.RemoveText(5);
+            texts[70] = "b";
+            Assert.Equal("b", texts[70]);
+
+            SparseCellGrid secondCells = new SparseCellGrid(16384, false);
+            SparseTextStore secondTexts = new SparseTextStore(16384, false);
+            secondCells.ClearCell(3);
+            secondTexts.RemoveText(3);
+            Assert.False(secondCells.IsFlagSet(3));
+            Assert.False(secondTexts.IsFlagSet(3));
+        }
+
         [Fact]
         public void TextDiffWritesMatchedChangedAndMovedLinesOnTheirSide()
         {

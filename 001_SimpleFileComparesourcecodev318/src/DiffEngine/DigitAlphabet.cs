@@ -94,8 +94,8 @@ internal class DigitAlphabet
 
                 char C = Numeral1[Counter];
 
-                Number1 = int.Parse(C.ToString());
-                Number2 = int.Parse(Numeral2[Counter].ToString());
+                Number1 = CharToDigit(C);
+                Number2 = CharToDigit(Numeral2[Counter]);
 
                 if (Number1 > Number2)
                 {

@@ -67,6 +67,10 @@ class SparseCellGrid
             {
                 GrowBlocks(blockIndex + 1);
             }
+            if (blocks[blockIndex] == null)
+            {
+                blocks[blockIndex] = new CellGrid.CellInfo[32];
+            }
             return (blocks[blockIndex]);
         }
         if (lastBlock < blockIndex)
@@ -78,6 +82,10 @@ class SparseCellGrid
 
     bool[] GetFlagBlock(int index, bool create)
     {
+        if (flagBlocks == null)
+        {
+            return (null);
+        }
         int blockIndex = index / 32;
         int lastBlock = flagBlocks.GetLength(0) - 1;
         if (create)
@@ -332,8 +340,13 @@ class SparseCellGrid
             }
             if (count == 0)
             {
-                blocks = null;
+                blocks = new CellGrid.CellInfo[1][];
+                minIndex = maxIndex = -1;
             }
+        }
+        if (flagBlocks == null)
+        {
+            return;
         }
         bool[] flags = GetFlagBlock(index, true);
         if (flags == null)

@@ -74,6 +74,10 @@ class SparseTextStore
 
     bool[] GetFlagBlock(int index, bool create)
     {
+        if (flagBlocks == null)
+        {
+            return (null);
+        }
         int blockIndex = index / 64;
         int lastBlock = flagBlocks.GetLength(0) - 1;
         if (create)
@@ -194,8 +198,13 @@ class SparseTextStore
             }
             if (count == 0)
             {
-                blocks = null;
+                blocks = new string[1][];
+                minIndex = maxIndex = -1;
             }
+        }
+        if (flagBlocks == null)
+        {
+            return;
         }
         bool[] flags = GetFlagBlock(index, true);
         if (flags == null)

@@ -2488,7 +2488,7 @@ class ComparisonForm :
         "to another workbook.");
       }
 
-      if (alignmentPlus && !checkExtras.Checked)
+      if (alignmentPlus && checkExtras.Checked)
       {
         flags.HasAlignmentConflict = true;
       }
