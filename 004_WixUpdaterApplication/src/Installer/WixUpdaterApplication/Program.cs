@@ -19,11 +19,21 @@ namespace PelsaRixUpdater
         // keep in synch with product code in the main WiX installer project's Product.wxs
         private const string INSTALLER_PRODUCT_CODE = "{AAD5EC2E-CCB5-4CAA-8AC8-FF3451612243}";
 
+        // msiexec exit codes that are no failure: the product was not installed, or a restart completes the change
+        private const int ERROR_UNKNOWN_PRODUCT = 1605;
+        private const int ERROR_SUCCESS_REBOOT_INITIATED = 1641;
+        private const int ERROR_SUCCESS_REBOOT_REQUIRED = 3010;
+
         [STAThread]
         public static void Main(string[] args)
         {
             try
             {
+                if (args == null || args.Length != 1)
+                {
+                    throw new PelsaRixUpdateException("Updater called without msi path and filename.");
+                }
+
                 if (UninstallPelsaRix())
                 {
                     InstallPelsaRix(args);
@@ -126,7 +136,7 @@ namespace PelsaRixUpdater
                         uninstallMsi.WaitForExit();
                         uninstallMsi.Refresh();
                         int exitCode = uninstallMsi.ExitCode;
-                        if (exitCode != 0)
+                        if (exitCode != 0 && exitCode != ERROR_UNKNOWN_PRODUCT && exitCode != ERROR_SUCCESS_REBOOT_INITIATED && exitCode != ERROR_SUCCESS_REBOOT_REQUIRED)
                         {
                             success = false;
                             if (TryAgain(true))
@@ -181,7 +191,7 @@ namespace PelsaRixUpdater
                         installMsi.WaitForExit();
                         installMsi.Refresh();
                         int exitCode = installMsi.ExitCode;
-                        if (exitCode != 0 && TryAgain(false))
+                        if (exitCode != 0 && exitCode != ERROR_SUCCESS_REBOOT_INITIATED && exitCode != ERROR_SUCCESS_REBOOT_REQUIRED && TryAgain(false))
                         {
                             repeat = true;
                         }
