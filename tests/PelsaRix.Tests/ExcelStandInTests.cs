@@ -39,6 +39,14 @@ namespace PelsaRix.Tests
             return path;
         }
 
+        // A path whose folder is a plain file: no workbook can be saved there
+        private string Unwritable()
+        {
+            string file = Path.Combine(folder, "plain.txt");
+            File.WriteAllText(file, "");
+            return Path.Combine(file, "saved.xlsx");
+        }
+
         private static object NewExcel(string version)
         {
             string old = Environment.GetEnvironmentVariable("EXCEL_STANDIN_VERSION");
@@ -99,7 +107,8 @@ namespace PelsaRix.Tests
         public void ExcelWrapperReadsTheUsedCells(string version)
         {
             Wrapper.Application excel = ExcelWrapperFactory.Factory.GetApplicationInstance(NewExcel(version));
-            Wrapper.Worksheet sheet = (Wrapper.Worksheet)excel.Workbooks.Add(WriteBook("book.xlsx", 2, "text")).Worksheets.get_Item(1);
+            Wrapper.Workbook book = excel.Workbooks.Add(WriteBook("book.xlsx", 2, "text"));
+            Wrapper.Worksheet sheet = (Wrapper.Worksheet)book.Worksheets.get_Item(1);
 
             Wrapper.Range last = sheet.Cells.SpecialCells(Wrapper.XlCellType.xlCellTypeLastCell, Missing.Value);
             string address = last.get_Address(false, false, Wrapper.XlReferenceStyle.xlA1, Missing.Value, Missing.Value);
@@ -107,6 +116,7 @@ namespace PelsaRix.Tests
 
             Assert.Equal("A3", address);
             Assert.Equal(new object[] { 2.0, "text", 6.0 }, new[] { values[1, 1], values[2, 1], values[3, 1] });
+            Assert.ThrowsAny<IOException>(() => book.SaveAs(Unwritable()));
             excel.Quit();
         }
     }

@@ -78,9 +78,10 @@ namespace ExcelEarly
 			{
 				bookType.InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, book, new object[] { filename });
 			}
-			catch(TargetInvocationException)
+			catch(TargetInvocationException ex)
 			{
-				// must not be something we can change		
+				// the workbook was not saved: rethrow Excel's own error instead of the reflection wrapper
+				throw ex.GetBaseException();
 			}
 		}
 	}

@@ -78,8 +78,10 @@ namespace ExcelLate
                 t.InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, book, new Object[] { filename });
 
             }
-            catch (TargetInvocationException)
+            catch (TargetInvocationException ex)
             {
+                // the workbook was not saved: rethrow Excel's own error instead of the reflection wrapper
+                throw ex.GetBaseException();
             }
         }
 
