@@ -98,6 +98,10 @@ namespace PelsaRix.Tests
             Assert.Contains("A15=$B$4", pair);
             Assert.Contains("B15==SUM(B2:B3)", pair);
             Assert.Contains("C15==B2+B3", pair);
+
+            // a report that cannot be saved (its folder is a file) ends the run with the error code
+            Assert.Equal(-1, TestPrograms.RunPelsaRix("/inbook1:\"" + first + "\" /inbook2:\"" + second + "\" /report:\"" +
+                Path.Combine(first, "report.xlsx") + "\"", folder));
         }
 
         [Fact]

@@ -91,6 +91,8 @@ namespace PelsaRix.Tests
             cell.Interior.Color = 255;
             string path = Path.Combine(folder, "report.xlsx");
             report.SaveAsRespectingFileExtension(path);
+            Assert.ThrowsAny<IOException>(() => report.SaveAs(Unwritable()));
+            Assert.ThrowsAny<IOException>(() => report.SaveAsRespectingFileExtension(Unwritable()));
             excel.Quit();
 
             using (XLWorkbook saved = new XLWorkbook(path))

@@ -108,9 +108,10 @@ namespace CyraRen.LateBinding
                     System.Reflection.BindingFlags.InvokeMethod,
                         null, book, new object[] { filename });
             }
-            catch (TargetInvocationException)
+            catch (TargetInvocationException ex)
             { 
-                //swallow - happens when Excel is closing
+                // the workbook was not saved: rethrow Excel's own error instead of the reflection wrapper
+                throw ex.GetBaseException();
             }
 
         }
@@ -124,9 +125,10 @@ namespace CyraRen.LateBinding
                     System.Reflection.BindingFlags.InvokeMethod,
                         null, book, new object[] { filename, fileFormat });
             }
-            catch (TargetInvocationException)
+            catch (TargetInvocationException ex)
             {
-                //swallow - happens when Excel is closing
+                // the workbook was not saved: rethrow Excel's own error instead of the reflection wrapper
+                throw ex.GetBaseException();
             }
         }
 

@@ -86,8 +86,10 @@ namespace CyraRen.EarlyBinding
                 remoteObjectType.InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, this.book,
                     new object[] { filename });
             }
-            catch (TargetInvocationException)
+            catch (TargetInvocationException ex)
             {
+                // the workbook was not saved: rethrow Excel's own error instead of the reflection wrapper
+                throw ex.GetBaseException();
             }
         }
 
@@ -99,8 +101,10 @@ namespace CyraRen.EarlyBinding
                 remoteObjectType.InvokeMember("SaveAs", BindingFlags.InvokeMethod, null, this.book,
                     new object[] { filename, fileFormat });
             }
-            catch (TargetInvocationException)
+            catch (TargetInvocationException ex)
             {
+                // the workbook was not saved: rethrow Excel's own error instead of the reflection wrapper
+                throw ex.GetBaseException();
             }
         }
 
