@@ -75,7 +75,7 @@ namespace PelsaRix.Tests
                     variables[pair.Key] = pair.Value;
                 }
             }
-            return (sbyte)Run(Exe("001_SimpleFileComparesourcecodev318", "PelsaRix.exe"), arguments, variables, 120000);
+            return (sbyte)Run(Exe("PelsaRix", "PelsaRix.exe"), arguments, variables, 120000);
         }
     }
 }
