@@ -277,14 +277,14 @@ internal class CellGrid
 		this.groups = new List<CellGrid.CellGroup>(512);
 		this.isStandalone = true;
 		this.changedRows = changedRows;
-		this.isHidden = session.IsHidden;
-		this.isMacroEnabled = session.IsMacroEnabled;
-		this.encoding = session.Encoding;
-		this.format = session.Format;
-		this.zoomLevel = session.ZoomLevel;
-		this.aspectRatio = session.AspectRatio;
-		this.priority = session.Priority;
-		this.isCompressed = session.IsCompressed;
+		this.isHidden = session.IgnoreCase;
+		this.isMacroEnabled = session.IgnoreSmartCharDiffs;
+		this.encoding = session.WhitespaceHandling;
+		this.format = session.NumericMode;
+		this.zoomLevel = session.AbsoluteTolerance;
+		this.aspectRatio = session.RelativeTolerance;
+		this.priority = session.DecimalPlaces;
+		this.isCompressed = session.RoundAwayFromZero;
 		this.nextGroupId = 0;
 	}
 

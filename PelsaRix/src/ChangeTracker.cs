@@ -57,14 +57,14 @@ internal class ChangeTracker
 		this.rows = new Dictionary<int, SparseTextStore>(16411);
 		this.isStandalone = true;
 		this.changedRows = changedRows;
-		this.isHidden = session.IsHidden;
-		this.encoding = session.Encoding;
-		this.isMacroEnabled = session.IsMacroEnabled;
-		this.format = session.Format;
-		this.zoomLevel = session.ZoomLevel;
-		this.aspectRatio = session.AspectRatio;
-		this.priority = session.Priority;
-		this.isCompressed = session.IsCompressed;
+		this.isHidden = session.IgnoreCase;
+		this.encoding = session.WhitespaceHandling;
+		this.isMacroEnabled = session.IgnoreSmartCharDiffs;
+		this.format = session.NumericMode;
+		this.zoomLevel = session.AbsoluteTolerance;
+		this.aspectRatio = session.RelativeTolerance;
+		this.priority = session.DecimalPlaces;
+		this.isCompressed = session.RoundAwayFromZero;
 	}
 
 	public void SetCellValue(int rowIndex, int columnIndex, string value)

@@ -157,7 +157,7 @@ class ComparisonForm :
       if (commandLine != null)
       {
         s = commandLine.CreateComparisonOptions(color1, color2, color3, color4, color5);
-        isRecalculated = s.IsRecalculated;
+        isRecalculated = s.ShowInExcel;
         return s;
       }
 
@@ -2887,12 +2887,12 @@ class ComparisonForm :
 
       // override options that are only available when called with explicit files
       session.Mode = WorkbookSession.ModeKind.Normal;
-      session.HasSelection = (rightMap != null);
-      session.HasFilter = (selectedRanges != null);
-      session.ColumnWidths = rightMap;
-      session.RowHeights = selectedRanges;
-      session.Password = firstPath;
-      session.Prefix = secondPath;
+      session.AlignRows = (rightMap != null);
+      session.AlignColumns = (selectedRanges != null);
+      session.KeyColumns = rightMap;
+      session.KeyRows = selectedRanges;
+      session.FirstFilePath = firstPath;
+      session.SecondFilePath = secondPath;
 
       // Launch the comparison operation
       comWorker.RunComparison(progressForm, session, new List<string>(), new List<string>(), true);
@@ -2917,12 +2917,12 @@ class ComparisonForm :
 
       WorkbookSession session = (WorkbookSession)Invoke(new Func<WorkbookSession>(() => CurrentSession));
       session.Mode = WorkbookSession.ModeKind.Normal;
-      session.HasSelection = (keyColumns != null);
-      session.HasFilter = (keyRows != null);
-      session.ColumnWidths = keyColumns;
-      session.RowHeights = keyRows;
-      session.Password = first;
-      session.Prefix = second;
+      session.AlignRows = (keyColumns != null);
+      session.AlignColumns = (keyRows != null);
+      session.KeyColumns = keyColumns;
+      session.KeyRows = keyRows;
+      session.FirstFilePath = first;
+      session.SecondFilePath = second;
       comWorker.RunComparison(null, session, new List<string>(), new List<string>(), false);
 
       BackgroundTask.TaskSnapshot snapshot = comWorker.GetHasDifferences() ? comWorker.GetResult() : null;

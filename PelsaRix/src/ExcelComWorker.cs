@@ -425,7 +425,7 @@ class ExcelComWorker
 
     private void ShowHiddenWindows()
     {
-        if (diffView_v.IsProtected && diffView_v.IsLinked)
+        if (diffView_v.ColorDifferences && diffView_v.UnhideWorkbooks)
         {
             Windows wnSet = excelAppRef.Windows;
             foreach (Window wn in wnSet)
@@ -603,17 +603,17 @@ class ExcelComWorker
             savedAskToUpdateLinks = excelAppRef.AskToUpdateLinks;
 
 
-            if (diffView_v.IsDirty)
+            if (diffView_v.TurnOffAutoCalc)
             {
                 excelAppRef.Calculation = XlCalculation.xlCalculationManual;
             }
 
-            if (diffView_v.IsHeaderRow)
+            if (diffView_v.TurnOffScreenUpdating)
             {
                 excelAppRef.ScreenUpdating = false;
             }
 
-            if (diffView_v.IsReadOnlyView)
+            if (diffView_v.TurnOffUpdateLinks)
             {
                 excelAppRef.AskToUpdateLinks = false; // Preventing popup boxes
             }
@@ -622,19 +622,19 @@ class ExcelComWorker
 
     private void RestoreGlobalSettings()
     {
-        if (diffView_v.IsDirty)
+        if (diffView_v.TurnOffAutoCalc)
         {
             Retry(RestoreCalculation, true);
         }
-        if (diffView_v.IsHeaderRow)
+        if (diffView_v.TurnOffScreenUpdating)
         {
             Retry(RestoreScreenUpdating, true);
         }
-        if (diffView_v.IsReadOnlyView)
+        if (diffView_v.TurnOffUpdateLinks)
         {
             Retry(RestoreAskToUpdateLinks, true);
         }
-        if (diffView_v.IsFooterRow)
+        if (diffView_v.TurnOffEvents)
         {
             Retry(RestoreEnableEvents, true);
         }

@@ -70,7 +70,7 @@ internal class ExcelSheetWriter
     private void InitializeSheet(Worksheet sheet, string name)
     {
         linkMode = LinkMode.None;
-        if (session.IsVersioned)
+        if (session.AddHyperlinks)
         {
             hyperlinks = sheet.Hyperlinks;
         }
@@ -595,7 +595,7 @@ internal class ExcelSheetWriter
             writer.ApplyStyle(range);
 
             // too many hyperlinks for the workbook: stop adding links and leave a notice
-            if (writer.session.IsVersioned && writer.linkMode == LinkMode.SetLinks && writer.hyperlinks != null && !linksFailed)
+            if (writer.session.AddHyperlinks && writer.linkMode == LinkMode.SetLinks && writer.hyperlinks != null && !linksFailed)
             {
                 try
                 {
@@ -610,7 +610,7 @@ internal class ExcelSheetWriter
                 }
             }
 
-            if (writer.session.IsVersioned && writer.linkMode == LinkMode.SetAlternateLinks && writer.hyperlinks != null && !linksFailed)
+            if (writer.session.AddHyperlinks && writer.linkMode == LinkMode.SetAlternateLinks && writer.hyperlinks != null && !linksFailed)
             {
                 try
                 {
@@ -690,7 +690,7 @@ internal class ExcelSheetWriter
                             string address = AppHelpers.FormatCellAddress(row, fromColumn + 3);
                             Range cell = writer.worksheet.get_Range(address, missing);
                             string subAddress = string.Format(ResourceStrings.GetString(30594), sourceTarget, sourceReference);
-                            links.Add(cell, session.Password, subAddress, missing, missing);
+                            links.Add(cell, session.FirstFilePath, subAddress, missing, missing);
                         }
                     }
 
@@ -703,7 +703,7 @@ internal class ExcelSheetWriter
                             string address = AppHelpers.FormatCellAddress(row, fromColumn + 4);
                             Range cell = writer.worksheet.get_Range(address, missing);
                             string subAddress = string.Format(ResourceStrings.GetString(30594), targetTarget, targetReference);
-                            links.Add(cell, session.Prefix, subAddress, missing, missing);
+                            links.Add(cell, session.SecondFilePath, subAddress, missing, missing);
                         }
                     }
 
@@ -724,7 +724,7 @@ internal class ExcelSheetWriter
                             string targetAddress = AppHelpers.FormatCellAddress(row, fromColumn + 2);
                             Range targetCell = writer.worksheet.get_Range(targetAddress, missing);
 
-                            if (!session.IsTracked)
+                            if (!session.IsBatch)
                             {
                                 if (sourceTarget != null)
                                 {
@@ -755,23 +755,23 @@ internal class ExcelSheetWriter
                             }
                             else
                             {
-                                if (session.Title != null)
+                                if (session.FirstOutputPath != null)
                                 {
                                     if (sourceTarget != null)
                                     {
                                         if (sourceText.Length == 0)
                                         {
-                                            links.Add(sourceCell, session.Title, string.Format(ResourceStrings.GetString(30594), sourceTarget, key),
+                                            links.Add(sourceCell, session.FirstOutputPath, string.Format(ResourceStrings.GetString(30594), sourceTarget, key),
                                                 missing, ResourceStrings.GetString(30649));
                                         }
                                         else
                                         {
-                                            links.Add(sourceCell, session.Title, string.Format(ResourceStrings.GetString(30594), sourceTarget, key),
+                                            links.Add(sourceCell, session.FirstOutputPath, string.Format(ResourceStrings.GetString(30594), sourceTarget, key),
                                                 missing, missing);
                                         }
                                     }
                                 }
-                                else if (session.IsRecalculated && sourceTarget != null)
+                                else if (session.ShowInExcel && sourceTarget != null)
                                 {
                                     if (sourceText.Length == 0)
                                     {
@@ -785,23 +785,23 @@ internal class ExcelSheetWriter
                                     }
                                 }
 
-                                if (session.Author != null)
+                                if (session.SecondOutputPath != null)
                                 {
                                     if (targetTarget != null)
                                     {
                                         if (targetText.Length == 0)
                                         {
-                                            links.Add(targetCell, session.Author, string.Format(ResourceStrings.GetString(30594), targetTarget, key),
+                                            links.Add(targetCell, session.SecondOutputPath, string.Format(ResourceStrings.GetString(30594), targetTarget, key),
                                                 missing, ResourceStrings.GetString(30649));
                                         }
                                         else
                                         {
-                                            links.Add(targetCell, session.Author, string.Format(ResourceStrings.GetString(30594), targetTarget, key),
+                                            links.Add(targetCell, session.SecondOutputPath, string.Format(ResourceStrings.GetString(30594), targetTarget, key),
                                                 missing, missing);
                                         }
                                     }
                                 }
-                                else if (session.IsRecalculated && targetTarget != null)
+                                else if (session.ShowInExcel && targetTarget != null)
                                 {
                                     if (targetText.Length == 0)
                                     {

@@ -43,13 +43,13 @@ internal sealed class RangeColorizer
                 switch ((WorkbookComparer.RowChangeKind)kind)
                 {
                     case WorkbookComparer.RowChangeKind.NoChange:
-                        range.Interior.Color = session.FirstRow;
+                        range.Interior.Color = session.ModifiedColor;
                         break;
                     case WorkbookComparer.RowChangeKind.OnlyInFirst:
-                        range.Font.Color = session.FirstColumn;
+                        range.Font.Color = session.DeletedColor;
                         break;
                     default:
-                        range.Font.Color = session.LastRow;
+                        range.Font.Color = session.AddedColor;
                         break;
                 }
             }

@@ -42,7 +42,7 @@ internal sealed class VbaDiffReport
             {
                 removed++;
             }
-            else if (string.Compare(module.Value, secondText, session.IsHidden) != 0)
+            else if (string.Compare(module.Value, secondText, session.IgnoreCase) != 0)
             {
                 changed++;
                 WriteReport(module.Key, module.Value, secondText);
@@ -87,11 +87,11 @@ internal sealed class VbaDiffReport
 
     private void WriteReport(string name, string firstText, string secondText)
     {
-        DirectoryInfo folder = new DirectoryInfo(session.Location).CreateSubdirectory(name);
+        DirectoryInfo folder = new DirectoryInfo(session.VbaReportFolder).CreateSubdirectory(name);
         HtmlRenderOptions options = new HtmlRenderOptions();
         options.LeftName = firstText;
         options.RightName = secondText;
-        options.ShowLineNumbers = session.IsHidden;
+        options.ShowLineNumbers = session.IgnoreCase;
         options.IgnoreCase = true;
         options.KeepBlankLines = true;
         options.Formatting = DiffMode.Words;

@@ -276,7 +276,7 @@ internal class WorkbookComparer : BackgroundTask
             {
                 sourceText = sourceTexts[position];
                 targetText = targetTexts[position];
-                if (AppHelpers.CompareWithOptions(sourceText, targetText, session.IsHidden, session.Encoding, session.IsMacroEnabled) != 0)
+                if (AppHelpers.CompareWithOptions(sourceText, targetText, session.IgnoreCase, session.WhitespaceHandling, session.IgnoreSmartCharDiffs) != 0)
                 {
                     if (useIndexMapping)
                     {
@@ -303,7 +303,7 @@ internal class WorkbookComparer : BackgroundTask
     {
         text = AppHelpers.EnsureUrlScheme(text);
         string address;
-        if (session.IsSaved)
+        if (session.UseA1Style)
         {
             address = AppHelpers.FormatCellReference(position.Row, position.Column);
         }
@@ -326,7 +326,7 @@ internal class WorkbookComparer : BackgroundTask
         sourceText = AppHelpers.EnsureUrlScheme(sourceText);
         targetText = AppHelpers.EnsureUrlScheme(targetText);
         string address;
-        if (session.IsSaved)
+        if (session.UseA1Style)
         {
             address = AppHelpers.FormatCellReference(position.Row, position.Column);
         }
@@ -345,7 +345,7 @@ internal class WorkbookComparer : BackgroundTask
         int row = position.Row;
         int column = position.Column;
         string address;
-        if (session.IsSaved)
+        if (session.UseA1Style)
         {
             address = AppHelpers.FormatCellReference(row, column);
         }
@@ -365,7 +365,7 @@ internal class WorkbookComparer : BackgroundTask
             targetColumn = targetMappers[sheetIndex].MapColumn(column);
             if (sourceRow != 0 && sourceColumn != 0)
             {
-                if (session.IsSaved)
+                if (session.UseA1Style)
                 {
                     sourceAddress = AppHelpers.FormatCellReference(sourceRow, sourceColumn);
                 }
@@ -377,7 +377,7 @@ internal class WorkbookComparer : BackgroundTask
 
             if (targetRow != 0 && targetColumn != 0)
             {
-                if (session.IsSaved)
+                if (session.UseA1Style)
                 {
                     targetAddress = AppHelpers.FormatCellReference(targetRow, targetColumn);
                 }
@@ -429,7 +429,7 @@ internal class WorkbookComparer : BackgroundTask
             ResourceStrings.GetString(36319) + failureNote
         });
         summarySheet.WriteValues(out row, out column, new object[] { ResourceStrings.GetString(36317) });
-        if (session.IsVersioned)
+        if (session.AddHyperlinks)
         {
             summarySheet.AddComment(row, column, ResourceStrings.GetString(36149), 1, 1);
         }
@@ -769,7 +769,7 @@ internal class WorkbookComparer : BackgroundTask
             {
                 sourceFormula = sourceFormulas[name];
                 targetFormula = targetFormulas[name];
-                if (AppHelpers.CompareWithOptions(sourceFormula, targetFormula, session.IsHidden, session.Encoding, session.IsMacroEnabled) != 0)
+                if (AppHelpers.CompareWithOptions(sourceFormula, targetFormula, session.IgnoreCase, session.WhitespaceHandling, session.IgnoreSmartCharDiffs) != 0)
                 {
                     namesSheet.AppendRow(new object[] {
                         name,
@@ -804,7 +804,7 @@ internal class WorkbookComparer : BackgroundTask
             ResourceStrings.GetString(33474) + failureNote
         });
         summarySheet.WriteValues(out row, out column, new object[] { ResourceStrings.GetString(33472) });
-        if (session.IsVersioned)
+        if (session.AddHyperlinks)
         {
             summarySheet.AddComment(row, column, ResourceStrings.GetString(33318), 1, 1);
         }
@@ -820,12 +820,12 @@ internal class WorkbookComparer : BackgroundTask
     {
         int pairsCount = sourceSheets.Length;
         int sheetsCount = pairsCount + 1;
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
             sheetsCount++;
         }
 
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
             sheetsCount++;
         }
@@ -843,7 +843,7 @@ internal class WorkbookComparer : BackgroundTask
         int extraIndex = sheetsCount - 2;
         int namesIndex = -1;
         int commentsIndex = -1;
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
             columnCounts[extraIndex] = AppConstants.Instance.HeaderLabels.Length;
             sheetNames[extraIndex] = ResourceStrings.GetString(33375);
@@ -851,7 +851,7 @@ internal class WorkbookComparer : BackgroundTask
             extraIndex--;
         }
 
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
             columnCounts[extraIndex] = AppConstants.Instance.SectionLabels.Length;
             sheetNames[extraIndex] = ResourceStrings.GetString(33397);
@@ -864,12 +864,12 @@ internal class WorkbookComparer : BackgroundTask
         string summaryName = ResourceStrings.GetString(33390);
         string namesName = null;
         string commentsName = null;
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
             namesName = ResourceStrings.GetString(33397);
         }
 
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
             commentsName = ResourceStrings.GetString(33375);
         }
@@ -882,12 +882,12 @@ internal class WorkbookComparer : BackgroundTask
             reportSheets[pairIndex].SetLinkTexts(sourceSheets[pairIndex].Name, targetSheets[pairIndex].Name);
         }
 
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
             namesSheet = reportSheets[namesIndex] = reportWriter.GetSheet(ResourceStrings.GetString(33397));
         }
 
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
             commentsSheet = reportSheets[commentsIndex] = reportWriter.GetSheet(ResourceStrings.GetString(33375));
         }
@@ -1243,7 +1243,7 @@ internal class WorkbookComparer : BackgroundTask
     {
         this.application = application;
         this.session = session;
-        if (session.HasSelection || session.HasFilter)
+        if (session.AlignRows || session.AlignColumns)
         {
             trackIndexes = true;
         }
@@ -1252,7 +1252,7 @@ internal class WorkbookComparer : BackgroundTask
             trackIndexes = false;
         }
 
-        if (session.IsProtected && session.Kind != WorkbookSession.ImportKind.KeepAllRows)
+        if (session.ColorDifferences && session.HideRows != WorkbookSession.ImportKind.KeepAllRows)
         {
             trackRowVisibility = true;
             changedRows = new bool[ExcelVersionInfo.MaxRows];
@@ -1291,7 +1291,7 @@ internal class WorkbookComparer : BackgroundTask
     {
         int result = 0;
         matchSheets();
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             createReportWorkbook();
             writeReportHeaders();
@@ -1299,37 +1299,37 @@ internal class WorkbookComparer : BackgroundTask
             writeUnmatchedSheets();
         }
 
-        if (session.IsFrozen && session.IsAutoSaved)
+        if (session.CreateReport && session.CompareNames)
         {
             compareNames();
         }
 
-        if (session.IsProtected)
+        if (session.ColorDifferences)
         {
-            if (session.IsExported)
+            if (session.RemoveExistingColor)
             {
                 resetSheetColors();
             }
 
-            if (session.IsImported)
+            if (session.UnhideSheetsRowsColumns)
             {
                 unhideSheets();
             }
         }
 
         createIndexMappers();
-        if (session.HasSelection)
+        if (session.AlignRows)
         {
             alignSheetRows();
         }
 
-        if (session.HasFilter)
+        if (session.AlignColumns)
         {
             alignSheetColumns();
         }
 
         buildIndexMappers();
-        if (session.IsFrozen && session.IsExternal)
+        if (session.CreateReport && session.CompareComments)
         {
             compareComments();
         }
@@ -1340,7 +1340,7 @@ internal class WorkbookComparer : BackgroundTask
             return -9;
         }
 
-        if (session.IsFrozen || session.IsProtected || session.IsEncrypted)
+        if (session.CreateReport || session.ColorDifferences || session.ColorPreciseOnWorkbooks)
         {
             if (!RunState.ShouldRun())
             {
@@ -1348,31 +1348,31 @@ internal class WorkbookComparer : BackgroundTask
             }
         }
 
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
-            if (session.IsAutoSaved || session.IsExternal)
+            if (session.CompareNames || session.CompareComments)
             {
                 summarySheet.AdvanceRow();
                 summarySheet.AdvanceRow();
             }
 
-            if (session.IsAutoSaved)
+            if (session.CompareNames)
             {
                 writeNamesSummary();
             }
 
-            if (session.IsExternal)
+            if (session.CompareComments)
             {
                 writeCommentsSummary();
             }
 
             flushReportSheets();
-            if (session.HasNames)
+            if (session.ColorAlternateRows)
             {
                 colorReportSheets();
             }
 
-            if (session.IsVisible)
+            if (session.ColorPreciseOnReport)
             {
                 highlightReportDifferences();
             }
@@ -1381,13 +1381,13 @@ internal class WorkbookComparer : BackgroundTask
         }
 
         saveWorkbooks();
-        if (session.Location != null)
+        if (session.VbaReportFolder != null)
         {
             new VbaDiffReport(session, this).Run(ref vbaFirstFlag, ref vbaSecondFlag, ref vbaAddedCount, ref vbaRemovedCount, ref vbaChangedCount);
         }
 
         object missing = Missing.Value;
-        if (!session.HasSelection && !session.HasFilter && !session.IsProtected && !session.IsEncrypted && !session.IsVersioned)
+        if (!session.AlignRows && !session.AlignColumns && !session.ColorDifferences && !session.ColorPreciseOnWorkbooks && !session.AddHyperlinks)
         {
             session.SourceWorkbook.Close(false, missing, missing);
             session.TargetWorkbook.Close(false, missing, missing);
@@ -1458,10 +1458,10 @@ internal class WorkbookComparer : BackgroundTask
 
     public void MarkWorkbooksSaved()
     {
-        string reportPath = session.Comment;
-        string sourcePath = session.Title;
-        string targetPath = session.Author;
-        if (session.IsFrozen && reportPath != null && reportWriter != null)
+        string reportPath = session.ReportPath;
+        string sourcePath = session.FirstOutputPath;
+        string targetPath = session.SecondOutputPath;
+        if (session.CreateReport && reportPath != null && reportWriter != null)
         {
             reportWriter.MarkSaved();
         }
@@ -1479,10 +1479,10 @@ internal class WorkbookComparer : BackgroundTask
 
     private void saveWorkbooks()
     {
-        string reportPath = session.Comment;
-        string sourcePath = session.Title;
-        string targetPath = session.Author;
-        if (session.IsFrozen && reportPath != null)
+        string reportPath = session.ReportPath;
+        string sourcePath = session.FirstOutputPath;
+        string targetPath = session.SecondOutputPath;
+        if (session.CreateReport && reportPath != null)
         {
             reportWriter.SaveAs(reportPath);
         }
@@ -1512,8 +1512,8 @@ internal class WorkbookComparer : BackgroundTask
         targetMappers = new IndexMapper[pairsCount];
         for (int pairIndex = 0; pairIndex < pairsCount; pairIndex++)
         {
-            sourceMappers[pairIndex] = new IndexMapper(session.HasSelection, session.HasFilter);
-            targetMappers[pairIndex] = new IndexMapper(session.HasSelection, session.HasFilter);
+            sourceMappers[pairIndex] = new IndexMapper(session.AlignRows, session.AlignColumns);
+            targetMappers[pairIndex] = new IndexMapper(session.AlignRows, session.AlignColumns);
         }
     }
 
@@ -1546,14 +1546,14 @@ internal class WorkbookComparer : BackgroundTask
         bool failureReported = false;
         try
         {
-            if (!session.IsImported)
+            if (!session.UnhideSheetsRowsColumns)
             {
                 unhideSheetPair(source, target);
             }
 
             bool[] rowFlags = null;
             bool markValue;
-            if (session.Kind == WorkbookSession.ImportKind.HideUnchangedRows || session.Kind == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin)
+            if (session.HideRows == WorkbookSession.ImportKind.HideUnchangedRows || session.HideRows == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin)
             {
                 markValue = true;
             }
@@ -1563,11 +1563,11 @@ internal class WorkbookComparer : BackgroundTask
                 markValue = false;
             }
 
-            if (session.Kind == WorkbookSession.ImportKind.HideUnchangedRows || session.Kind == WorkbookSession.ImportKind.HideChangedRows)
+            if (session.HideRows == WorkbookSession.ImportKind.HideUnchangedRows || session.HideRows == WorkbookSession.ImportKind.HideChangedRows)
             {
                 rowFlags = changedRows;
             }
-            else if (session.Kind == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin || session.Kind == WorkbookSession.ImportKind.HideChangedRowsWithMargin)
+            else if (session.HideRows == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin || session.HideRows == WorkbookSession.ImportKind.HideChangedRowsWithMargin)
             {
                 int sourceRowsCount, sourceColumnsCount;
                 AppHelpers.GetUsedExtent(source, out sourceRowsCount, out sourceColumnsCount);
@@ -1679,7 +1679,7 @@ internal class WorkbookComparer : BackgroundTask
     {
         object missing = Missing.Value;
         bool hiddenValue;
-        if (session.Kind == WorkbookSession.ImportKind.HideUnchangedRows || session.Kind == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin)
+        if (session.HideRows == WorkbookSession.ImportKind.HideUnchangedRows || session.HideRows == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin)
         {
             hiddenValue = false;
         }
@@ -1703,7 +1703,7 @@ internal class WorkbookComparer : BackgroundTask
         object missing = Missing.Value;
         SegmentBuilder segments = collectFirst ? new SegmentBuilder() : null;
         bool hiddenValue;
-        if (session.Kind == WorkbookSession.ImportKind.HideUnchangedRows || session.Kind == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin)
+        if (session.HideRows == WorkbookSession.ImportKind.HideUnchangedRows || session.HideRows == WorkbookSession.ImportKind.HideUnchangedRowsWithMargin)
         {
             hiddenValue = false;
         }
@@ -1912,28 +1912,28 @@ internal class WorkbookComparer : BackgroundTask
             Excel.Worksheet target = targetSheets[pairIndex];
             reportHighlightProgress(sourcePrefix + source.Name, targetPrefix + target.Name, pairIndex + 1, pairsCount);
             ExcelSheetWriter sheetWriter = reportSheets[pairIndex];
-            sheetWriter.HighlightDifferences(14, 255, 1, 2, session.IsHidden, session.IsMacroEnabled);
+            sheetWriter.HighlightDifferences(14, 255, 1, 2, session.IgnoreCase, session.IgnoreSmartCharDiffs);
         }
 
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
-            namesSheet.HighlightDifferences(7, 255, 1, 2, session.IsHidden, session.IsMacroEnabled);
+            namesSheet.HighlightDifferences(7, 255, 1, 2, session.IgnoreCase, session.IgnoreSmartCharDiffs);
         }
 
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
-            commentsSheet.HighlightDifferences(9, 255, 1, 2, session.IsHidden, session.IsMacroEnabled);
+            commentsSheet.HighlightDifferences(9, 255, 1, 2, session.IgnoreCase, session.IgnoreSmartCharDiffs);
         }
     }
 
     private void colorReportSheets()
     {
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
             namesSheet.ColorCellRanges(7, 16764108);
         }
 
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
             commentsSheet.ColorCellRanges(9, 13434879);
         }
@@ -1999,7 +1999,7 @@ internal class WorkbookComparer : BackgroundTask
         ensureOwnershipMarker();
         CellGrid sourceGrid, targetGrid;
         ChangeTracker sourceTracker, targetTracker;
-        if (session.IsFrozen && session.HasCharts)
+        if (session.CreateReport && session.CompactChanges)
         {
             AppContext.GetInstance().DoEvents();
             if (AppFlags.CancelRequested)
@@ -2023,7 +2023,7 @@ internal class WorkbookComparer : BackgroundTask
             catch (RowLimitException)
             {
                 differencesCount = -1;
-                if (session.IsFrozen)
+                if (session.CreateReport)
                 {
                     summarySheet.AppendRow(new object[] { source.Name, target.Name, ResourceStrings.GetString(33256) });
                 }
@@ -2049,7 +2049,7 @@ internal class WorkbookComparer : BackgroundTask
             catch (RowLimitException)
             {
                 differencesCount = -1;
-                if (session.IsFrozen)
+                if (session.CreateReport)
                 {
                     summarySheet.AppendRow(new object[] { source.Name, target.Name, ResourceStrings.GetString(33075) });
                 }
@@ -2069,7 +2069,7 @@ internal class WorkbookComparer : BackgroundTask
     {
         RangeColorizer sourceColorizer = null;
         RangeColorizer targetColorizer = null;
-        if (session.IsProtected)
+        if (session.ColorDifferences)
         {
             sourceColorizer = new RangeColorizer(source, null, session);
             targetColorizer = new RangeColorizer(null, target, session);
@@ -2162,7 +2162,7 @@ internal class WorkbookComparer : BackgroundTask
                         groupHandled = true;
                         addSaturating(ref differencesCount, sourceGroup.CellCount);
                         writeGroupDifference(sheetIndex, sourceGroup, sourceCell.text, targetCell.text, sourceColorizer, targetColorizer, changeKind);
-                        if (session.IsEncrypted)
+                        if (session.ColorPreciseOnWorkbooks)
                         {
                             highlightGroupCharacters(source, target, sourceGroup);
                         }
@@ -2171,7 +2171,7 @@ internal class WorkbookComparer : BackgroundTask
                     if (!groupHandled)
                     {
                         addSaturating(ref differencesCount, 1);
-                        if (session.IsProtected)
+                        if (session.ColorDifferences)
                         {
                             sourceColorizer.AddCell(row, column, changeKind);
                             targetColorizer.AddCell(row, column, changeKind);
@@ -2181,14 +2181,14 @@ internal class WorkbookComparer : BackgroundTask
                             }
                         }
 
-                        if (session.IsFrozen)
+                        if (session.CreateReport)
                         {
                             writeCellDifference(sheetIndex, row, column, sourceCell.text, targetCell.text);
                         }
 
-                        if (session.IsEncrypted)
+                        if (session.ColorPreciseOnWorkbooks)
                         {
-                            ExcelDiffHighlighter.HighlightDifferences(source, target, row, column, 255, session.IsHidden, session.IsMacroEnabled, session.IsLocked, session.IsSaved);
+                            ExcelDiffHighlighter.HighlightDifferences(source, target, row, column, 255, session.IgnoreCase, session.IgnoreSmartCharDiffs, session.CompareFormulas, session.UseA1Style);
                         }
                     }
                 }
@@ -2241,7 +2241,7 @@ internal class WorkbookComparer : BackgroundTask
                         }
 
                         addSaturating(ref differencesCount, 1);
-                        if (session.IsProtected)
+                        if (session.ColorDifferences)
                         {
                             sourceColorizer.AddCell(row, column, changeKind);
                             targetColorizer.AddCell(row, column, changeKind);
@@ -2251,7 +2251,7 @@ internal class WorkbookComparer : BackgroundTask
                             }
                         }
 
-                        if (session.IsFrozen)
+                        if (session.CreateReport)
                         {
                             writeCellDifference(sheetIndex, row, column, sourceCell.text, targetCell.text);
                         }
@@ -2260,13 +2260,13 @@ internal class WorkbookComparer : BackgroundTask
             }
         }
 
-        if (session.IsProtected)
+        if (session.ColorDifferences)
         {
             sourceColorizer.ColorAll();
             targetColorizer.ColorAll();
         }
 
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             writeSheetDifferencesCount(sheetIndex, source, target, differencesCount, ResourceStrings.GetString(33138));
         }
@@ -2275,7 +2275,7 @@ internal class WorkbookComparer : BackgroundTask
     private void writeSheetDifferencesCount(int sheetIndex, Excel.Worksheet source, Excel.Worksheet target, int differencesCount, string countLabel)
     {
         int summaryRow, summaryColumn;
-        if (session.IsVersioned)
+        if (session.AddHyperlinks)
         {
             summarySheet.WriteValues(out summaryRow, out summaryColumn, new object[] { source.Name, target.Name, differencesCount });
             summarySheet.AddComment(summaryRow, summaryColumn, reportSheets[sheetIndex].SheetName, 1, 1);
@@ -2316,7 +2316,7 @@ internal class WorkbookComparer : BackgroundTask
         List<int> columns = group.ColumnIndexes;
         for (int count = rows.Count, index = 0; index < count; index++)
         {
-            ExcelDiffHighlighter.HighlightDifferences(source, target, rows[index], columns[index], 255, session.IsHidden, session.IsMacroEnabled, session.IsLocked, session.IsSaved);
+            ExcelDiffHighlighter.HighlightDifferences(source, target, rows[index], columns[index], 255, session.IgnoreCase, session.IgnoreSmartCharDiffs, session.CompareFormulas, session.UseA1Style);
         }
     }
 
@@ -2336,7 +2336,7 @@ internal class WorkbookComparer : BackgroundTask
         }
 
         StringBuilder addresses = new StringBuilder();
-        if (session.IsBackedUp && session.IsProtected)
+        if (session.AlignmentPlus && session.ColorDifferences)
         {
             colorGroupCells(group, sourceColorizer, changeKind);
             colorGroupCells(group, targetColorizer, changeKind);
@@ -2344,21 +2344,21 @@ internal class WorkbookComparer : BackgroundTask
 
         bool isFirst;
         List<string> tokens;
-        if (session.IsSaved)
+        if (session.UseA1Style)
         {
-            if (session.IsFrozen || session.IsProtected)
+            if (session.CreateReport || session.ColorDifferences)
             {
                 isFirst = true;
                 tokens = group.GetFormulaTokens(false);
                 foreach (string token in tokens)
                 {
-                    if (session.IsProtected && !session.IsBackedUp)
+                    if (session.ColorDifferences && !session.AlignmentPlus)
                     {
                         sourceColorizer.AppendRangeText(token, changeKind);
                         targetColorizer.AppendRangeText(token, changeKind);
                     }
 
-                    if (session.IsFrozen)
+                    if (session.CreateReport)
                     {
                         if (isFirst)
                         {
@@ -2377,7 +2377,7 @@ internal class WorkbookComparer : BackgroundTask
         }
         else
         {
-            if (session.IsProtected && !session.IsBackedUp)
+            if (session.ColorDifferences && !session.AlignmentPlus)
             {
                 tokens = group.GetFormulaTokens(false);
                 foreach (string token in tokens)
@@ -2387,7 +2387,7 @@ internal class WorkbookComparer : BackgroundTask
                 }
             }
 
-            if (session.IsFrozen)
+            if (session.CreateReport)
             {
                 isFirst = true;
                 tokens = group.GetFormulaTokens(true);
@@ -2410,12 +2410,12 @@ internal class WorkbookComparer : BackgroundTask
 
         string sourceAddress, targetAddress;
         bool useR1C1;
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             sourceAddress = targetAddress = ResourceStrings.GetString(33128);
             if (trackIndexes)
             {
-                useR1C1 = !session.IsSaved;
+                useR1C1 = !session.UseA1Style;
                 sourceAddress = group.ToFormula(sourceMappers[sheetIndex], useR1C1);
                 targetAddress = group.ToFormula(targetMappers[sheetIndex], useR1C1);
             }
@@ -2475,7 +2475,7 @@ internal class WorkbookComparer : BackgroundTask
             return true;
         }
 
-        bool keepWhitespace = session.Encoding == WorkbookSession.EncodingKind.KeepWhitespace;
+        bool keepWhitespace = session.WhitespaceHandling == WorkbookSession.EncodingKind.KeepWhitespace;
         int length = text.Length;
         if (keepWhitespace && length > 0)
         {
@@ -2505,7 +2505,7 @@ internal class WorkbookComparer : BackgroundTask
     {
         RangeColorizer sourceColorizer = null;
         RangeColorizer targetColorizer = null;
-        if (session.IsProtected)
+        if (session.ColorDifferences)
         {
             sourceColorizer = new RangeColorizer(source, null, session);
             targetColorizer = new RangeColorizer(null, target, session);
@@ -2603,7 +2603,7 @@ internal class WorkbookComparer : BackgroundTask
                 }
 
                 addSaturating(ref differencesCount, 1);
-                if (session.IsProtected)
+                if (session.ColorDifferences)
                 {
                     sourceColorizer.AddCell(row, index + 1, changeKind);
                     targetColorizer.AddCell(row, index + 1, changeKind);
@@ -2613,25 +2613,25 @@ internal class WorkbookComparer : BackgroundTask
                     }
                 }
 
-                if (session.IsFrozen)
+                if (session.CreateReport)
                 {
                     writeCellDifference(sheetIndex, row, index + 1, sourceText, targetText);
                 }
 
-                if (changeKind == RowChangeKind.NoChange && session.IsEncrypted)
+                if (changeKind == RowChangeKind.NoChange && session.ColorPreciseOnWorkbooks)
                 {
-                    ExcelDiffHighlighter.HighlightDifferences(source, target, row, index + 1, 255, session.IsHidden, session.IsMacroEnabled, session.IsLocked, session.IsSaved);
+                    ExcelDiffHighlighter.HighlightDifferences(source, target, row, index + 1, 255, session.IgnoreCase, session.IgnoreSmartCharDiffs, session.CompareFormulas, session.UseA1Style);
                 }
             }
         }
 
-        if (session.IsProtected)
+        if (session.ColorDifferences)
         {
             sourceColorizer.ColorAll();
             targetColorizer.ColorAll();
         }
 
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             writeSheetDifferencesCount(sheetIndex, source, target, differencesCount, ResourceStrings.GetString(32915));
         }
@@ -2645,7 +2645,7 @@ internal class WorkbookComparer : BackgroundTask
     private void writeCellDifference(int sheetIndex, int row, int column, string sourceText, string targetText)
     {
         string address;
-        if (session.IsSaved)
+        if (session.UseA1Style)
         {
             address = AppHelpers.FormatCellReference(row, column);
         }
@@ -2664,7 +2664,7 @@ internal class WorkbookComparer : BackgroundTask
             int targetColumn = targetMappers[sheetIndex].MapColumn(column);
             if (sourceRow != 0 && sourceColumn != 0)
             {
-                if (session.IsSaved)
+                if (session.UseA1Style)
                 {
                     sourceAddress = AppHelpers.FormatCellReference(sourceRow, sourceColumn);
                 }
@@ -2676,7 +2676,7 @@ internal class WorkbookComparer : BackgroundTask
 
             if (targetRow != 0 && targetColumn != 0)
             {
-                if (session.IsSaved)
+                if (session.UseA1Style)
                 {
                     targetAddress = AppHelpers.FormatCellReference(targetRow, targetColumn);
                 }
@@ -2746,16 +2746,16 @@ internal class WorkbookComparer : BackgroundTask
             for (int areasCount = formulaCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
                 Excel.Range area = formulaCells.Areas.get_Item(areaIndex);
-                if (session.IsLocked && getArrayState(area) != ArrayState.NoArray)
+                if (session.CompareFormulas && getArrayState(area) != ArrayState.NoArray)
                 {
                     loadArrayCells(area, grid);
                 }
                 else
                 {
                     object content, alternateContent;
-                    if (session.IsLocked)
+                    if (session.CompareFormulas)
                     {
-                        if (session.IsSaved)
+                        if (session.UseA1Style)
                         {
                             content = area.Formula;
                             alternateContent = area.FormulaR1C1;
@@ -2815,9 +2815,9 @@ internal class WorkbookComparer : BackgroundTask
             {
                 Excel.Range cell = (Excel.Range)area.get_Item(rowIndex, columnIndex);
                 object content, alternateContent;
-                if (session.IsLocked)
+                if (session.CompareFormulas)
                 {
-                    if (session.IsSaved)
+                    if (session.UseA1Style)
                     {
                         content = cell.Formula;
                         alternateContent = cell.FormulaR1C1;
@@ -2861,9 +2861,9 @@ internal class WorkbookComparer : BackgroundTask
             {
                 Excel.Range cell = (Excel.Range)area.get_Item(rowIndex, columnIndex);
                 object content;
-                if (session.IsLocked)
+                if (session.CompareFormulas)
                 {
-                    if (session.IsSaved)
+                    if (session.UseA1Style)
                     {
                         content = cell.Formula;
                     }
@@ -2895,16 +2895,16 @@ internal class WorkbookComparer : BackgroundTask
             for (int areasCount = formulaCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
                 Excel.Range area = formulaCells.Areas.get_Item(areaIndex);
-                if (session.IsLocked && getArrayState(area) != ArrayState.NoArray)
+                if (session.CompareFormulas && getArrayState(area) != ArrayState.NoArray)
                 {
                     loadArrayValues(area, tracker);
                 }
                 else
                 {
                     object content;
-                    if (session.IsLocked)
+                    if (session.CompareFormulas)
                     {
-                        if (session.IsSaved)
+                        if (session.UseA1Style)
                         {
                             content = area.Formula;
                         }
@@ -3067,7 +3067,7 @@ internal class WorkbookComparer : BackgroundTask
                 int[,] matches = null;
                 if (sourceKeys.Length > 0 && targetKeys.Length > 0)
                 {
-                    LcsDiff diff = new LcsDiff(sourceKeys, targetKeys, session.IsHidden, session.Encoding, session.IsMacroEnabled);
+                    LcsDiff diff = new LcsDiff(sourceKeys, targetKeys, session.IgnoreCase, session.WhitespaceHandling, session.IgnoreSmartCharDiffs);
                     diff.ComputeLcs();
                     matches = diff.GetMatchedPairs();
                     if (matches == null)
@@ -3075,7 +3075,7 @@ internal class WorkbookComparer : BackgroundTask
                         matches = new int[0, 2];
                     }
 
-                    if (session.IsTemplate)
+                    if (session.InterpretModifiedAsAddDelete)
                     {
                         alignColumnsQuietly(pairIndex, source, target, matches, sourceColumns, targetColumns);
                     }
@@ -3203,7 +3203,7 @@ internal class WorkbookComparer : BackgroundTask
                 int[,] matches = null;
                 if (sourceKeys.Length > 0 && targetKeys.Length > 0)
                 {
-                    LcsDiff diff = new LcsDiff(sourceKeys, targetKeys, session.IsHidden, session.Encoding, session.IsMacroEnabled);
+                    LcsDiff diff = new LcsDiff(sourceKeys, targetKeys, session.IgnoreCase, session.WhitespaceHandling, session.IgnoreSmartCharDiffs);
                     diff.ComputeLcs();
                     matches = diff.GetMatchedPairs();
                     if (matches == null)
@@ -3211,7 +3211,7 @@ internal class WorkbookComparer : BackgroundTask
                         matches = new int[0, 2];
                     }
 
-                    if (session.IsTemplate)
+                    if (session.InterpretModifiedAsAddDelete)
                     {
                         alignRowsQuietly(pairIndex, source, target, matches, sourceRows, targetRows);
                     }
@@ -3355,7 +3355,7 @@ internal class WorkbookComparer : BackgroundTask
 
     private void advanceReportRow(int sheetIndex)
     {
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             ExcelSheetWriter sheetWriter = reportSheets[sheetIndex];
             sheetWriter.AdvanceRow();
@@ -3364,7 +3364,7 @@ internal class WorkbookComparer : BackgroundTask
 
     private void writeInsertion(int sheetIndex, int position, int count, bool intoSource, bool isRow)
     {
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             ExcelSheetWriter sheetWriter = reportSheets[sheetIndex];
             string[] cells = new string[3];
@@ -3401,7 +3401,7 @@ internal class WorkbookComparer : BackgroundTask
         message = ResourceStrings.GetString(34789) + sourceName + ResourceStrings.GetString(34623) + targetName + ResourceStrings.GetString(34617);
         message += ResourceStrings.GetString(34599);
         message += ResourceStrings.GetString(34674);
-        if (session.IsTracked)
+        if (session.IsBatch)
         {
             return false;
         }
@@ -3435,7 +3435,7 @@ internal class WorkbookComparer : BackgroundTask
 
     private void writeError(int sheetIndex, int column, string message)
     {
-        if (session.IsFrozen)
+        if (session.CreateReport)
         {
             ExcelSheetWriter sheetWriter = reportSheets[sheetIndex];
             ExcelSheetWriter.CellStyle savedStyle = sheetWriter.CurrentStyle;
@@ -3495,7 +3495,7 @@ internal class WorkbookComparer : BackgroundTask
             if (insertResult != null && (bool)insertResult)
             {
                 Excel.Range insertedColumns = sheet.get_Range(address, missing);
-                insertedColumns.Interior.Color = session.RowCount;
+                insertedColumns.Interior.Color = session.AlignColumnColor;
             }
         }
 
@@ -3538,7 +3538,7 @@ internal class WorkbookComparer : BackgroundTask
             if (insertResult != null && (bool)insertResult)
             {
                 insertedRows = sheet.get_Range(address, missing);
-                insertedRows.Interior.Color = session.LastColumn;
+                insertedRows.Interior.Color = session.AlignRowColor;
             }
         }
 
@@ -3559,7 +3559,7 @@ internal class WorkbookComparer : BackgroundTask
             columnsCount = 1;
         }
 
-        int[] keyRows = session.RowHeights;
+        int[] keyRows = session.KeyRows;
         int firstKeyRow = keyRows[0];
         int lastKeyRow = keyRows[keyRows.Length - 1];
         string firstCell = AppHelpers.FormatCellReference(firstKeyRow, 1);
@@ -3579,7 +3579,7 @@ internal class WorkbookComparer : BackgroundTask
             rowsCount = 1;
         }
 
-        int[] keyColumns = session.ColumnWidths;
+        int[] keyColumns = session.KeyColumns;
         int firstKeyColumn = keyColumns[0];
         int lastKeyColumn = keyColumns[keyColumns.Length - 1];
         string[,] cells = new string[rowsCount, lastKeyColumn - firstKeyColumn + 1];
@@ -3604,7 +3604,7 @@ internal class WorkbookComparer : BackgroundTask
             for (int rowIndex = rowLower; rowIndex <= rowUpper; rowIndex++)
             {
                 text = cells[rowIndex, columnIndex];
-                if (session.Encoding != WorkbookSession.EncodingKind.KeepWhitespace && text != null)
+                if (session.WhitespaceHandling != WorkbookSession.EncodingKind.KeepWhitespace && text != null)
                 {
                     text = text.Trim();
                 }
@@ -3652,7 +3652,7 @@ internal class WorkbookComparer : BackgroundTask
             for (int columnIndex = columnLower; columnIndex <= columnUpper; columnIndex++)
             {
                 text = cells[rowIndex, columnIndex];
-                if (session.Encoding != WorkbookSession.EncodingKind.KeepWhitespace && text != null)
+                if (session.WhitespaceHandling != WorkbookSession.EncodingKind.KeepWhitespace && text != null)
                 {
                     text = text.Trim();
                 }
@@ -3713,7 +3713,7 @@ internal class WorkbookComparer : BackgroundTask
             for (int areasCount = formulaCells.Areas.Count, areaIndex = 1; areaIndex <= areasCount; areaIndex++)
             {
                 area = formulaCells.Areas.get_Item(areaIndex);
-                if (session.IsLocked)
+                if (session.CompareFormulas)
                 {
                     content = area.FormulaR1C1;
                 }
@@ -3828,12 +3828,12 @@ internal class WorkbookComparer : BackgroundTask
     {
         writeSheetHeaders();
         writeSummaryHeader();
-        if (session.IsAutoSaved)
+        if (session.CompareNames)
         {
             writeNamesHeader();
         }
 
-        if (session.IsExternal)
+        if (session.CompareComments)
         {
             writeCommentsHeader();
         }
@@ -3849,7 +3849,7 @@ internal class WorkbookComparer : BackgroundTask
             string sourceTitle = session.SourceWorkbook.Name + ResourceStrings.GetString(34254) + sourceSheets[pairIndex].Name;
             string targetTitle = session.TargetWorkbook.Name + ResourceStrings.GetString(34254) + targetSheets[pairIndex].Name;
             sheetWriter.CurrentStyle = ExcelSheetWriter.CellStyle.Title;
-            if (session.IsLocked)
+            if (session.CompareFormulas)
             {
                 sheetWriter.AppendRow(new object[] { ResourceStrings.GetString(34252) + sourceTitle + ResourceStrings.GetString(34282) + targetTitle });
             }
@@ -3862,7 +3862,7 @@ internal class WorkbookComparer : BackgroundTask
             sheetWriter.AdvanceRow();
             sheetWriter.AdvanceRow();
             sheetWriter.CurrentStyle = ExcelSheetWriter.CellStyle.Normal;
-            if (session.IsSaved && session.HasCharts)
+            if (session.UseA1Style && session.CompactChanges)
             {
                 sheetWriter.AppendRow(new object[] { ResourceStrings.GetString(34102) });
             }
@@ -3876,7 +3876,7 @@ internal class WorkbookComparer : BackgroundTask
             sheetWriter.AdvanceRow();
             sheetWriter.AdvanceRow();
             sheetWriter.AdvanceRow();
-            if (session.IsVersioned)
+            if (session.AddHyperlinks)
             {
                 sheetWriter.AppendRow(new object[] { ResourceStrings.GetString(33932) });
                 sheetWriter.AddComment(11, 1, ResourceStrings.GetString(33955), 1, 1);
@@ -3906,7 +3906,7 @@ internal class WorkbookComparer : BackgroundTask
         commentsSheet.CurrentStyle = ExcelSheetWriter.CellStyle.Normal;
         commentsSheet.AdvanceRow();
         commentsSheet.AdvanceRow();
-        if (session.IsVersioned)
+        if (session.AddHyperlinks)
         {
             commentsSheet.AppendRow(new object[] { ResourceStrings.GetString(34032) });
             commentsSheet.AddComment(6, 1, ResourceStrings.GetString(33815), 1, 1);
@@ -3933,7 +3933,7 @@ internal class WorkbookComparer : BackgroundTask
         namesSheet.WriteTimestamp();
         namesSheet.AdvanceRow();
         namesSheet.CurrentStyle = ExcelSheetWriter.CellStyle.Normal;
-        if (session.IsVersioned)
+        if (session.AddHyperlinks)
         {
             namesSheet.AppendRow(new object[] { ResourceStrings.GetString(33831) });
             namesSheet.AddComment(4, 1, ResourceStrings.GetString(33886), 1, 1);
@@ -4118,7 +4118,7 @@ internal class WorkbookComparer : BackgroundTask
         string sourceName, targetName;
         StringBuilder message;
         DialogResult answer;
-        if (!session.IsTracked && sourceWorksheets.Count == 1 && targetWorksheets.Count == 1)
+        if (!session.IsBatch && sourceWorksheets.Count == 1 && targetWorksheets.Count == 1)
         {
             sourceEnumerator = ((IEnumerable<object>)sourceWorksheets).GetEnumerator();
             hasSource = sourceEnumerator.MoveNext();

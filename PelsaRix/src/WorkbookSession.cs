@@ -8,65 +8,65 @@ sealed class WorkbookSession
     private CyraRen.ExcelInteropLayerInterfaces.Worksheet[] sourceSheets;
     private CyraRen.ExcelInteropLayerInterfaces.Worksheet[] targetSheets;
 
-    private bool isLocked;
-    private bool isHidden;
-    private bool isSaved;
-    private bool hasSelection;
-    private bool hasFilter;
-    private bool isProtected;
-    private bool isFrozen;
-    private bool hasCharts;
-    private bool hasNames;
-    private bool isVisible;
-    private bool isMerged;
+    private bool compareFormulas;
+    private bool ignoreCase;
+    private bool useA1Style;
+    private bool alignRows;
+    private bool alignColumns;
+    private bool colorDifferences;
+    private bool createReport;
+    private bool compactChanges;
+    private bool colorAlternateRows;
+    private bool colorPreciseOnReport;
+    private bool ensureWorksInternationally;
 
-    private int[] columnWidths;
-    private int[] rowHeights;
+    private int[] keyColumns;
+    private int[] keyRows;
 
-    private bool isExported;
-    private bool isImported;
+    private bool removeExistingColor;
+    private bool unhideSheetsRowsColumns;
 
-    private WorkbookSession.ImportKind kind;
+    private WorkbookSession.ImportKind hideRows;
 
-    private int firstRow;
-    private int firstColumn;
-    private int lastRow;
-    private int lastColumn;
-    private int rowCount;
+    private int modifiedColor;
+    private int deletedColor;
+    private int addedColor;
+    private int alignRowColor;
+    private int alignColumnColor;
 
-    private string title;
-    private string author;
-    private string comment;
+    private string firstOutputPath;
+    private string secondOutputPath;
+    private string reportPath;
 
-    private WorkbookSession.FormatKind format;
+    private WorkbookSession.FormatKind numericMode;
 
-    private double zoomLevel;
-    private double aspectRatio;
+    private double absoluteTolerance;
+    private double relativeTolerance;
 
-    private int priority;
-    private bool isCompressed;
+    private int decimalPlaces;
+    private bool roundAwayFromZero;
 
-    private WorkbookSession.EncodingKind encoding;
+    private WorkbookSession.EncodingKind whitespaceHandling;
 
-    private bool isTracked;
-    private bool isBackedUp;
-    private bool isRecalculated;
-    private bool isMacroEnabled;
-    private bool isTemplate;
-    private bool isEncrypted;
-    private bool isAutoSaved;
-    private bool isVersioned;
-    private bool isExternal;
+    private bool isBatch;
+    private bool alignmentPlus;
+    private bool showInExcel;
+    private bool ignoreSmartCharDiffs;
+    private bool interpretModifiedAsAddDelete;
+    private bool colorPreciseOnWorkbooks;
+    private bool compareNames;
+    private bool addHyperlinks;
+    private bool compareComments;
 
-    private string password;
-    private string prefix;
-    private string location;
+    private string firstFilePath;
+    private string secondFilePath;
+    private string vbaReportFolder;
 
-    private bool isLinked;
-    private bool isHeaderRow;
-    private bool isFooterRow;
-    private bool isDirty;
-    private bool isReadOnlyView;
+    private bool unhideWorkbooks;
+    private bool turnOffScreenUpdating;
+    private bool turnOffEvents;
+    private bool turnOffAutoCalc;
+    private bool turnOffUpdateLinks;
 
     public WorkbookSession.ModeKind Mode
     {
@@ -128,411 +128,411 @@ sealed class WorkbookSession
         }
     }
 
-    public bool IsLocked
+    public bool CompareFormulas
     {
         get
         {
-            return this.isLocked;
+            return this.compareFormulas;
         }
     }
 
-    public bool IsHidden
+    public bool IgnoreCase
     {
         get
         {
-            return this.isHidden;
+            return this.ignoreCase;
         }
     }
 
-    public bool IsSaved
+    public bool UseA1Style
     {
         get
         {
-            return this.isSaved;
+            return this.useA1Style;
         }
     }
 
-    public bool HasSelection
+    public bool AlignRows
     {
         get
         {
-            return this.hasSelection;
+            return this.alignRows;
         }
         set
         {
-            this.hasSelection = value;
+            this.alignRows = value;
         }
     }
 
-    public bool HasFilter
+    public bool AlignColumns
     {
         get
         {
-            return this.hasFilter;
+            return this.alignColumns;
         }
         set
         {
-            this.hasFilter = value;
+            this.alignColumns = value;
         }
     }
 
-    public bool IsProtected
+    public bool ColorDifferences
     {
         get
         {
-            return this.isProtected;
+            return this.colorDifferences;
         }
     }
 
-    public bool IsFrozen
+    public bool CreateReport
     {
         get
         {
-            return this.isFrozen;
+            return this.createReport;
         }
     }
 
-    public bool HasCharts
+    public bool CompactChanges
     {
         get
         {
-            return this.hasCharts;
+            return this.compactChanges;
         }
     }
 
-    public bool HasNames
+    public bool ColorAlternateRows
     {
         get
         {
-            return this.hasNames;
+            return this.colorAlternateRows;
         }
     }
 
-    public bool IsVisible
+    public bool ColorPreciseOnReport
     {
         get
         {
-            return this.isVisible;
+            return this.colorPreciseOnReport;
         }
     }
 
-    public bool IsMerged
+    public bool EnsureWorksInternationally
     {
         get
         {
-            return this.isMerged;
+            return this.ensureWorksInternationally;
         }
     }
 
-    public WorkbookSession.FormatKind Format
+    public WorkbookSession.FormatKind NumericMode
     {
         get
         {
-            return this.format;
+            return this.numericMode;
         }
     }
 
-    public double ZoomLevel
+    public double AbsoluteTolerance
     {
         get
         {
-            return this.zoomLevel;
+            return this.absoluteTolerance;
         }
     }
 
-    public double AspectRatio
+    public double RelativeTolerance
     {
         get
         {
-            return this.aspectRatio;
+            return this.relativeTolerance;
         }
     }
 
-    public int Priority
+    public int DecimalPlaces
     {
         get
         {
-            return this.priority;
+            return this.decimalPlaces;
         }
     }
 
-    public bool IsCompressed
+    public bool RoundAwayFromZero
     {
         get
         {
-            return this.isCompressed;
+            return this.roundAwayFromZero;
         }
     }
 
-    public WorkbookSession.EncodingKind Encoding
+    public WorkbookSession.EncodingKind WhitespaceHandling
     {
         get
         {
-            return this.encoding;
+            return this.whitespaceHandling;
         }
     }
 
-    public bool IsEncrypted
+    public bool ColorPreciseOnWorkbooks
     {
         get
         {
-            return this.isEncrypted;
+            return this.colorPreciseOnWorkbooks;
         }
     }
 
-    public int[] ColumnWidths
+    public int[] KeyColumns
     {
         get
         {
-            if (!this.hasSelection)
+            if (!this.alignRows)
             {
                 throw new CommandLineException(ResourceStrings.GetString(64917));
             }
-            return this.columnWidths;
+            return this.keyColumns;
         }
         set
         {
-            this.columnWidths = value;
+            this.keyColumns = value;
         }
     }
 
-    public int[] RowHeights
+    public int[] KeyRows
     {
         get
         {
-            if (!this.hasFilter)
+            if (!this.alignColumns)
             {
                 throw new CommandLineException(ResourceStrings.GetString(64944));
             }
-            return this.rowHeights;
+            return this.keyRows;
         }
         set
         {
-            this.rowHeights = value;
+            this.keyRows = value;
         }
     }
 
-    public bool IsExported
+    public bool RemoveExistingColor
     {
         get
         {
-            return this.isExported;
+            return this.removeExistingColor;
         }
     }
 
-    public bool IsImported
+    public bool UnhideSheetsRowsColumns
     {
         get
         {
-            return this.isImported;
+            return this.unhideSheetsRowsColumns;
         }
     }
 
-    public WorkbookSession.ImportKind Kind
+    public WorkbookSession.ImportKind HideRows
     {
         get
         {
-            return this.kind;
+            return this.hideRows;
         }
     }
 
-    public int FirstRow
+    public int ModifiedColor
     {
         get
         {
-            return this.firstRow;
+            return this.modifiedColor;
         }
     }
 
-    public int FirstColumn
+    public int DeletedColor
     {
         get
         {
-            return this.firstColumn;
+            return this.deletedColor;
         }
     }
 
-    public int LastRow
+    public int AddedColor
     {
         get
         {
-            return this.lastRow;
+            return this.addedColor;
         }
     }
 
-    public int LastColumn
+    public int AlignRowColor
     {
         get
         {
-            return this.lastColumn;
+            return this.alignRowColor;
         }
     }
 
-    public int RowCount
+    public int AlignColumnColor
     {
         get
         {
-            return this.rowCount;
+            return this.alignColumnColor;
         }
     }
 
-    public string Title
+    public string FirstOutputPath
     {
         get
         {
-            return this.title;
+            return this.firstOutputPath;
         }
     }
 
-    public string Author
+    public string SecondOutputPath
     {
         get
         {
-            return this.author;
+            return this.secondOutputPath;
         }
     }
 
-    public string Comment
+    public string ReportPath
     {
         get
         {
-            return this.comment;
+            return this.reportPath;
         }
     }
 
-    public string Password
+    public string FirstFilePath
     {
         get
         {
-            return this.password;
+            return this.firstFilePath;
         }
         set
         {
-            this.password = value;
+            this.firstFilePath = value;
         }
     }
 
-    public string Prefix
+    public string SecondFilePath
     {
         get
         {
-            return this.prefix;
+            return this.secondFilePath;
         }
         set
         {
-            this.prefix = value;
+            this.secondFilePath = value;
         }
     }
 
-    public bool IsTracked
+    public bool IsBatch
     {
         get
         {
-            return this.isTracked;
+            return this.isBatch;
         }
     }
 
-    public bool IsBackedUp
+    public bool AlignmentPlus
     {
         get
         {
-            return this.isBackedUp;
+            return this.alignmentPlus;
         }
     }
 
-    public bool IsRecalculated
+    public bool ShowInExcel
     {
         get
         {
-            return this.isRecalculated;
+            return this.showInExcel;
         }
     }
 
-    public bool IsMacroEnabled
+    public bool IgnoreSmartCharDiffs
     {
         get
         {
-            return this.isMacroEnabled;
+            return this.ignoreSmartCharDiffs;
         }
     }
 
-    public bool IsTemplate
+    public bool InterpretModifiedAsAddDelete
     {
         get
         {
-            return this.isTemplate;
+            return this.interpretModifiedAsAddDelete;
         }
     }
 
-    public bool IsAutoSaved
+    public bool CompareNames
     {
         get
         {
-            return this.isAutoSaved;
+            return this.compareNames;
         }
     }
 
-    public bool IsVersioned
+    public bool AddHyperlinks
     {
         get
         {
-            return this.isVersioned;
+            return this.addHyperlinks;
         }
     }
 
-    public bool IsExternal
+    public bool CompareComments
     {
         get
         {
-            return this.isExternal;
+            return this.compareComments;
         }
     }
 
-    public string Location
+    public string VbaReportFolder
     {
         get
         {
-            return this.location;
+            return this.vbaReportFolder;
         }
     }
 
-    public bool IsLinked
+    public bool UnhideWorkbooks
     {
         get
         {
-            return this.isLinked;
+            return this.unhideWorkbooks;
         }
     }
 
-    public bool IsHeaderRow
+    public bool TurnOffScreenUpdating
     {
         get
         {
-            return this.isHeaderRow;
+            return this.turnOffScreenUpdating;
         }
     }
 
-    public bool IsFooterRow
+    public bool TurnOffEvents
     {
         get
         {
-            return this.isFooterRow;
+            return this.turnOffEvents;
         }
     }
 
-    public bool IsDirty
+    public bool TurnOffAutoCalc
     {
         get
         {
-            return this.isDirty;
+            return this.turnOffAutoCalc;
         }
     }
 
-    public bool IsReadOnlyView
+    public bool TurnOffUpdateLinks
     {
         get
         {
-            return this.isReadOnlyView;
+            return this.turnOffUpdateLinks;
         }
     }
 
@@ -542,106 +542,106 @@ sealed class WorkbookSession
         CyraRen.ExcelInteropLayerInterfaces.Workbook targetWorkbook,
         CyraRen.ExcelInteropLayerInterfaces.Worksheet[] sourceSheets,
         CyraRen.ExcelInteropLayerInterfaces.Worksheet[] targetSheets,
-        bool isLocked,
-        bool isHidden,
-        bool isSaved,
-        bool hasSelection,
-        bool hasFilter,
-        bool isProtected,
-        bool isFrozen,
-        bool hasCharts,
-        bool hasNames,
-        bool isVisible,
-        bool isMerged,
-        int[] columnWidths,
-        int[] rowHeights,
-        bool isExported,
-        bool isImported,
-        WorkbookSession.ImportKind kind,
-        int firstRow,
-        int firstColumn,
-        int lastRow,
-        int lastColumn,
-        int rowCount,
-        string title,
-        string author,
-        string comment,
-        WorkbookSession.FormatKind format,
-        double zoomLevel,
-        double aspectRatio,
-        int priority,
-        bool isCompressed,
-        WorkbookSession.EncodingKind encoding,
-        bool isTracked,
-        bool isBackedUp,
-        bool isRecalculated,
-        bool isMacroEnabled,
-        bool isTemplate,
-        bool isEncrypted,
-        bool isAutoSaved,
-        bool isVersioned,
-        bool isExternal,
-        string password,
-        string prefix,
-        string location,
-        bool isLinked,
-        bool isHeaderRow,
-        bool isFooterRow,
-        bool isDirty,
-        bool isReadOnlyView)
+        bool compareFormulas,
+        bool ignoreCase,
+        bool useA1Style,
+        bool alignRows,
+        bool alignColumns,
+        bool colorDifferences,
+        bool createReport,
+        bool compactChanges,
+        bool colorAlternateRows,
+        bool colorPreciseOnReport,
+        bool ensureWorksInternationally,
+        int[] keyColumns,
+        int[] keyRows,
+        bool removeExistingColor,
+        bool unhideSheetsRowsColumns,
+        WorkbookSession.ImportKind hideRows,
+        int modifiedColor,
+        int deletedColor,
+        int addedColor,
+        int alignRowColor,
+        int alignColumnColor,
+        string firstOutputPath,
+        string secondOutputPath,
+        string reportPath,
+        WorkbookSession.FormatKind numericMode,
+        double absoluteTolerance,
+        double relativeTolerance,
+        int decimalPlaces,
+        bool roundAwayFromZero,
+        WorkbookSession.EncodingKind whitespaceHandling,
+        bool isBatch,
+        bool alignmentPlus,
+        bool showInExcel,
+        bool ignoreSmartCharDiffs,
+        bool interpretModifiedAsAddDelete,
+        bool colorPreciseOnWorkbooks,
+        bool compareNames,
+        bool addHyperlinks,
+        bool compareComments,
+        string firstFilePath,
+        string secondFilePath,
+        string vbaReportFolder,
+        bool unhideWorkbooks,
+        bool turnOffScreenUpdating,
+        bool turnOffEvents,
+        bool turnOffAutoCalc,
+        bool turnOffUpdateLinks)
     {
         this.mode = mode;
         this.sourceWorkbook = sourceWorkbook;
         this.targetWorkbook = targetWorkbook;
         this.sourceSheets = sourceSheets;
         this.targetSheets = targetSheets;
-        this.isLocked = isLocked;
-        this.isHidden = isHidden;
-        this.isSaved = isSaved;
-        this.hasSelection = hasSelection;
-        this.hasFilter = hasFilter;
-        this.isProtected = isProtected;
-        this.isFrozen = isFrozen;
-        this.hasCharts = hasCharts;
-        this.hasNames = hasNames;
-        this.isVisible = isVisible;
-        this.isMerged = isMerged;
-        this.columnWidths = columnWidths;
-        this.rowHeights = rowHeights;
-        this.isExported = isExported;
-        this.isImported = isImported;
-        this.kind = kind;
-        this.firstRow = firstRow;
-        this.firstColumn = firstColumn;
-        this.lastRow = lastRow;
-        this.lastColumn = lastColumn;
-        this.rowCount = rowCount;
-        this.title = title;
-        this.author = author;
-        this.comment = comment;
-        this.format = format;
-        this.zoomLevel = zoomLevel;
-        this.aspectRatio = aspectRatio;
-        this.priority = priority;
-        this.isCompressed = isCompressed;
-        this.encoding = encoding;
-        this.isTracked = isTracked;
-        this.isBackedUp = isBackedUp;
-        this.isRecalculated = isRecalculated;
-        this.isMacroEnabled = isMacroEnabled;
-        this.isTemplate = isTemplate;
-        this.isEncrypted = isEncrypted;
-        this.isAutoSaved = isAutoSaved;
-        this.isVersioned = isVersioned;
-        this.isExternal = isExternal;
-        this.password = password;
-        this.prefix = prefix;
-        this.location = location;
-        this.isLinked = isLinked;
-        this.isHeaderRow = isHeaderRow;
-        this.isFooterRow = isFooterRow;
-        this.isDirty = isDirty;
-        this.isReadOnlyView = isReadOnlyView;
+        this.compareFormulas = compareFormulas;
+        this.ignoreCase = ignoreCase;
+        this.useA1Style = useA1Style;
+        this.alignRows = alignRows;
+        this.alignColumns = alignColumns;
+        this.colorDifferences = colorDifferences;
+        this.createReport = createReport;
+        this.compactChanges = compactChanges;
+        this.colorAlternateRows = colorAlternateRows;
+        this.colorPreciseOnReport = colorPreciseOnReport;
+        this.ensureWorksInternationally = ensureWorksInternationally;
+        this.keyColumns = keyColumns;
+        this.keyRows = keyRows;
+        this.removeExistingColor = removeExistingColor;
+        this.unhideSheetsRowsColumns = unhideSheetsRowsColumns;
+        this.hideRows = hideRows;
+        this.modifiedColor = modifiedColor;
+        this.deletedColor = deletedColor;
+        this.addedColor = addedColor;
+        this.alignRowColor = alignRowColor;
+        this.alignColumnColor = alignColumnColor;
+        this.firstOutputPath = firstOutputPath;
+        this.secondOutputPath = secondOutputPath;
+        this.reportPath = reportPath;
+        this.numericMode = numericMode;
+        this.absoluteTolerance = absoluteTolerance;
+        this.relativeTolerance = relativeTolerance;
+        this.decimalPlaces = decimalPlaces;
+        this.roundAwayFromZero = roundAwayFromZero;
+        this.whitespaceHandling = whitespaceHandling;
+        this.isBatch = isBatch;
+        this.alignmentPlus = alignmentPlus;
+        this.showInExcel = showInExcel;
+        this.ignoreSmartCharDiffs = ignoreSmartCharDiffs;
+        this.interpretModifiedAsAddDelete = interpretModifiedAsAddDelete;
+        this.colorPreciseOnWorkbooks = colorPreciseOnWorkbooks;
+        this.compareNames = compareNames;
+        this.addHyperlinks = addHyperlinks;
+        this.compareComments = compareComments;
+        this.firstFilePath = firstFilePath;
+        this.secondFilePath = secondFilePath;
+        this.vbaReportFolder = vbaReportFolder;
+        this.unhideWorkbooks = unhideWorkbooks;
+        this.turnOffScreenUpdating = turnOffScreenUpdating;
+        this.turnOffEvents = turnOffEvents;
+        this.turnOffAutoCalc = turnOffAutoCalc;
+        this.turnOffUpdateLinks = turnOffUpdateLinks;
     }
 
     public enum FormatKind

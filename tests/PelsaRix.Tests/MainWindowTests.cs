@@ -116,7 +116,7 @@ namespace PelsaRix.Tests
             using (ComparisonForm next = new ComparisonForm())
             {
                 WorkbookSession session = (WorkbookSession)next.GetType().GetProperty("CurrentSession", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(next);
-                Assert.Equal(!before, session.IsHidden);
+                Assert.Equal(!before, session.IgnoreCase);
             }
         }
     }
