@@ -188,14 +188,14 @@ internal static class AppHelpers
     private static string Normalize(string text, bool ignoreCase, WorkbookSession.EncodingKind whitespace, bool normalizeQuotes)
     {
         text = text ?? "";
-        if (whitespace == WorkbookSession.EncodingKind.Default)
+        if (whitespace == WorkbookSession.EncodingKind.TrimWhitespace)
         {
             text = text.Trim();
         }
         StringBuilder sb = new StringBuilder(text.Length);
         foreach (char c in text)
         {
-            if (whitespace == WorkbookSession.EncodingKind.removeRule && char.IsWhiteSpace(c))
+            if (whitespace == WorkbookSession.EncodingKind.RemoveWhitespace && char.IsWhiteSpace(c))
             {
                 continue;
             }

@@ -64,17 +64,17 @@ internal class ColorOptionsForm : Form {
 
     public WorkbookSession.ImportKind SelectedMode {
         get {
-            WorkbookSession.ImportKind s = WorkbookSession.ImportKind.Fifth;
+            WorkbookSession.ImportKind s = WorkbookSession.ImportKind.HideChangedRowsWithMargin;
             if (kind1RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.First;
+                s = WorkbookSession.ImportKind.KeepAllRows;
             } else if (kind2RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.Second;
+                s = WorkbookSession.ImportKind.HideUnchangedRows;
             } else if (kind3RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.Third;
+                s = WorkbookSession.ImportKind.HideUnchangedRowsWithMargin;
             } else if (kind4RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.Fourth;
+                s = WorkbookSession.ImportKind.HideChangedRows;
             } else if (kind5RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.Fifth;
+                s = WorkbookSession.ImportKind.HideChangedRowsWithMargin;
             }
             return s;
         }
@@ -129,19 +129,19 @@ internal class ColorOptionsForm : Form {
             altNoRadioButton.Checked = true;
         }
         switch (mode) {
-            case WorkbookSession.ImportKind.First:
+            case WorkbookSession.ImportKind.KeepAllRows:
                 kind1RadioButton.Checked = true;
                 break;
-            case WorkbookSession.ImportKind.Second:
+            case WorkbookSession.ImportKind.HideUnchangedRows:
                 kind2RadioButton.Checked = true;
                 break;
-            case WorkbookSession.ImportKind.Third:
+            case WorkbookSession.ImportKind.HideUnchangedRowsWithMargin:
                 kind3RadioButton.Checked = true;
                 break;
-            case WorkbookSession.ImportKind.Fourth:
+            case WorkbookSession.ImportKind.HideChangedRows:
                 kind4RadioButton.Checked = true;
                 break;
-            case WorkbookSession.ImportKind.Fifth:
+            case WorkbookSession.ImportKind.HideChangedRowsWithMargin:
                 kind5RadioButton.Checked = true;
                 break;
         }

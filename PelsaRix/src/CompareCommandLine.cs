@@ -28,8 +28,8 @@ class CompareCommandLine
     WorkbookSession.ImportKind.HideUnchangedRowsWithMargin, WorkbookSession.ImportKind.HideChangedRows,
     WorkbookSession.ImportKind.HideChangedRowsWithMargin };
   private static readonly WorkbookSession.EncodingKind[] WhitespaceKinds = {
-    WorkbookSession.EncodingKind.asBackupRule, WorkbookSession.EncodingKind.leaveRule,
-    WorkbookSession.EncodingKind.removeRule };
+    WorkbookSession.EncodingKind.TrimWhitespace, WorkbookSession.EncodingKind.KeepWhitespace,
+    WorkbookSession.EncodingKind.RemoveWhitespace };
 
   private string[] args;
   private Dictionary<string, string> options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -266,13 +266,13 @@ class CompareCommandLine
   {
     WorkbookSession.FormatKind format = WorkbookSession.FormatKind.Exact;
     if (options.ContainsKey("comparemaxdecimalplaces"))
-      format = WorkbookSession.FormatKind.Rounded;
+      format = WorkbookSession.FormatKind.RoundedDigits;
     else if (options.ContainsKey("compareminimumdifference"))
-      format = WorkbookSession.FormatKind.Absolute;
+      format = WorkbookSession.FormatKind.AbsoluteDifference;
     else if (options.ContainsKey("compareminpercentdifference"))
-      format = WorkbookSession.FormatKind.Relative;
+      format = WorkbookSession.FormatKind.PercentDifference;
 
-    WorkbookSession.ModeKind mode = (sheets != null) ? WorkbookSession.ModeKind.Reversed : WorkbookSession.ModeKind.Normal;
+    WorkbookSession.ModeKind mode = (sheets != null) ? WorkbookSession.ModeKind.SelectedSheets : WorkbookSession.ModeKind.WholeWorkbooks;
     string vbaFolder = options.ContainsKey("comparevisualbasic") ? GetPath("comparevisualbasic") : null;
 
     return new WorkbookSession(mode, null, null, null, null,

@@ -102,7 +102,7 @@ class ComparisonForm :
   bool  firstModeSelected;
   bool  firstOptionSelected = true;
   bool  altOptionChecked;
-  WorkbookSession.ImportKind selectedMode = WorkbookSession.ImportKind.Default;
+  WorkbookSession.ImportKind selectedMode = WorkbookSession.ImportKind.KeepAllRows;
   bool  ignoreHidden = true;
   bool  highlightChanges;
   bool  stopAtFirstDifference;
@@ -111,7 +111,7 @@ class ComparisonForm :
   double   relativeTolerance = 1d;
   int   decimalPlaces = 15;
   bool  showFullRange = true;
-  WorkbookSession.EncodingKind textCompareMode = WorkbookSession.EncodingKind.Default;
+  WorkbookSession.EncodingKind textCompareMode = WorkbookSession.EncodingKind.TrimWhitespace;
   bool  alignmentPlus;
   bool  ignoreCase;
   bool  ignoreStyles;
@@ -165,9 +165,9 @@ class ComparisonForm :
       WorkbookSession.ModeKind mode;
 
       if (radioFirstBase.Checked)
-        mode = WorkbookSession.ModeKind.Normal;
+        mode = WorkbookSession.ModeKind.WholeWorkbooks;
       else
-        mode = WorkbookSession.ModeKind.Reversed;
+        mode = WorkbookSession.ModeKind.SelectedSheets;
 
       string tempFolder = null;
       if (useSlowCompare)
@@ -2466,7 +2466,7 @@ class ComparisonForm :
           lines.Add(" and will ignore the styles of workbook b");
         }
 
-        if (selectedMode != WorkbookSession.ImportKind.Default)
+        if (selectedMode != WorkbookSession.ImportKind.KeepAllRows)
         {
           lines.Add(" and cell8 comparison method is " + ((int)selectedMode).ToString());
         }
@@ -2566,7 +2566,7 @@ class ComparisonForm :
       lines.Add(ResourceStrings.GetString(22306));
     }
 
-    if (textCompareMode != WorkbookSession.EncodingKind.Default)
+    if (textCompareMode != WorkbookSession.EncodingKind.TrimWhitespace)
     {
       lines.Add(" and auto-detect method is " + ((int)textCompareMode).ToString());
     }
@@ -2589,7 +2589,7 @@ class ComparisonForm :
     {
       switch (numericMode)
       {
-        case WorkbookSession.FormatKind.Rounded:
+        case WorkbookSession.FormatKind.RoundedDigits:
           lines.Add(" and will compare only the cell8 in the first " + decimalPlaces.ToString());
           if (showFullRange)
           {
@@ -2602,12 +2602,12 @@ class ComparisonForm :
 
           break;
 
-        case WorkbookSession.FormatKind.Absolute:
+        case WorkbookSession.FormatKind.AbsoluteDifference:
           lines.Add(" and will stop comparison operations after " + absoluteTolerance.ToString());
           break;
 
 
-        case WorkbookSession.FormatKind.Relative:
+        case WorkbookSession.FormatKind.PercentDifference:
           lines.Add(" and will stop comparison operations after " + relativeTolerance.ToString());
           break;
       }
@@ -2886,7 +2886,7 @@ class ComparisonForm :
       WorkbookSession session = CurrentSession;
 
       // override options that are only available when called with explicit files
-      session.Mode = WorkbookSession.ModeKind.Normal;
+      session.Mode = WorkbookSession.ModeKind.WholeWorkbooks;
       session.AlignRows = (rightMap != null);
       session.AlignColumns = (selectedRanges != null);
       session.KeyColumns = rightMap;
@@ -2916,7 +2916,7 @@ class ComparisonForm :
       }
 
       WorkbookSession session = (WorkbookSession)Invoke(new Func<WorkbookSession>(() => CurrentSession));
-      session.Mode = WorkbookSession.ModeKind.Normal;
+      session.Mode = WorkbookSession.ModeKind.WholeWorkbooks;
       session.AlignRows = (keyColumns != null);
       session.AlignColumns = (keyRows != null);
       session.KeyColumns = keyColumns;

@@ -93,22 +93,22 @@ class OptionsDialog : Form
     {
         get
         {
-            WorkbookSession.FormatKind hwNumberWorkSheetMore = WorkbookSession.FormatKind.NoHyperlinkSheet;
+            WorkbookSession.FormatKind hwNumberWorkSheetMore = WorkbookSession.FormatKind.Exact;
             if (this.sameWidthRadioButton.Checked)
             {
-                hwNumberWorkSheetMore=WorkbookSession.FormatKind.NoHyperlinkSheet;
+                hwNumberWorkSheetMore=WorkbookSession.FormatKind.Exact;
             }
             else if (this.widthReviseRadioButton.Checked)
             {
-                hwNumberWorkSheetMore = WorkbookSession.FormatKind.HyperlinkSheet;
+                hwNumberWorkSheetMore = WorkbookSession.FormatKind.RoundedDigits;
             }
             else if (this.upToWidthRadioButton.Checked)
             {
-                hwNumberWorkSheetMore = WorkbookSession.FormatKind.NoHyperlinkSheets;
+                hwNumberWorkSheetMore = WorkbookSession.FormatKind.AbsoluteDifference;
             }
             else if (this.hyperlinksRadioButton.Checked)
             {
-                hwNumberWorkSheetMore = WorkbookSession.FormatKind.HyperlinkSheets;
+                hwNumberWorkSheetMore = WorkbookSession.FormatKind.PercentDifference;
             }
             return hwNumberWorkSheetMore;
         }
@@ -186,18 +186,18 @@ class OptionsDialog : Form
     {
         get
         {
-            WorkbookSession.EncodingKind backupHandlingRule= WorkbookSession.EncodingKind.asBackupRule;
+            WorkbookSession.EncodingKind backupHandlingRule= WorkbookSession.EncodingKind.TrimWhitespace;
             if (this.backupRuleRadioButton.Checked)
             {
-                backupHandlingRule = WorkbookSession.EncodingKind.asBackupRule;
+                backupHandlingRule = WorkbookSession.EncodingKind.TrimWhitespace;
             }
             else if (this.leaveBackupRadioButton.Checked)
             {
-                backupHandlingRule = WorkbookSession.EncodingKind.leaveRule; 
+                backupHandlingRule = WorkbookSession.EncodingKind.KeepWhitespace; 
             }
             else if (this.removeBackupRadioButton.Checked)
             {
-                backupHandlingRule = WorkbookSession.EncodingKind.removeRule;
+                backupHandlingRule = WorkbookSession.EncodingKind.RemoveWhitespace;
             }
             return backupHandlingRule;
         }
@@ -243,13 +243,13 @@ class OptionsDialog : Form
         this.ignoreEmptyCellsCheckBox.Checked = useSlowCompare;
         switch (textCompareMode)
         {
-            case WorkbookSession.EncodingKind.asBackupRule:
+            case WorkbookSession.EncodingKind.TrimWhitespace:
                 this.backupRuleRadioButton.Checked = true;
                 break;  
-            case WorkbookSession.EncodingKind.leaveRule:
+            case WorkbookSession.EncodingKind.KeepWhitespace:
                 this.leaveBackupRadioButton.Checked = true;
                 break; 
-            case WorkbookSession.EncodingKind.removeRule:
+            case WorkbookSession.EncodingKind.RemoveWhitespace:
                 this.removeBackupRadioButton.Checked = true;
                 break; 
         }//end switch
@@ -297,25 +297,25 @@ class OptionsDialog : Form
         }
         switch (numericMode)
         {
-            case WorkbookSession.FormatKind.NoHyperlinkSheet:
+            case WorkbookSession.FormatKind.Exact:
                 this.sameWidthRadioButton.Checked = true;
                 this.widthReviseRadioButton.Checked = false;
                 this.upToWidthRadioButton.Checked = false;
                 this.hyperlinksRadioButton.Checked = false;
                 break;
-            case WorkbookSession.FormatKind.HyperlinkSheet:
+            case WorkbookSession.FormatKind.RoundedDigits:
                 this.sameWidthRadioButton.Checked = false;
                 this.widthReviseRadioButton.Checked = true;
                 this.upToWidthRadioButton.Checked = false;
                 this.hyperlinksRadioButton.Checked = false;
                 break;
-            case WorkbookSession.FormatKind.NoHyperlinkSheets:
+            case WorkbookSession.FormatKind.AbsoluteDifference:
                 this.sameWidthRadioButton.Checked = false;
                 this.widthReviseRadioButton.Checked = false;
                 this.upToWidthRadioButton.Checked = true;
                 this.hyperlinksRadioButton.Checked = false;
                 break;
-            case WorkbookSession.FormatKind.HyperlinkSheets:
+            case WorkbookSession.FormatKind.PercentDifference:
                 this.sameWidthRadioButton.Checked = false;
                 this.widthReviseRadioButton.Checked = false;
                 this.upToWidthRadioButton.Checked = false;

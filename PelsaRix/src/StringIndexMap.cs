@@ -8,7 +8,7 @@ class StringIndexMap
     public StringIndexMap(bool ignoreCase, WorkbookSession.EncodingKind pStringComparison, bool normSpaces, string[] fpVFArr)
     {
         IEqualityComparer<string> iEq;
-        if (pStringComparison == WorkbookSession.EncodingKind.ordinal && !normSpaces)
+        if (pStringComparison == WorkbookSession.EncodingKind.KeepWhitespace && !normSpaces)
         {
             if (ignoreCase)
                 iEq = StringComparer.OrdinalIgnoreCase;

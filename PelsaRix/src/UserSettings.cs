@@ -50,9 +50,9 @@ internal static class UserSettings
     public static int due { get { return ReadInt("due", 52479); } set { Write("due", value); } }
     public static int dud { get { return ReadInt("dud", 3355443); } set { Write("dud", value); } }
     public static int duu { get { return ReadInt("duu", 15); } set { Write("duu", value); } }
-    public static WorkbookSession.ImportKind AlignmentModeSetting { get { return (WorkbookSession.ImportKind)ReadInt("AlignmentModeSetting", (int)WorkbookSession.ImportKind.Default); } set { Write("AlignmentModeSetting", (int)value); } }
+    public static WorkbookSession.ImportKind AlignmentModeSetting { get { return (WorkbookSession.ImportKind)ReadInt("AlignmentModeSetting", (int)WorkbookSession.ImportKind.KeepAllRows); } set { Write("AlignmentModeSetting", (int)value); } }
     public static WorkbookSession.FormatKind ComparisonModeSetting { get { return (WorkbookSession.FormatKind)ReadInt("ComparisonModeSetting", (int)WorkbookSession.FormatKind.Exact); } set { Write("ComparisonModeSetting", (int)value); } }
-    public static WorkbookSession.EncodingKind WhitespaceModeSetting { get { return (WorkbookSession.EncodingKind)ReadInt("WhitespaceModeSetting", (int)WorkbookSession.EncodingKind.Default); } set { Write("WhitespaceModeSetting", (int)value); } }
+    public static WorkbookSession.EncodingKind WhitespaceModeSetting { get { return (WorkbookSession.EncodingKind)ReadInt("WhitespaceModeSetting", (int)WorkbookSession.EncodingKind.TrimWhitespace); } set { Write("WhitespaceModeSetting", (int)value); } }
 
     private static bool ReadBool(string name, bool defaultValue)
     {

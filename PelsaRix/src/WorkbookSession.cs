@@ -646,62 +646,34 @@ sealed class WorkbookSession
 
     public enum FormatKind
     {
-        Regular = 1,
-        Bold,
-        Italic,
+        RoundedDigits = 1,
+        AbsoluteDifference,
+        PercentDifference,
         Underline,
-        Exact = 0,
-        NoHyperlinkSheet = Exact,
-        RoundedDigits = Regular,
-        Rounded = Regular,
-        HyperlinkSheet = Regular,
-        AbsoluteDifference = Bold,
-        Absolute = Bold,
-        NoHyperlinkSheets = Bold,
-        PercentDifference = Italic,
-        Relative = Italic,
-        HyperlinkSheets = Italic
+        Exact = 0
     }
 
     public enum EncodingKind
     {
-        Ascii = 1,
-        Utf8,
+        KeepWhitespace = 1,
+        RemoveWhitespace,
         Unicode,
-        Default = 0,
-        asBackupRule = Default,
-        KeepWhitespace = Ascii,
-        leaveRule = Ascii,
-        ordinal = Ascii,
-        removeRule = Utf8
+        TrimWhitespace = 0
     }
 
     public enum ImportKind
     {
-        Full = 1,
-        Partial,
-        Delta,
-        Sparse,
-        Custom,
-        KeepAllRows = Full,
-        Default = Full,
-        First = Full,
-        HideUnchangedRows = Partial,
-        Second = Partial,
-        HideUnchangedRowsWithMargin = Delta,
-        Third = Delta,
-        HideChangedRows = Sparse,
-        Fourth = Sparse,
-        HideChangedRowsWithMargin = Custom,
-        Fifth = Custom
+        KeepAllRows = 1,
+        HideUnchangedRows,
+        HideUnchangedRowsWithMargin,
+        HideChangedRows,
+        HideChangedRowsWithMargin
     }
 
     public enum ModeKind
     {
-        Default,
-        Fast,
-        Safe,
-        Normal = Default,
-        Reversed = Fast
+        WholeWorkbooks,
+        SelectedSheets,
+        Safe
     }
 }
