@@ -48,87 +48,82 @@ internal class ColorOptionsForm : Form {
     private System.Windows.Forms.RadioButton altYesRadioButton;
     private System.Windows.Forms.Label kindLabel;
 
-    public int Color1 => ColorTranslator.ToWin32(color1SwatchLabel.BackColor);
+    public int ModifiedColor => ColorTranslator.ToWin32(color1SwatchLabel.BackColor);
 
-    public int Color2 => ColorTranslator.ToWin32(color2SwatchLabel.BackColor);
+    public int DeletedColor => ColorTranslator.ToWin32(color2SwatchLabel.BackColor);
 
-    public int Color3 => ColorTranslator.ToWin32(color3SwatchLabel.BackColor);
+    public int AddedColor => ColorTranslator.ToWin32(color3SwatchLabel.BackColor);
 
-    public int Color4 => ColorTranslator.ToWin32(color4SwatchLabel.BackColor);
+    public int AlignRowColor => ColorTranslator.ToWin32(color4SwatchLabel.BackColor);
 
-    public int Color5 => ColorTranslator.ToWin32(color5SwatchLabel.BackColor);
+    public int AlignColumnColor => ColorTranslator.ToWin32(color5SwatchLabel.BackColor);
 
-    public bool IsFirstModeSelected => modeYesRadioButton.Checked;
+    public bool RemoveExistingColor => modeYesRadioButton.Checked;
 
-    public bool IsFirstOptionSelected => optionYesRadioButton.Checked;
+    public bool UnhideSheetsRowsColumns => optionYesRadioButton.Checked;
 
-    public WorkbookSession.ImportKind SelectedMode {
+    public WorkbookSession.ImportKind HideRows {
         get {
-            WorkbookSession.ImportKind s = WorkbookSession.ImportKind.HideChangedRowsWithMargin;
+            WorkbookSession.ImportKind kind = WorkbookSession.ImportKind.HideChangedRowsWithMargin;
             if (kind1RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.KeepAllRows;
+                kind = WorkbookSession.ImportKind.KeepAllRows;
             } else if (kind2RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.HideUnchangedRows;
+                kind = WorkbookSession.ImportKind.HideUnchangedRows;
             } else if (kind3RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.HideUnchangedRowsWithMargin;
+                kind = WorkbookSession.ImportKind.HideUnchangedRowsWithMargin;
             } else if (kind4RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.HideChangedRows;
+                kind = WorkbookSession.ImportKind.HideChangedRows;
             } else if (kind5RadioButton.Checked) {
-                s = WorkbookSession.ImportKind.HideChangedRowsWithMargin;
+                kind = WorkbookSession.ImportKind.HideChangedRowsWithMargin;
             }
-            return s;
+            return kind;
         }
     }
 
-    public bool IsOptionChecked => optionCheckBox.Checked;
+    public bool AlignmentPlus => optionCheckBox.Checked;
 
-    public bool IsAltOptionChecked => altYesRadioButton.Checked;
+    public bool UnhideWorkbooks => altYesRadioButton.Checked;
 
     public ColorOptionsForm(
-        int firstColor,
-        int secondColor,
-        int thirdColor,
-        int fourthColor,
-        int fifthColor,
-        bool firstMode,
-        bool firstOption,
-        WorkbookSession.ImportKind mode,
-        bool optionChecked,
-        bool optionLocked,
-        bool altOption) {
+        int modifiedColor,
+        int deletedColor,
+        int addedColor,
+        int alignRowColor,
+        int alignColumnColor,
+        bool removeExistingColor,
+        bool unhideSheetsRowsColumns,
+        WorkbookSession.ImportKind hideRows,
+        bool alignmentPlus,
+        bool alignmentPlusLocked,
+        bool unhideWorkbooks) {
         InitializeComponent();
-        Color color3 = ColorTranslator.FromWin32(firstColor);
-        Color color2 = ColorTranslator.FromWin32(secondColor);
-        Color color1 = ColorTranslator.FromWin32(thirdColor);
-        Color color0 = ColorTranslator.FromWin32(fourthColor);
-        Color color4 = ColorTranslator.FromWin32(fifthColor);
-        color1SwatchLabel.BackColor = color3;
-        color2SwatchLabel.BackColor = color2;
-        color3SwatchLabel.BackColor = color1;
-        color4SwatchLabel.BackColor = color0;
-        color5SwatchLabel.BackColor = color4;
-        if (firstMode) {
+        color1SwatchLabel.BackColor = ColorTranslator.FromWin32(modifiedColor);
+        color2SwatchLabel.BackColor = ColorTranslator.FromWin32(deletedColor);
+        color3SwatchLabel.BackColor = ColorTranslator.FromWin32(addedColor);
+        color4SwatchLabel.BackColor = ColorTranslator.FromWin32(alignRowColor);
+        color5SwatchLabel.BackColor = ColorTranslator.FromWin32(alignColumnColor);
+        if (removeExistingColor) {
             modeYesRadioButton.Checked = true;
             modeNoRadioButton.Checked = false;
         } else {
             modeYesRadioButton.Checked = false;
             modeNoRadioButton.Checked = true;
         }
-        if (firstOption) {
+        if (unhideSheetsRowsColumns) {
             optionYesRadioButton.Checked = true;
             optionNoRadioButton.Checked = false;
         } else {
             optionYesRadioButton.Checked = false;
             optionNoRadioButton.Checked = true;
         }
-        if (altOption) {
+        if (unhideWorkbooks) {
             altYesRadioButton.Checked = true;
             altNoRadioButton.Checked = false;
         } else {
             altYesRadioButton.Checked = false;
             altNoRadioButton.Checked = true;
         }
-        switch (mode) {
+        switch (hideRows) {
             case WorkbookSession.ImportKind.KeepAllRows:
                 kind1RadioButton.Checked = true;
                 break;
@@ -145,8 +140,8 @@ internal class ColorOptionsForm : Form {
                 kind5RadioButton.Checked = true;
                 break;
         }
-        optionCheckBox.Checked = optionChecked;
-        optionCheckBox.Enabled = false == optionLocked;
+        optionCheckBox.Checked = alignmentPlus;
+        optionCheckBox.Enabled = !alignmentPlusLocked;
     }
 
     protected override void Dispose(bool disposing) {

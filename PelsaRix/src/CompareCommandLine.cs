@@ -59,28 +59,28 @@ class CompareCommandLine
 
 
   // /ensureworksinternationally: start Excel with the English culture
-  public bool AllowOverwrite
+  public bool EnsureWorksInternationally
   {
     get { return GetFlag("ensureworksinternationally", false); }
   }
 
 
   // /unprotectworksheets
-  public bool Verbose
+  public bool UnprotectWorksheets
   {
     get { return GetFlag("unprotectworksheets", false); }
   }
 
 
   // /unprotectworksheetspassword
-  public string LogFilePath
+  public string UnprotectPassword
   {
     get { return GetText("unprotectworksheetspassword", ""); }
   }
 
 
   // /turnoffevents
-  public bool DetailedLog
+  public bool TurnOffEvents
   {
     get { return GetFlag("turnoffevents", true); }
   }
@@ -229,7 +229,7 @@ class CompareCommandLine
 
 
   // the /sheets list, or null
-  public List<string> GetFileList
+  public List<string> GetSheetList
     ()
   {
     return sheets;
@@ -237,7 +237,7 @@ class CompareCommandLine
 
 
   // sheets of the first workbook
-  public List<string> GetInputFiles
+  public List<string> GetFirstSheetNames
     ()
   {
     if (sheets == null)
@@ -249,7 +249,7 @@ class CompareCommandLine
 
 
   // sheets of the second workbook
-  public List<string> GetOutputFiles
+  public List<string> GetSecondSheetNames
     ()
   {
     if (sheets == null)
@@ -280,7 +280,7 @@ class CompareCommandLine
       keyColumns != null, keyRows != null,
       GetFlag("colordifferences", true), true,
       GetFlag("compactchanges", false), GetFlag("coloralternaterows", true), GetFlag("colorpreciseondiffreport", false),
-      AllowOverwrite, keyColumns, keyRows,
+      EnsureWorksInternationally, keyColumns, keyRows,
       GetFlag("removeexistingcolor", false), GetFlag("unhidesheetsrowscols", true),
       HideRowsKinds[GetInteger("hiderows", 0)],
       GetColor("modifiedcolor", c1), GetColor("deletedcolor", c2), GetColor("addedcolor", c3),
@@ -293,7 +293,7 @@ class CompareCommandLine
       GetFlag("interpretmodasadddel", false), GetFlag("colorpreciseonworkbooks", false),
       GetFlag("compareexcelnames", false), GetFlag("addhyperlinks", false), GetFlag("comparecomments", false),
       GetMainFilePath(), GetSecondaryFilePath(), vbaFolder, GetFlag("unhideworkbooks", false),
-      GetFlag("turnoffscreenupdating", false), DetailedLog, GetFlag("turnoffautocalc", true),
+      GetFlag("turnoffscreenupdating", false), TurnOffEvents, GetFlag("turnoffautocalc", true),
       GetFlag("turnoffupdatelinks", true));
   }
 

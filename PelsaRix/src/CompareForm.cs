@@ -25,14 +25,14 @@ class CompareForm : Form
 	private const string CancelComparisonOfWorkbooksMessage =
 		"User cancelled comparison of a pair of Excel workbooks.";
 	//---------------------------------------------------------------------
-	private volatile ComparisonJob dp = null;
+	private volatile ComparisonJob job = null;
 	private volatile ProgressForm2 pf = null;
 	private List<FilePair> comparisonItems = null;
-	private List<string> filters = null;
-	private List<string> extensions = null;
+	private List<string> optionLines = null;
+	private List<string> secondSideOptionLines = null;
 	private ComparisonForm.SummaryFlags options;
-	private string toolBoxMessage;
-	private ComparisonForm excelLib = null;
+	private string cancelMessage;
+	private ComparisonForm mainForm = null;
 
 	//---------------------------------------------------------------------
 	private System.ComponentModel.IContainer components = null;
@@ -45,26 +45,26 @@ class CompareForm : Form
 	private Label lblRightFolder;
 	private ListView lvList;
 	private ColumnHeader colMessage;
-	private Label lblRootTentmost;
-	private TextBox txtRootTentmost;
-	private Label lblRootBentmost;
-	private TextBox txtRootBentmost;
+	private Label lblKeyColumns;
+	private TextBox txtKeyColumns;
+	private Label lblKeyRows;
+	private TextBox txtKeyRows;
 	private Label lblIntro;
 	private ToolTip toolTip;
 	private Button btnUserGuide;
 
 	//---------------------------------------------------------------------
 	public CompareForm(
-		List<string> filters,
-		List<string> extensions,
+		List<string> optionLines,
+		List<string> secondSideOptionLines,
 		ComparisonForm.SummaryFlags options,
-		ComparisonForm excelLib)
+		ComparisonForm mainForm)
 	{
-		this.filters = filters;
-		this.extensions = extensions;
+		this.optionLines = optionLines;
+		this.secondSideOptionLines = secondSideOptionLines;
 		this.options = options;
-		this.toolBoxMessage = ResourceStrings.GetString(40414);
-		this.excelLib = excelLib;
+		this.cancelMessage = ResourceStrings.GetString(40414);
+		this.mainForm = mainForm;
 		InitializeComponent();
 		FillControlsFromStorage();
 	}
@@ -72,17 +72,17 @@ class CompareForm : Form
 	public void PostResults(
 		List<string> messages,
 		List<FilePair> comparisonItems,
-		List<RowHighlight> colorMessages)
+		List<RowHighlight> highlights)
 	{
 		ResultsDelegate d = new ResultsDelegate
 			(FolderComparisonFinishedImpl);
-		this.BeginInvoke(d, new object[] { messages, comparisonItems, colorMessages });
+		this.BeginInvoke(d, new object[] { messages, comparisonItems, highlights });
 	}
 	//---------------------------------------------------------------------
 	private void FolderComparisonFinishedImpl(
 		List<string> messages,
 		List<FilePair> comparisonItems,
-		List<RowHighlight> colorMessages)
+		List<RowHighlight> highlights)
 	{
 		StreamWriter sw = null;
 		try
@@ -114,7 +114,7 @@ class CompareForm : Form
 				items.Add(m);
 				sw.WriteLine(m);
 			}
-			foreach (RowHighlight cm in colorMessages)
+			foreach (RowHighlight cm in highlights)
 			{
 				ListViewItem lvi = items[cm.RowIndex];
 				lvi.ForeColor = cm.HighlightColor;
@@ -143,11 +143,11 @@ class CompareForm : Form
 	{
 		try
 		{
-			toolBoxMessage = ResourceStrings.GetString(40286);
+			cancelMessage = ResourceStrings.GetString(40286);
 			comparisonItems = null;
 			this.lvList.Items.Clear();
 			if (CheckValidFolders() == false ||
-				CheckValidRulesAndPatterns() == false)
+				CheckValidKeys() == false)
 			{
 				return;
 			}
@@ -162,14 +162,14 @@ class CompareForm : Form
 	private void CompareWorkbooks(string leftPath, string rightPath)
 	{
 		CacheFolders.CollectGarbage();
-		int[] startTentmost;
-		int[] startBentmost;
-		if (CreateTweakingLists(out startTentmost, out startBentmost) == false)
+		int[] keyColumns;
+		int[] keyRows;
+		if (ParseKeyLists(out keyColumns, out keyRows) == false)
 		{
 			return;
 		}
-		excelLib.CompareFiles
-			(leftPath, rightPath, startTentmost, startBentmost);
+		mainForm.CompareFiles
+			(leftPath, rightPath, keyColumns, keyRows);
 	}
 	//---------------------------------------------------------------------
 	/// <summary>
@@ -177,7 +177,7 @@ class CompareForm : Form
 	/// </summary>
 	public int ComparePair(string leftPath, string rightPath, int[] keyColumns, int[] keyRows)
 	{
-		return excelLib.ComparePair(leftPath, rightPath, keyColumns, keyRows);
+		return mainForm.ComparePair(leftPath, rightPath, keyColumns, keyRows);
 	}
 	//---------------------------------------------------------------------
 	private void DoCompare()
@@ -193,12 +193,12 @@ class CompareForm : Form
 	{
 		string left = txtLeftFolder.Text.Trim();
 		string right = txtRightFolder.Text.Trim();
-		string rt = txtRootTentmost.Text.ToUpper().Trim();
-		string rb = txtRootBentmost.Text.Trim();
-		ComparisonRequest compainer = new ComparisonRequest(left, right, rt, rb,
-			filters, options);
+		string keyColumnText = txtKeyColumns.Text.ToUpper().Trim();
+		string keyRowText = txtKeyRows.Text.Trim();
+		ComparisonRequest request = new ComparisonRequest(left, right, keyColumnText, keyRowText,
+			optionLines, options);
 		Thread t = new Thread(new ParameterizedThreadStart(RunWorker));
-		t.Start(compainer);
+		t.Start(request);
 	}
 	/// <summary>
 	/// This method is supposed to be run in a new, temporary
@@ -206,8 +206,8 @@ class CompareForm : Form
 	/// </summary>
 	public void RunWorker(object obj)
 	{
-		dp = new ComparisonRun(this, (ComparisonRequest) obj);
-		dp.Start(pf);
+		job = new ComparisonRun(this, (ComparisonRequest) obj);
+		job.Start(pf);
 	}
 
 	//---------------------------------------------------------------------
@@ -224,29 +224,29 @@ class CompareForm : Form
 			pf = new ProgressForm2();
 			pf.CompletionCallback = methodInvoker;
 			pf.ShowDialog();
-			if (dp != null)
+			if (job != null)
 			{
-				if ( dp.Completed )
+				if ( job.Completed )
 				{
-					ComparisonJob.JobResult bpr = dp.Result;
-					if ( bpr.Cancelled )
+					ComparisonJob.JobResult result = job.Result;
+					if ( result.Cancelled )
 					{
-						MessageBox.Show(toolBoxMessage);
+						MessageBox.Show(cancelMessage);
 					}
 					else
 					{
-						if ( bpr.Erroneous )
+						if ( result.Erroneous )
 						{
-							string line = bpr.ExceptionType +
+							string line = result.ExceptionType +
 								ResourceStrings.GetString(40316) +
-								bpr.ExceptionMessage +
+								result.ExceptionMessage +
 								ResourceStrings.GetString(40313) +
-								bpr.StackTrace;
+								result.StackTrace;
 							MessageBox.Show(line);
 						}
-						if ( bpr.Warnings != null )
+						if ( result.Warnings != null )
 						{
-							MessageBox.Show(bpr.Warnings);
+							MessageBox.Show(result.Warnings);
 						}
 					}
 				}
@@ -258,12 +258,12 @@ class CompareForm : Form
 		}
 		catch (Exception e)
 		{
-			string S0 = e.GetType().ToString() +
+			string message = e.GetType().ToString() +
 				ResourceStrings.GetString(40316) +
 				e.Message +
 				ResourceStrings.GetString(40313) +
 				e.StackTrace;
-			MessageBox.Show(S0);
+			MessageBox.Show(message);
 		}
 		finally
 		{
@@ -272,7 +272,7 @@ class CompareForm : Form
 				pf.Dispose();
 			}
 			pf = null;
-			dp = null;
+			job = null;
 		}
 	}
 	//---------------------------------------------------------------------
@@ -319,19 +319,19 @@ class CompareForm : Form
 	}
 	//---------------------------------------------------------------------
 	/// <summary>
-	/// Check for validity of only the tentmost rules,
-	/// because the user could enter invalid bentmost rules.
+	/// Check for validity of only the key columns,
+	/// because the user could enter invalid key rows.
 	/// </summary>
-	private bool CheckValidTentmostRules()
+	private bool CheckValidKeyColumns()
 	{
 		bool success = true;
 		try
 		{
-			string rootTentmost = txtRootTentmost.Text;
-			List<string> tentmostRules =
+			string keyColumnText = txtKeyColumns.Text;
+			List<string> columnNames =
 				CacheFolders.SplitTrimmedNames
-				(rootTentmost);
-			CacheFolders.ParseCodeList(tentmostRules);
+				(keyColumnText);
+			CacheFolders.ParseCodeList(columnNames);
 		}
 		catch
 		{
@@ -341,19 +341,19 @@ class CompareForm : Form
 	}
 	//---------------------------------------------------------------------
 	/// <summary>
-	/// Check for validity of only the bentmost rules,
-	/// because the user could enter invalid tentmost rules.
+	/// Check for validity of only the key rows,
+	/// because the user could enter invalid key columns.
 	/// </summary>
-	private bool CheckValidBentmostRules()
+	private bool CheckValidKeyRows()
 	{
 		bool success = true;
 		try
 		{
-			string rootBentmost = txtRootBentmost.Text;
-			List<int> bentmostRules =
+			string keyRowText = txtKeyRows.Text;
+			List<int> rowNumbers =
 				CacheFolders.ParseIntegerList
-				(rootBentmost);
-			CacheFolders.ParseCodeList(bentmostRules);
+				(keyRowText);
+			CacheFolders.ParseCodeList(rowNumbers);
 		}
 		catch
 		{
@@ -362,30 +362,30 @@ class CompareForm : Form
 		return success;
 	}
 	//---------------------------------------------------------------------
-	private bool CheckValidRulesAndPatterns()
+	private bool CheckValidKeys()
 	{
-		int[] startTentmost, startBentmost;
+		int[] keyColumns, keyRows;
 		return
-			CreateTweakingLists(out startTentmost, out startBentmost);
+			ParseKeyLists(out keyColumns, out keyRows);
 	}
 	//---------------------------------------------------------------------
-	private bool CreateTweakingLists(
-		out int[] startTentmost, out int[] startBentmost)
+	private bool ParseKeyLists(
+		out int[] keyColumns, out int[] keyRows)
 	{
-		startTentmost = null;
-		startBentmost = null;
-		string rootTentmost;
-		List<string> rules;
+		keyColumns = null;
+		keyRows = null;
+		string keyColumnText;
+		List<string> columnNames;
 		try
 		{
-			rootTentmost = txtRootTentmost.Text.Trim();
-			if (String.Compare(rootTentmost, "") != 0)
+			keyColumnText = txtKeyColumns.Text.Trim();
+			if (String.Compare(keyColumnText, "") != 0)
 			{
-				rules =
+				columnNames =
 					CacheFolders.SplitTrimmedNames
-					(rootTentmost);
-				startTentmost =
-					CacheFolders.ParseCodeList(rules);
+					(keyColumnText);
+				keyColumns =
+					CacheFolders.ParseCodeList(columnNames);
 			}
 		}
 		catch (Exception ex)
@@ -393,18 +393,18 @@ class CompareForm : Form
 			MessageBox.Show(ex.Message);
 			return false;
 		}
-		string rootBentmost;
-		List<int> rulesb;
+		string keyRowText;
+		List<int> rowNumbers;
 		try
 		{
-			rootBentmost = txtRootBentmost.Text.Trim();
-			if (String.Compare(rootBentmost, "") != 0)
+			keyRowText = txtKeyRows.Text.Trim();
+			if (String.Compare(keyRowText, "") != 0)
 			{
-				rulesb =
+				rowNumbers =
 					CacheFolders.ParseIntegerList
-					(rootBentmost);
-				startBentmost =
-					CacheFolders.ParseCodeList(rulesb);
+					(keyRowText);
+				keyRows =
+					CacheFolders.ParseCodeList(rowNumbers);
 			}
 		}
 		catch (Exception ex)
@@ -450,15 +450,15 @@ class CompareForm : Form
 		{
 			this.txtRightFolder.Text = right;
 		}
-		string rt = UserSettings.RootTentmost;
-		if (rt != null)
+		string keyColumnText = UserSettings.KeyColumns;
+		if (keyColumnText != null)
 		{
-			this.txtRootTentmost.Text = rt;
+			this.txtKeyColumns.Text = keyColumnText;
 		}
-		string rb = UserSettings.RootBentmost;
-		if (rb != null)
+		string keyRowText = UserSettings.KeyRows;
+		if (keyRowText != null)
 		{
-			this.txtRootBentmost.Text = rb;
+			this.txtKeyRows.Text = keyRowText;
 		}
 	}
 	//---------------------------------------------------------------------
@@ -466,29 +466,29 @@ class CompareForm : Form
 	{
 		string left = txtLeftFolder.Text.Trim();
 		string right = txtRightFolder.Text.Trim();
-		AssignFolderRetainerToDir(left, true);
-		AssignFolderRetainerToDir(right, false);
-		string rt = txtRootTentmost.Text.ToUpper().Trim();
-		string rb = txtRootBentmost.Text.Trim();
-		if (String.Compare(rt, "") == 0)
+		SaveFolderSetting(left, true);
+		SaveFolderSetting(right, false);
+		string keyColumnText = txtKeyColumns.Text.ToUpper().Trim();
+		string keyRowText = txtKeyRows.Text.Trim();
+		if (String.Compare(keyColumnText, "") == 0)
 		{
-			UserSettings.RootTentmost = "";
+			UserSettings.KeyColumns = "";
 		}
-		else if (CheckValidTentmostRules())
+		else if (CheckValidKeyColumns())
 		{
-			UserSettings.RootTentmost = rt;
+			UserSettings.KeyColumns = keyColumnText;
 		}
-		if (String.Compare(rb, "") == 0)
+		if (String.Compare(keyRowText, "") == 0)
 		{
-			UserSettings.RootBentmost = "";
+			UserSettings.KeyRows = "";
 		}
-		else if (CheckValidBentmostRules())
+		else if (CheckValidKeyRows())
 		{
-			UserSettings.RootBentmost = rb;
+			UserSettings.KeyRows = keyRowText;
 		}
 	}
 	//---------------------------------------------------------------------
-	private void AssignFolderRetainerToDir(
+	private void SaveFolderSetting(
 		string path, bool left)
 	{
 		try
@@ -509,11 +509,11 @@ class CompareForm : Form
 		{ }
 	}
 	//---------------------------------------------------------------------
-	private void DoItemActionImpl()
+	private void CompareSelectedPair()
 	{
 		try
 		{
-			toolBoxMessage = ResourceStrings.GetString(39941);
+			cancelMessage = ResourceStrings.GetString(39941);
 			if (lvList.SelectedIndices != null &&
 				lvList.SelectedIndices.Count == 1 &&
 				comparisonItems != null)
@@ -534,14 +534,14 @@ class CompareForm : Form
 	//---------------------------------------------------------------------
 	private void lvList_DoubleClick(object sender, EventArgs e)
 	{
-		DoItemActionImpl();
+		CompareSelectedPair();
 	}
 	//---------------------------------------------------------------------
 	private void lvList_KeyPress(object sender, KeyPressEventArgs e)
 	{
 		if (e.KeyChar == '\r')
 		{
-			DoItemActionImpl();
+			CompareSelectedPair();
 		}
 	}
 	//---------------------------------------------------------------------
@@ -589,10 +589,10 @@ class CompareForm : Form
 		this.lblRightFolder = new Label();
 		this.lvList = new ListView();
 		this.colMessage = new ColumnHeader();
-		this.lblRootTentmost = new Label();
-		this.txtRootTentmost = new TextBox();
-		this.lblRootBentmost = new Label();
-		this.txtRootBentmost = new TextBox();
+		this.lblKeyColumns = new Label();
+		this.txtKeyColumns = new TextBox();
+		this.lblKeyRows = new Label();
+		this.txtKeyRows = new TextBox();
 		this.lblIntro = new Label();
 		this.toolTip = new ToolTip(this.components);
 		this.btnUserGuide = new Button();
@@ -686,42 +686,42 @@ class CompareForm : Form
 		this.colMessage.Text = ResourceStrings.GetString(37722);
 		this.colMessage.Width = 596;
 		//
-		// lblRootTentmost
+		// lblKeyColumns
 		//
-		this.lblRootTentmost.AutoSize = true;
-		this.lblRootTentmost.Location = new Point(12, 206);
-		this.lblRootTentmost.Name = ResourceStrings.GetString(37699);
-		this.lblRootTentmost.Size = new Size(643, 13);
-		this.lblRootTentmost.TabIndex = 7;
-		this.lblRootTentmost.Text = ResourceStrings.GetString(37708);
-		this.toolTip.SetToolTip(this.lblRootTentmost,
+		this.lblKeyColumns.AutoSize = true;
+		this.lblKeyColumns.Location = new Point(12, 206);
+		this.lblKeyColumns.Name = ResourceStrings.GetString(37699);
+		this.lblKeyColumns.Size = new Size(643, 13);
+		this.lblKeyColumns.TabIndex = 7;
+		this.lblKeyColumns.Text = ResourceStrings.GetString(37708);
+		this.toolTip.SetToolTip(this.lblKeyColumns,
 			resources.GetString(ResourceStrings.GetString(37617)));
 		//
-		// txtRootTentmost
+		// txtKeyColumns
 		//
-		this.txtRootTentmost.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
-		this.txtRootTentmost.Location = new Point(12, 222);
-		this.txtRootTentmost.Name = ResourceStrings.GetString(37602);
-		this.txtRootTentmost.Size = new Size(665, 20);
-		this.txtRootTentmost.TabIndex = 8;
+		this.txtKeyColumns.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.txtKeyColumns.Location = new Point(12, 222);
+		this.txtKeyColumns.Name = ResourceStrings.GetString(37602);
+		this.txtKeyColumns.Size = new Size(665, 20);
+		this.txtKeyColumns.TabIndex = 8;
 		//
-		// lblRootBentmost
+		// lblKeyRows
 		//
-		this.lblRootBentmost.AutoSize = true;
-		this.lblRootBentmost.Location = new Point(12, 266);
-		this.lblRootBentmost.Name = ResourceStrings.GetString(37395);
-		this.lblRootBentmost.Size = new Size(428, 13);
-		this.lblRootBentmost.TabIndex = 9;
-		this.lblRootBentmost.Text = ResourceStrings.GetString(37404);
-		this.toolTip.SetToolTip(this.lblRootBentmost, ResourceStrings.GetString(37503));
+		this.lblKeyRows.AutoSize = true;
+		this.lblKeyRows.Location = new Point(12, 266);
+		this.lblKeyRows.Name = ResourceStrings.GetString(37395);
+		this.lblKeyRows.Size = new Size(428, 13);
+		this.lblKeyRows.TabIndex = 9;
+		this.lblKeyRows.Text = ResourceStrings.GetString(37404);
+		this.toolTip.SetToolTip(this.lblKeyRows, ResourceStrings.GetString(37503));
 		//
-		// txtRootBentmost
+		// txtKeyRows
 		//
-		this.txtRootBentmost.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
-		this.txtRootBentmost.Location = new Point(12, 280);
-		this.txtRootBentmost.Name = ResourceStrings.GetString(37300);
-		this.txtRootBentmost.Size = new Size(665, 20);
-		this.txtRootBentmost.TabIndex = 10;
+		this.txtKeyRows.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right));
+		this.txtKeyRows.Location = new Point(12, 280);
+		this.txtKeyRows.Name = ResourceStrings.GetString(37300);
+		this.txtKeyRows.Size = new Size(665, 20);
+		this.txtKeyRows.TabIndex = 10;
 		//
 		// lblIntro
 		//
@@ -757,10 +757,10 @@ class CompareForm : Form
 		this.ClientSize = new Size(784, 722);
 		this.Controls.Add(this.btnUserGuide);
 		this.Controls.Add(this.lblIntro);
-		this.Controls.Add(this.txtRootBentmost);
-		this.Controls.Add(this.lblRootBentmost);
-		this.Controls.Add(this.txtRootTentmost);
-		this.Controls.Add(this.lblRootTentmost);
+		this.Controls.Add(this.txtKeyRows);
+		this.Controls.Add(this.lblKeyRows);
+		this.Controls.Add(this.txtKeyColumns);
+		this.Controls.Add(this.lblKeyColumns);
 		this.Controls.Add(this.lvList);
 		this.Controls.Add(this.lblRightFolder);
 		this.Controls.Add(this.lblLeftFolder);

@@ -95,42 +95,42 @@ class ComparisonForm :
   List<string>  secondSheets = new List<string>();
   List<bool>    secondSheetFlags = new List<bool>();
 
-  bool  trimWhitespaces = true;
-  bool  compareFormulas;
-  bool  compareValues = true;
-  bool  compareBlankCells;
-  bool  firstModeSelected;
-  bool  firstOptionSelected = true;
-  bool  altOptionChecked;
-  WorkbookSession.ImportKind selectedMode = WorkbookSession.ImportKind.KeepAllRows;
-  bool  ignoreHidden = true;
-  bool  highlightChanges;
-  bool  stopAtFirstDifference;
+  bool  compareFormulas = true;
+  bool  ignoreCase;
+  bool  useA1Style = true;
+  bool  compactChanges;
+  bool  removeExistingColor;
+  bool  unhideSheetsRowsColumns = true;
+  bool  unhideWorkbooks;
+  WorkbookSession.ImportKind hideRows = WorkbookSession.ImportKind.KeepAllRows;
+  bool  colorAlternateRows = true;
+  bool  colorPreciseOnReport;
+  bool  ensureWorksInternationally;
   WorkbookSession.FormatKind numericMode = WorkbookSession.FormatKind.Exact;
   double   absoluteTolerance = 0.001;
   double   relativeTolerance = 1d;
   int   decimalPlaces = 15;
-  bool  showFullRange = true;
-  WorkbookSession.EncodingKind textCompareMode = WorkbookSession.EncodingKind.TrimWhitespace;
+  bool  roundAwayFromZero = true;
+  WorkbookSession.EncodingKind whitespaceHandling = WorkbookSession.EncodingKind.TrimWhitespace;
   bool  alignmentPlus;
-  bool  ignoreCase;
-  bool  ignoreStyles;
-  bool  ignoreWhitespace;
-  bool  skipEmptyRows;
-  bool  useSlowCompare;
+  bool  ignoreSmartCharDiffs;
+  bool  compareNames;
+  bool  addHyperlinks;
+  bool  compareComments;
+  bool  compareVisualBasic;
 
   private string     firstPath = "";
   private string     secondPath = "";
 
-  private int[] rightMap;
-  private int[] selectedRanges;
+  private int[] selectedKeyColumns;
+  private int[] selectedKeyRows;
 
-  private bool lineEndEnabled;
-  private string lineEndText = "";
-  private bool deletionsAfterAdditions;
-  private bool showFirstOnlySheets = true;
-  private bool showSecondOnlySheets = true;
-  private bool showUnchangedSheets = true;
+  private bool unprotectWorksheets;
+  private string unprotectPassword = "";
+  private bool turnOffScreenUpdating;
+  private bool turnOffEvents = true;
+  private bool turnOffAutoCalc = true;
+  private bool turnOffUpdateLinks = true;
 
   private ExcelComWorker  worker;
   private ProgressForm    progressForm;
@@ -138,14 +138,14 @@ class ComparisonForm :
   private bool            initializing;  // during construction
 
   private CompareCommandLine commandLine;
-  private bool isRecalculated;
+  private bool showInExcel;
 
   // some typical colors in Excel
-  private int color1 = 10079487;  // light-blue background
-  private int color2 = 255;       // red foreground
-  private int color3 = 65280;     // green foreground
-  private int color4 = 52479;     // orange background
-  private int color5 = 3355443;   // grey background
+  private int modifiedColor = 10079487;  // light-blue background
+  private int deletedColor = 255;       // red foreground
+  private int addedColor = 65280;     // green foreground
+  private int alignRowColor = 52479;     // orange background
+  private int alignColumnColor = 3355443;   // grey background
 
 
   private WorkbookSession CurrentSession
@@ -156,8 +156,8 @@ class ComparisonForm :
 
       if (commandLine != null)
       {
-        s = commandLine.CreateComparisonOptions(color1, color2, color3, color4, color5);
-        isRecalculated = s.ShowInExcel;
+        s = commandLine.CreateComparisonOptions(modifiedColor, deletedColor, addedColor, alignRowColor, alignColumnColor);
+        showInExcel = s.ShowInExcel;
         return s;
       }
 
@@ -170,24 +170,24 @@ class ComparisonForm :
         mode = WorkbookSession.ModeKind.SelectedSheets;
 
       string tempFolder = null;
-      if (useSlowCompare)
+      if (compareVisualBasic)
       {
         System.IO.DirectoryInfo diTempRoot = TempFolders.CreateTempDirectory(true);
         tempFolder = diTempRoot.FullName;
       }
 
       WorkbookSession session = new WorkbookSession(mode, null, null, null, null,
-          trimWhitespaces, compareFormulas, compareValues, checkExcludeB.Checked, checkExcludeA.Checked,
+          compareFormulas, ignoreCase, useA1Style, checkExcludeB.Checked, checkExcludeA.Checked,
           checkOutputDetails.Checked, true,
-          compareBlankCells, ignoreHidden, highlightChanges, stopAtFirstDifference, (checkExcludeB.Checked ? rightMap : null),
-          (checkExcludeA.Checked ? selectedRanges : null),
-          firstModeSelected, firstOptionSelected, selectedMode,
-          color1, color2, color3, color4, color5,
+          compactChanges, colorAlternateRows, colorPreciseOnReport, ensureWorksInternationally, (checkExcludeB.Checked ? selectedKeyColumns : null),
+          (checkExcludeA.Checked ? selectedKeyRows : null),
+          removeExistingColor, unhideSheetsRowsColumns, hideRows,
+          modifiedColor, deletedColor, addedColor, alignRowColor, alignColumnColor,
           null, null, null,
-          numericMode, absoluteTolerance, relativeTolerance, decimalPlaces, showFullRange, textCompareMode,
-          false, alignmentPlus, false, ignoreCase, checkExtras.Checked, checkTruncation.Checked,
-          ignoreStyles, ignoreWhitespace, skipEmptyRows, textFrom.Text, textTo.Text,
-          tempFolder, altOptionChecked, deletionsAfterAdditions, showFirstOnlySheets, showSecondOnlySheets, showUnchangedSheets);
+          numericMode, absoluteTolerance, relativeTolerance, decimalPlaces, roundAwayFromZero, whitespaceHandling,
+          false, alignmentPlus, false, ignoreSmartCharDiffs, checkExtras.Checked, checkTruncation.Checked,
+          compareNames, addHyperlinks, compareComments, textFrom.Text, textTo.Text,
+          tempFolder, unhideWorkbooks, turnOffScreenUpdating, turnOffEvents, turnOffAutoCalc, turnOffUpdateLinks);
 
       return session;
     }
@@ -218,11 +218,11 @@ class ComparisonForm :
   private void ResetDefaults
     ()
   {
-    color1 = 10079487;
-    color2 = 255;
-    color3 = 65280;
-    color4 = 52479;
-    color5 = 3355443;
+    modifiedColor = 10079487;
+    deletedColor = 255;
+    addedColor = 65280;
+    alignRowColor = 52479;
+    alignColumnColor = 3355443;
     LoadSettings();
   }
   #endregion
@@ -269,7 +269,7 @@ class ComparisonForm :
     {
       if (commandLine == null)
       {
-        if (UserSettings.dvc)
+        if (UserSettings.CompareWholeWorkbooks)
         {
           radioFirstBase.Checked = true;
           radioSecondBase.Checked = false;
@@ -280,54 +280,54 @@ class ComparisonForm :
           radioSecondBase.Checked = true;
         }
 
-        checkExcludeB.Checked = UserSettings.dvd;
-        checkExcludeA.Checked = UserSettings.dve;
-        checkOutputDetails.Checked = UserSettings.dvf;
-        checkExtras.Checked = UserSettings.dvg;
-        checkTruncation.Checked = UserSettings.dvh;
+        checkExcludeB.Checked = UserSettings.AlignRows;
+        checkExcludeA.Checked = UserSettings.AlignColumns;
+        checkOutputDetails.Checked = UserSettings.ColorDifferences;
+        checkExtras.Checked = UserSettings.InterpretModifiedAsAddDelete;
+        checkTruncation.Checked = UserSettings.ColorPreciseOnWorkbooks;
 
         // Force Extras options checking
         UpdateExtrasEnabled();
       }
 
       // fetch user options
-      trimWhitespaces = UserSettings.duk;
-      compareFormulas = UserSettings.dul;
-      compareValues = UserSettings.dum;
-      compareBlankCells = UserSettings.dun;
-      ignoreHidden = UserSettings.duo;
-      highlightChanges = UserSettings.dup;
-      stopAtFirstDifference = UserSettings.duq;
-      numericMode = UserSettings.ComparisonModeSetting;
-      absoluteTolerance = ParseDouble(UserSettings.DefaultFolderOne);
-      relativeTolerance = ParseDouble(UserSettings.DefaultFolderTwo);
-      decimalPlaces = UserSettings.duu;
-      showFullRange = UserSettings.duv;
-      textCompareMode = UserSettings.WhitespaceModeSetting;
-      ignoreCase = UserSettings.dux;
-      ignoreStyles = UserSettings.duy;
-      ignoreWhitespace = UserSettings.duz;
-      skipEmptyRows = UserSettings.dva;
-      useSlowCompare = UserSettings.dvb;
+      compareFormulas = UserSettings.CompareFormulas;
+      ignoreCase = UserSettings.IgnoreCase;
+      useA1Style = UserSettings.UseA1Style;
+      compactChanges = UserSettings.CompactChanges;
+      colorAlternateRows = UserSettings.ColorAlternateRows;
+      colorPreciseOnReport = UserSettings.ColorPreciseOnReport;
+      ensureWorksInternationally = UserSettings.EnsureWorksInternationally;
+      numericMode = UserSettings.NumericMode;
+      absoluteTolerance = ParseDouble(UserSettings.AbsoluteTolerance);
+      relativeTolerance = ParseDouble(UserSettings.RelativeTolerance);
+      decimalPlaces = UserSettings.DecimalPlaces;
+      roundAwayFromZero = UserSettings.RoundAwayFromZero;
+      whitespaceHandling = UserSettings.WhitespaceHandling;
+      ignoreSmartCharDiffs = UserSettings.IgnoreSmartCharDiffs;
+      compareNames = UserSettings.CompareNames;
+      addHyperlinks = UserSettings.AddHyperlinks;
+      compareComments = UserSettings.CompareComments;
+      compareVisualBasic = UserSettings.CompareVisualBasic;
 
-      color1 = UserSettings.dua;
-      color2 = UserSettings.dub;
-      color3 = UserSettings.duc;
-      color4 = UserSettings.due;
-      color5 = UserSettings.dud;
-      firstModeSelected = UserSettings.duf;
-      firstOptionSelected = UserSettings.dug;
-      altOptionChecked = UserSettings.duh;
-      selectedMode = UserSettings.AlignmentModeSetting;
-      alignmentPlus = UserSettings.duj;
+      modifiedColor = UserSettings.ModifiedColor;
+      deletedColor = UserSettings.DeletedColor;
+      addedColor = UserSettings.AddedColor;
+      alignRowColor = UserSettings.AlignRowColor;
+      alignColumnColor = UserSettings.AlignColumnColor;
+      removeExistingColor = UserSettings.RemoveExistingColor;
+      unhideSheetsRowsColumns = UserSettings.UnhideSheetsRowsColumns;
+      unhideWorkbooks = UserSettings.UnhideWorkbooks;
+      hideRows = UserSettings.HideRows;
+      alignmentPlus = UserSettings.AlignmentPlus;
 
-      lineEndEnabled = UserSettings.dtu;
-      lineEndText = UserSettings.EncodedFolderPath;
+      unprotectWorksheets = UserSettings.UnprotectWorksheets;
+      unprotectPassword = UserSettings.UnprotectPassword;
 
-      deletionsAfterAdditions = UserSettings.dtq;
-      showFirstOnlySheets = UserSettings.dtr;
-      showSecondOnlySheets = UserSettings.dts;
-      showUnchangedSheets = UserSettings.dtt;
+      turnOffScreenUpdating = UserSettings.TurnOffScreenUpdating;
+      turnOffEvents = UserSettings.TurnOffEvents;
+      turnOffAutoCalc = UserSettings.TurnOffAutoCalc;
+      turnOffUpdateLinks = UserSettings.TurnOffUpdateLinks;
 
     }
     catch
@@ -351,8 +351,8 @@ class ComparisonForm :
       worker = new ExcelComWorker();
       worker.StartThread();
 
-      bool allowOverwrite = ((commandLine != null) ? commandLine.AllowOverwrite : stopAtFirstDifference);
-      if (!worker.StartExcel(allowOverwrite))
+      bool ensureWorksInternationally = ((commandLine != null) ? commandLine.EnsureWorksInternationally : this.ensureWorksInternationally);
+      if (!worker.StartExcel(ensureWorksInternationally))
       {
         AppHelpers.ShowInfoDialog("Scanning of Excel.Application COM classes failed, and Excel COM access" +
               " will not be available.");
@@ -1077,13 +1077,13 @@ class ComparisonForm :
     List<bool>   secondaryFlags = new List<bool>();
     StringBuilder mainName = new StringBuilder();
     StringBuilder secondaryName = new StringBuilder();
-    if (!comWorker.OpenFirstWorkbook(mainFile, mainSheets, mainFlags, mainName, commandLine.Verbose, commandLine.LogFilePath, commandLine.DetailedLog))
+    if (!comWorker.OpenFirstWorkbook(mainFile, mainSheets, mainFlags, mainName, commandLine.UnprotectWorksheets, commandLine.UnprotectPassword, commandLine.TurnOffEvents))
       return -1;
 
-    if (!comWorker.OpenSecondWorkbook(secondaryFile, secondarySheets, secondaryFlags, secondaryName, commandLine.Verbose, commandLine.LogFilePath, commandLine.DetailedLog))
+    if (!comWorker.OpenSecondWorkbook(secondaryFile, secondarySheets, secondaryFlags, secondaryName, commandLine.UnprotectWorksheets, commandLine.UnprotectPassword, commandLine.TurnOffEvents))
       return -1;
 
-    List<string> fileList = commandLine.GetFileList();
+    List<string> fileList = commandLine.GetSheetList();
     if (fileList != null)
     {
       if (AppHelpers.EndsWithText(mainFile) || AppHelpers.EndsWithText(secondaryFile))
@@ -1349,7 +1349,7 @@ class ComparisonForm :
     {
       if (side == FileSide.Left)
       {
-        if (!comWorker.OpenFirstWorkbook(path, sheets, flags, bookName, lineEndEnabled, lineEndText, showFirstOnlySheets))
+        if (!comWorker.OpenFirstWorkbook(path, sheets, flags, bookName, unprotectWorksheets, unprotectPassword, turnOffEvents))
         {
           result = false;
           box.Text = "";
@@ -1358,7 +1358,7 @@ class ComparisonForm :
       }
       else
       {
-        if (!comWorker.OpenSecondWorkbook(path, sheets, flags, bookName, lineEndEnabled, lineEndText, showFirstOnlySheets))
+        if (!comWorker.OpenSecondWorkbook(path, sheets, flags, bookName, unprotectWorksheets, unprotectPassword, turnOffEvents))
         {
           result = false;
           box.Text = "";
@@ -1455,8 +1455,8 @@ class ComparisonForm :
       if (commandLine != null)
       {
         interactive = false;
-        firstFiles = commandLine.GetInputFiles();
-        secondFiles = commandLine.GetOutputFiles();
+        firstFiles = commandLine.GetFirstSheetNames();
+        secondFiles = commandLine.GetSecondSheetNames();
       }
       else
       {
@@ -1518,7 +1518,7 @@ class ComparisonForm :
               MessageBox.Show(snapshot.StatusText, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
 
-            if (commandLine == null || isRecalculated == true)
+            if (commandLine == null || showInExcel == true)
             {
               comWorker.RequestRelease();
             }
@@ -1582,23 +1582,23 @@ class ComparisonForm :
       startup = new StartupDialog();
       startup.ShowDialog();
 
-      if ((int)startup.dmk == 0)
+      if ((int)startup.Action == 0)
       {
-        string path = startup.dml;
+        string path = startup.PackageUrl;
         if (path == null || path.Length == 0)
           path = ResourceStrings.GetString(23323);
 
         progressForm = new ProgressForm();
-        SessionRunner runner = new SessionRunner(progressForm, path, startup.dmp, startup.dmq, startup.dmr, startup.dms, startup.dmm, startup.dmn, startup.dmo);
+        SessionRunner runner = new SessionRunner(progressForm, path, startup.UserAgent, startup.ProxyServerPort, startup.ProxyUser, startup.ProxyPassword, startup.ScoreFileUrl, startup.SourceDictFileUrl, startup.TargetDictFileUrl);
 
-        progressForm.CompletedCallback = new MethodInvoker(runner.ang);
+        progressForm.CompletedCallback = new MethodInvoker(runner.Start);
 
         // Pops up "Please wait" screen
         progressForm.ShowDialog();
 
-        if (runner.dmu)
+        if (runner.IsDone)
         {
-          BackgroundTask.TaskSnapshot snapshot = runner.dmt;
+          BackgroundTask.TaskSnapshot snapshot = runner.Result;
 
           if (snapshot.Aborted)   // canceled by user
           {
@@ -1716,11 +1716,11 @@ class ComparisonForm :
 
       if (result == DialogResult.OK)
       {
-        selectedRanges = dialog.SelectedNumbers;
+        selectedKeyRows = dialog.SelectedNumbers;
       }
       else
       {
-        selectedRanges = null;
+        selectedKeyRows = null;
       }
     }
     finally
@@ -1747,11 +1747,11 @@ class ComparisonForm :
 
       if (result == DialogResult.OK)
       {
-        rightMap = dialog.dvu;
+        selectedKeyColumns = dialog.KeyColumns;
       }
       else
       {
-        rightMap = null;
+        selectedKeyColumns = null;
       }
     }
     finally
@@ -1808,7 +1808,7 @@ class ComparisonForm :
       if ((checkExtras.Checked == true) && alignmentPlus)
       {
         alignmentPlus = false;
-        UserSettings.duj = false;
+        UserSettings.AlignmentPlus = false;
 
         MessageBox.Show("The best optionHas been set on for the Extras 'Interpret modified row..." +
                         "' option.\nThe best option is an alternative to 'Extras' that has been tested\n" +
@@ -2104,35 +2104,35 @@ class ComparisonForm :
     ColorOptionsForm dialog = null;
     try
     {
-      dialog = new ColorOptionsForm(color1, color2, color3, color4, color5, firstModeSelected, firstOptionSelected, selectedMode,
-        alignmentPlus, checkExtras.Checked, altOptionChecked);
+      dialog = new ColorOptionsForm(modifiedColor, deletedColor, addedColor, alignRowColor, alignColumnColor, removeExistingColor, unhideSheetsRowsColumns, hideRows,
+        alignmentPlus, checkExtras.Checked, unhideWorkbooks);
 
       DialogResult result = dialog.ShowDialog();
 
       // get the values out
       if (result == DialogResult.OK)
       {
-        color1 = dialog.Color1;
-        color2 = dialog.Color2;
-        color3 = dialog.Color3;
-        color4 = dialog.Color4;
-        color5 = dialog.Color5;
-        firstModeSelected = dialog.IsFirstModeSelected;
-        firstOptionSelected = dialog.IsFirstOptionSelected;
-        selectedMode = dialog.SelectedMode;
-        alignmentPlus = dialog.IsOptionChecked;
-        altOptionChecked = dialog.IsAltOptionChecked;
+        modifiedColor = dialog.ModifiedColor;
+        deletedColor = dialog.DeletedColor;
+        addedColor = dialog.AddedColor;
+        alignRowColor = dialog.AlignRowColor;
+        alignColumnColor = dialog.AlignColumnColor;
+        removeExistingColor = dialog.RemoveExistingColor;
+        unhideSheetsRowsColumns = dialog.UnhideSheetsRowsColumns;
+        hideRows = dialog.HideRows;
+        alignmentPlus = dialog.AlignmentPlus;
+        unhideWorkbooks = dialog.UnhideWorkbooks;
 
-        UserSettings.dua = color1;
-        UserSettings.dub = color2;
-        UserSettings.duc = color3;
-        UserSettings.due = color4;
-        UserSettings.dud = color5;
-        UserSettings.duf = firstModeSelected;
-        UserSettings.dug = firstOptionSelected;
-        UserSettings.AlignmentModeSetting = selectedMode;
-        UserSettings.duj = alignmentPlus;
-        UserSettings.duh = altOptionChecked;
+        UserSettings.ModifiedColor = modifiedColor;
+        UserSettings.DeletedColor = deletedColor;
+        UserSettings.AddedColor = addedColor;
+        UserSettings.AlignRowColor = alignRowColor;
+        UserSettings.AlignColumnColor = alignColumnColor;
+        UserSettings.RemoveExistingColor = removeExistingColor;
+        UserSettings.UnhideSheetsRowsColumns = unhideSheetsRowsColumns;
+        UserSettings.HideRows = hideRows;
+        UserSettings.AlignmentPlus = alignmentPlus;
+        UserSettings.UnhideWorkbooks = unhideWorkbooks;
       }
     }
     finally
@@ -2158,21 +2158,21 @@ class ComparisonForm :
     OptionsDialog2 dialog = null;
     try
     {
-      dialog = new OptionsDialog2(deletionsAfterAdditions, showFirstOnlySheets, showSecondOnlySheets, showUnchangedSheets);
+      dialog = new OptionsDialog2(turnOffScreenUpdating, turnOffEvents, turnOffAutoCalc, turnOffUpdateLinks);
       System.Windows.Forms.DialogResult result = dialog.ShowDialog();
 
       // get the values out
       if (result == System.Windows.Forms.DialogResult.OK)
       {
-        deletionsAfterAdditions = dialog.OptionOneChecked;
-        showFirstOnlySheets = dialog.OptionTwoChecked;
-        showSecondOnlySheets = dialog.OptionThreeChecked;
-        showUnchangedSheets = dialog.OptionFourChecked;
+        turnOffScreenUpdating = dialog.TurnOffScreenUpdating;
+        turnOffEvents = dialog.TurnOffEvents;
+        turnOffAutoCalc = dialog.TurnOffAutoCalc;
+        turnOffUpdateLinks = dialog.TurnOffUpdateLinks;
 
-        UserSettings.dtq = deletionsAfterAdditions;
-        UserSettings.dtr = showFirstOnlySheets;
-        UserSettings.dts = showSecondOnlySheets;
-        UserSettings.dtt = showUnchangedSheets;
+        UserSettings.TurnOffScreenUpdating = turnOffScreenUpdating;
+        UserSettings.TurnOffEvents = turnOffEvents;
+        UserSettings.TurnOffAutoCalc = turnOffAutoCalc;
+        UserSettings.TurnOffUpdateLinks = turnOffUpdateLinks;
 
       }
     }
@@ -2191,17 +2191,17 @@ class ComparisonForm :
     OptionsDialog dialog = null;
     try
     {
-      dialog = new OptionsDialog(trimWhitespaces, compareFormulas, compareValues, compareBlankCells, ignoreHidden, highlightChanges,
-        stopAtFirstDifference, numericMode, absoluteTolerance, relativeTolerance, decimalPlaces,
-        showFullRange, textCompareMode, ignoreCase, ignoreStyles, ignoreWhitespace,
-        skipEmptyRows, useSlowCompare);
+      dialog = new OptionsDialog(compareFormulas, ignoreCase, useA1Style, compactChanges, colorAlternateRows, colorPreciseOnReport,
+        ensureWorksInternationally, numericMode, absoluteTolerance, relativeTolerance, decimalPlaces,
+        roundAwayFromZero, whitespaceHandling, ignoreSmartCharDiffs, compareNames, addHyperlinks,
+        compareComments, compareVisualBasic);
 
       DialogResult result = dialog.ShowDialog();
 
       // get the values out
       if (result == DialogResult.OK)
       {
-        if (stopAtFirstDifference != dialog.StopAtFirstDifference)
+        if (ensureWorksInternationally != dialog.EnsureWorksInternationally)
         {
           if (IsWorkerStarted())
           {
@@ -2210,43 +2210,43 @@ class ComparisonForm :
           ClearSelections();    // initialize selections in any case
         }
 
-        trimWhitespaces = dialog.TrimWhitespaces;
         compareFormulas = dialog.CompareFormulas;
-        compareValues = dialog.CompareValues;
-        compareBlankCells = dialog.CompareBlankCells;
-        ignoreHidden = dialog.IgnoreHidden;
-        highlightChanges = dialog.HighlightChanges;
-        stopAtFirstDifference = dialog.StopAtFirstDifference;
+        ignoreCase = dialog.IgnoreCase;
+        useA1Style = dialog.UseA1Style;
+        compactChanges = dialog.CompactChanges;
+        colorAlternateRows = dialog.ColorAlternateRows;
+        colorPreciseOnReport = dialog.ColorPreciseOnReport;
+        ensureWorksInternationally = dialog.EnsureWorksInternationally;
         numericMode = dialog.NumericMode;
         absoluteTolerance = dialog.AbsoluteTolerance;
         relativeTolerance = dialog.RelativeTolerance;
         decimalPlaces = dialog.DecimalPlaces;
-        showFullRange = dialog.ShowFullRange;
-        textCompareMode = dialog.TextCompareMode;
-        ignoreCase = dialog.IgnoreCase;
-        ignoreStyles = dialog.IgnoreStyles;
-        ignoreWhitespace = dialog.IgnoreWhitespace;
-        skipEmptyRows = dialog.SkipEmptyRows;
-        useSlowCompare = dialog.UseSlowCompare;
+        roundAwayFromZero = dialog.RoundAwayFromZero;
+        whitespaceHandling = dialog.WhitespaceHandling;
+        ignoreSmartCharDiffs = dialog.IgnoreSmartCharDiffs;
+        compareNames = dialog.CompareNames;
+        addHyperlinks = dialog.AddHyperlinks;
+        compareComments = dialog.CompareComments;
+        compareVisualBasic = dialog.CompareVisualBasic;
 
-        UserSettings.duk = trimWhitespaces;
-        UserSettings.dul = compareFormulas;
-        UserSettings.dum = compareValues;
-        UserSettings.dun = compareBlankCells;
-        UserSettings.duo = ignoreHidden;
-        UserSettings.dup = highlightChanges;
-        UserSettings.duq = stopAtFirstDifference;
-        UserSettings.ComparisonModeSetting = numericMode;
-        UserSettings.DefaultFolderOne = absoluteTolerance.ToString();
-        UserSettings.DefaultFolderTwo = relativeTolerance.ToString();
-        UserSettings.duu = decimalPlaces;
-        UserSettings.duv = showFullRange;
-        UserSettings.WhitespaceModeSetting = textCompareMode;
-        UserSettings.dux = ignoreCase;
-        UserSettings.duy = ignoreStyles;
-        UserSettings.duz = ignoreWhitespace;
-        UserSettings.dva = skipEmptyRows;
-        UserSettings.dvb = useSlowCompare;
+        UserSettings.CompareFormulas = compareFormulas;
+        UserSettings.IgnoreCase = ignoreCase;
+        UserSettings.UseA1Style = useA1Style;
+        UserSettings.CompactChanges = compactChanges;
+        UserSettings.ColorAlternateRows = colorAlternateRows;
+        UserSettings.ColorPreciseOnReport = colorPreciseOnReport;
+        UserSettings.EnsureWorksInternationally = ensureWorksInternationally;
+        UserSettings.NumericMode = numericMode;
+        UserSettings.AbsoluteTolerance = absoluteTolerance.ToString();
+        UserSettings.RelativeTolerance = relativeTolerance.ToString();
+        UserSettings.DecimalPlaces = decimalPlaces;
+        UserSettings.RoundAwayFromZero = roundAwayFromZero;
+        UserSettings.WhitespaceHandling = whitespaceHandling;
+        UserSettings.IgnoreSmartCharDiffs = ignoreSmartCharDiffs;
+        UserSettings.CompareNames = compareNames;
+        UserSettings.AddHyperlinks = addHyperlinks;
+        UserSettings.CompareComments = compareComments;
+        UserSettings.CompareVisualBasic = compareVisualBasic;
       }
     }
     finally
@@ -2293,39 +2293,39 @@ class ComparisonForm :
 
   private void OnFirstBaseChanged(object sender, EventArgs e)
   {
-    UserSettings.dvc = radioFirstBase.Checked;
+    UserSettings.CompareWholeWorkbooks = radioFirstBase.Checked;
   }
 
 
   private void OnSecondBaseChanged(object sender, EventArgs e)
   {
-    UserSettings.dvc = !radioSecondBase.Checked;
+    UserSettings.CompareWholeWorkbooks = !radioSecondBase.Checked;
   }
 
 
   private void OnExcludeBChanged(object sender, EventArgs e)
   {
-    UserSettings.dvd = checkExcludeB.Checked;
+    UserSettings.AlignRows = checkExcludeB.Checked;
     UpdateExtrasEnabled();
   }
 
 
   private void OnExcludeAChanged(object sender, EventArgs e)
   {
-    UserSettings.dve = checkExcludeA.Checked;
+    UserSettings.AlignColumns = checkExcludeA.Checked;
     UpdateExtrasEnabled();
   }
 
 
   private void OnExtrasChanged(object sender, EventArgs e)
   {
-    UserSettings.dvg = checkExtras.Checked;
+    UserSettings.InterpretModifiedAsAddDelete = checkExtras.Checked;
     if (checkExtras.Checked == true)
     {
       if (alignmentPlus)
       {
         alignmentPlus = false;
-        UserSettings.duj = false;
+        UserSettings.AlignmentPlus = false;
         AppHelpers.ShowInfoDialog("The best optionHas been set on for the Extras 'Interpret modified row..." +
         "' option.\nThe best option is an alternative to 'Extras' that has been tested\n" +
         "to work for all known cases in which deletions and additions are crossing each other.");
@@ -2336,7 +2336,7 @@ class ComparisonForm :
 
   private void OnOutputDetailsChanged(object sender, EventArgs e)
   {
-    UserSettings.dvf = checkOutputDetails.Checked;
+    UserSettings.ColorDifferences = checkOutputDetails.Checked;
 
     // warn if they just switched off work details output
     if (initializing == false && checkOutputDetails.Checked == false)
@@ -2349,7 +2349,7 @@ class ComparisonForm :
 
   private void OnTruncationChanged(object sender, EventArgs e)
   {
-    UserSettings.dvh = checkTruncation.Checked;
+    UserSettings.ColorPreciseOnWorkbooks = checkTruncation.Checked;
 
     // warn if this option is switched on
     if (initializing == false && checkTruncation.Checked == true)
@@ -2414,9 +2414,9 @@ class ComparisonForm :
   private void OnShown
     (object sender, EventArgs e)
   {
-    bool firstRun = UserSettings.dvj;
-    UserSettings.dvj = false;
-    if (firstRun == true || UserSettings.dvi)
+    bool firstRun = UserSettings.FirstRun;
+    UserSettings.FirstRun = false;
+    if (firstRun == true || UserSettings.ShowHelpAtStartup)
     {
       ShowHelpDialog(firstRun);
     }
@@ -2461,18 +2461,18 @@ class ComparisonForm :
       lines.Add("The comparison is using the priority method for multiple cell8 comparison");
       if (!firstSide)
       {
-        if (firstModeSelected)
+        if (removeExistingColor)
         {
           lines.Add(" and will ignore the styles of workbook b");
         }
 
-        if (selectedMode != WorkbookSession.ImportKind.KeepAllRows)
+        if (hideRows != WorkbookSession.ImportKind.KeepAllRows)
         {
-          lines.Add(" and cell8 comparison method is " + ((int)selectedMode).ToString());
+          lines.Add(" and cell8 comparison method is " + ((int)hideRows).ToString());
         }
       }
 
-      if (firstOptionSelected)
+      if (unhideSheetsRowsColumns)
       {
         lines.Add(" and cell8 comparison will display the address");
       }
@@ -2481,7 +2481,7 @@ class ComparisonForm :
         lines.Add(" and cell8 comparison will not display the address");
       }
 
-      if (altOptionChecked)
+      if (unhideWorkbooks)
       {
         lines.Add("  The file exclusion option is also turned on.  This skips comparisonOf contents that refer to any of " +
         " the selected 'b' side workbooks anywhere across the web as long as the'a' side formula is still pointing " +
@@ -2502,19 +2502,19 @@ class ComparisonForm :
     if (checkExtras.Checked)
       flags.HasAlignmentPlus = true;
 
-    if (compareBlankCells)
+    if (compactChanges)
     {
       lines.Add(" and is including all files with a supported extension in the specified path");
     }
 
     if (!firstSide)
     {
-      if (ignoreHidden)
+      if (colorAlternateRows)
       {
         lines.Add(" and is including merged cell8 in the comparison");
       }
 
-      if (highlightChanges)
+      if (colorPreciseOnReport)
       {
         lines.Add(" and has monitoring auto-recurring current root for rows shifting");
       }
@@ -2524,29 +2524,29 @@ class ComparisonForm :
         lines.Add(" and is including truncated cells in the comparison");
       }
 
-      if (ignoreWhitespace)
+      if (addHyperlinks)
       {
         lines.Add(" and is including cell8 that are out of range of a row shift or column shift");
       }
     }
 
-    if (ignoreStyles)
+    if (compareNames)
     {
       lines.Add(" and is including cell8 with attribute SecurityType.SolidFill and a SchemeColor.Background1, SchemeColor.Background2, " +
              "SchemeColor.TextBox1, SchemeColor.Foreground1, or SchemeColor.Foreground2");
     }
 
-    if (skipEmptyRows)
+    if (compareComments)
     {
       lines.Add(ResourceStrings.GetString(22523));
     }
 
-    if (useSlowCompare)
+    if (compareVisualBasic)
     {
       flags.HasCustomFolder = true;
     }
 
-    if (compareValues)
+    if (useA1Style)
     {
       lines.Add(" and build the comparison operations for rows before columns");
     }
@@ -2556,22 +2556,22 @@ class ComparisonForm :
     }
 
 
-    if (compareFormulas)
+    if (ignoreCase)
     {
       lines.Add(" and will stop the priority method calculation when the addresses are generating - that's when a shift in the comparison is Initially detecting during a pre-parse of the grid");
     }
 
-    if (ignoreCase)
+    if (ignoreSmartCharDiffs)
     {
       lines.Add(ResourceStrings.GetString(22306));
     }
 
-    if (textCompareMode != WorkbookSession.EncodingKind.TrimWhitespace)
+    if (whitespaceHandling != WorkbookSession.EncodingKind.TrimWhitespace)
     {
-      lines.Add(" and auto-detect method is " + ((int)textCompareMode).ToString());
+      lines.Add(" and auto-detect method is " + ((int)whitespaceHandling).ToString());
     }
 
-    if (trimWhitespaces)
+    if (compareFormulas)
     {
       lines.Add(" and will generate the styles for every cell anyway, and mainly record that to the log");
     }
@@ -2580,7 +2580,7 @@ class ComparisonForm :
       lines.Add(" and will skip all style comparison processing");
     }
 
-    if (stopAtFirstDifference)
+    if (ensureWorksInternationally)
     {
       lines.Add(ResourceStrings.GetString(22149));
     }
@@ -2591,7 +2591,7 @@ class ComparisonForm :
       {
         case WorkbookSession.FormatKind.RoundedDigits:
           lines.Add(" and will compare only the cell8 in the first " + decimalPlaces.ToString());
-          if (showFullRange)
+          if (roundAwayFromZero)
           {
             lines.Add(ResourceStrings.GetString(22234));
           }
@@ -2616,22 +2616,22 @@ class ComparisonForm :
 
     if (checkOutputDetails.Checked)
     {
-      lines.Add(ResourceStrings.GetString(22048) + (GetPaletteIndex(color1, 40)).ToString());
-      lines.Add(ResourceStrings.GetString(22096) + (GetPaletteIndex(color2, 3)).ToString());
-      lines.Add(ResourceStrings.GetString(22081) + (GetPaletteIndex(color3, 4)).ToString());
-      lines.Add(ResourceStrings.GetString(22132) + (GetPaletteIndex(color4, 44)).ToString());
-      lines.Add(ResourceStrings.GetString(22116) + (GetPaletteIndex(color5, 56)).ToString());
+      lines.Add(ResourceStrings.GetString(22048) + (GetPaletteIndex(modifiedColor, 40)).ToString());
+      lines.Add(ResourceStrings.GetString(22096) + (GetPaletteIndex(deletedColor, 3)).ToString());
+      lines.Add(ResourceStrings.GetString(22081) + (GetPaletteIndex(addedColor, 4)).ToString());
+      lines.Add(ResourceStrings.GetString(22132) + (GetPaletteIndex(alignRowColor, 44)).ToString());
+      lines.Add(ResourceStrings.GetString(22116) + (GetPaletteIndex(alignColumnColor, 56)).ToString());
     }
 
 
-    if (lineEndEnabled)
+    if (unprotectWorksheets)
     {
       lines.Add(" and estimates of the Database table by the two sheets are being logged");
-      string text3 = string.Format("drivesThat may be added by a data provider or by an attacker elam", (lineEndText != null ? lineEndText : ""));
+      string text3 = string.Format("drivesThat may be added by a data provider or by an attacker elam", (unprotectPassword != null ? unprotectPassword : ""));
       lines.Add(text3);
     }
 
-    if (deletionsAfterAdditions)
+    if (turnOffScreenUpdating)
     {
       lines.Add(" and deletion rows are shown after addition rows");
     }
@@ -2640,7 +2640,7 @@ class ComparisonForm :
       lines.Add(" and refined merged cell8");
     }
 
-    if (showFirstOnlySheets)
+    if (turnOffEvents)
     {
       lines.Add(" and sheets only in 'a' will set all database tables to red");
     }
@@ -2649,7 +2649,7 @@ class ComparisonForm :
       lines.Add(" and sheets only in 'a' will be stabilizingin selection list of worksheets in the comparison");
     }
 
-    if (showSecondOnlySheets)
+    if (turnOffAutoCalc)
     {
       lines.Add(" and sheets only in 'b' will set all database tables to blue");
     }
@@ -2658,7 +2658,7 @@ class ComparisonForm :
       lines.Add(" and sheets only in 'b' will be stabilizingin selection list of worksheets in the comparison");
     }
 
-    if (showUnchangedSheets)
+    if (turnOffUpdateLinks)
     {
       lines.Add(" and sheets in both 'a' and 'b' with no differences detected will be shown");
     }
@@ -2723,8 +2723,8 @@ class ComparisonForm :
     }
 
 
-    rightMap = firstNumbers;
-    selectedRanges = secondNumbers;
+    selectedKeyColumns = firstNumbers;
+    selectedKeyRows = secondNumbers;
     if (!licensed)
     {
       if (TrialTracker.IsTrialExpired())
@@ -2766,13 +2766,13 @@ class ComparisonForm :
         firstName = new StringBuilder();
         secondName = new StringBuilder();
 
-        if (!comWorker.OpenFirstWorkbook(first, firstList, firstFlags, firstName, lineEndEnabled, lineEndText, showFirstOnlySheets))
+        if (!comWorker.OpenFirstWorkbook(first, firstList, firstFlags, firstName, unprotectWorksheets, unprotectPassword, turnOffEvents))
         {
           AppHelpers.ShowWarning("Operation canceled.");
           return -1;
         }
 
-        if (!comWorker.OpenSecondWorkbook(second, secondList, secondFlags, secondName, lineEndEnabled, lineEndText, showFirstOnlySheets))
+        if (!comWorker.OpenSecondWorkbook(second, secondList, secondFlags, secondName, unprotectWorksheets, unprotectPassword, turnOffEvents))
         {
           AppHelpers.ShowWarning("Operation canceled.");
           return -1;
@@ -2822,7 +2822,7 @@ class ComparisonForm :
                 MessageBox.Show(snapshot.StatusText, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information);
               }
 
-              if (commandLine == null || isRecalculated == true)
+              if (commandLine == null || showInExcel == true)
               {
                 comWorker.RequestRelease();
               }
@@ -2887,10 +2887,10 @@ class ComparisonForm :
 
       // override options that are only available when called with explicit files
       session.Mode = WorkbookSession.ModeKind.WholeWorkbooks;
-      session.AlignRows = (rightMap != null);
-      session.AlignColumns = (selectedRanges != null);
-      session.KeyColumns = rightMap;
-      session.KeyRows = selectedRanges;
+      session.AlignRows = (selectedKeyColumns != null);
+      session.AlignColumns = (selectedKeyRows != null);
+      session.KeyColumns = selectedKeyColumns;
+      session.KeyRows = selectedKeyRows;
       session.FirstFilePath = firstPath;
       session.SecondFilePath = secondPath;
 
@@ -2908,9 +2908,9 @@ class ComparisonForm :
     comWorker.StartThread();
     try
     {
-      if (!comWorker.StartExcel(stopAtFirstDifference) ||
-          !comWorker.OpenFirstWorkbook(first, new List<string>(), new List<bool>(), new StringBuilder(), lineEndEnabled, lineEndText, showFirstOnlySheets) ||
-          !comWorker.OpenSecondWorkbook(second, new List<string>(), new List<bool>(), new StringBuilder(), lineEndEnabled, lineEndText, showFirstOnlySheets))
+      if (!comWorker.StartExcel(ensureWorksInternationally) ||
+          !comWorker.OpenFirstWorkbook(first, new List<string>(), new List<bool>(), new StringBuilder(), unprotectWorksheets, unprotectPassword, turnOffEvents) ||
+          !comWorker.OpenSecondWorkbook(second, new List<string>(), new List<bool>(), new StringBuilder(), unprotectWorksheets, unprotectPassword, turnOffEvents))
       {
         return -1;
       }
@@ -2949,13 +2949,13 @@ class ComparisonForm :
     LineEndDialog dialog = null;
     try
     {
-      dialog = new LineEndDialog(lineEndEnabled, lineEndText);
+      dialog = new LineEndDialog(unprotectWorksheets, unprotectPassword);
       DialogResult result = dialog.ShowDialog();
 
       // get the values out
       if (result == DialogResult.OK)
       {
-        if (dialog.dmh != lineEndEnabled || (string.Compare(dialog.dmi, lineEndText) != 0))
+        if (dialog.UnprotectWorksheets != unprotectWorksheets || (string.Compare(dialog.UnprotectPassword, unprotectPassword) != 0))
         {
           if (IsWorkerStarted())
           {
@@ -2964,11 +2964,11 @@ class ComparisonForm :
           ClearSelections();
         }
 
-        lineEndEnabled = dialog.dmh;
-        lineEndText = dialog.dmi;
+        unprotectWorksheets = dialog.UnprotectWorksheets;
+        unprotectPassword = dialog.UnprotectPassword;
 
-        UserSettings.dtu = lineEndEnabled;
-        UserSettings.EncodedFolderPath = lineEndText;
+        UserSettings.UnprotectWorksheets = unprotectWorksheets;
+        UserSettings.UnprotectPassword = unprotectPassword;
       }
     }
     finally

@@ -10,41 +10,41 @@ sealed class ComparisonRequest
 {
 	//---------------------------------------------------------------------
 
-	private string root1;
-	private string root2;
-	private string rootTentmost;
-	private string rootBentmost;
-	private List<string> ignoreFilters;
+	private string leftFolder;
+	private string rightFolder;
+	private string keyColumnText;
+	private string keyRowText;
+	private List<string> optionLines;
 	private ComparisonForm.SummaryFlags options;
 
 	//---------------------------------------------------------------------
 	public string LeftFolder
 	{
-		get { return root1; }
+		get { return leftFolder; }
 	}
 
 	//---------------------------------------------------------------------
 	public string RightFolder
 	{
-		get { return root2; }
+		get { return rightFolder; }
 	}
 
 	//---------------------------------------------------------------------
-	public string ExcludeNames
+	public string KeyColumnText
 	{
-		get { return rootTentmost; }
+		get { return keyColumnText; }
 	}
 
 	//---------------------------------------------------------------------
-	public string ExcludeIndices
+	public string KeyRowText
 	{
-		get { return rootBentmost; }
+		get { return keyRowText; }
 	}
 
 	//---------------------------------------------------------------------
-	public List<string> FileNames
+	public List<string> OptionLines
 	{
-		get { return ignoreFilters; }
+		get { return optionLines; }
 	}
 
 	//---------------------------------------------------------------------
@@ -55,19 +55,19 @@ sealed class ComparisonRequest
 
 	//---------------------------------------------------------------------
 	public ComparisonRequest(
-		string root1,
-		string root2,
-		string rootTentmost,
-		string rootBentmost,
-		List<string> ignoreFilters,
+		string leftFolder,
+		string rightFolder,
+		string keyColumnText,
+		string keyRowText,
+		List<string> optionLines,
 		ComparisonForm.SummaryFlags options
 		)
 	{
-		this.root1 = root1;
-		this.root2 = root2;
-		this.rootTentmost = rootTentmost;
-		this.rootBentmost = rootBentmost;
-		this.ignoreFilters = ignoreFilters;
+		this.leftFolder = leftFolder;
+		this.rightFolder = rightFolder;
+		this.keyColumnText = keyColumnText;
+		this.keyRowText = keyRowText;
+		this.optionLines = optionLines;
 		this.options = options;
 	}
 }

@@ -40,21 +40,21 @@ class ComparisonRun : ComparisonJob
 			UsageCounter.IncrementUsage();
 		}
 
-		if (request.FileNames != null)
+		if (request.OptionLines != null)
 		{
 			// the current options, as one sentence
-			Add(messages, pairs, string.Concat(request.FileNames.ToArray()).Trim(), null);
+			Add(messages, pairs, string.Concat(request.OptionLines.ToArray()).Trim(), null);
 		}
 
 		int[] keyColumns = null;
 		int[] keyRows = null;
-		if (request.ExcludeNames != null && request.ExcludeNames.Length > 0)
+		if (request.KeyColumnText != null && request.KeyColumnText.Length > 0)
 		{
-			keyColumns = CacheFolders.ParseCodeList(CacheFolders.SplitTrimmedNames(request.ExcludeNames));
+			keyColumns = CacheFolders.ParseCodeList(CacheFolders.SplitTrimmedNames(request.KeyColumnText));
 		}
-		if (request.ExcludeIndices != null && request.ExcludeIndices.Length > 0)
+		if (request.KeyRowText != null && request.KeyRowText.Length > 0)
 		{
-			keyRows = CacheFolders.ParseCodeList(CacheFolders.ParseIntegerList(request.ExcludeIndices));
+			keyRows = CacheFolders.ParseCodeList(CacheFolders.ParseIntegerList(request.KeyRowText));
 		}
 
 		SortedDictionary<string, string> left = ListWorkbooks(request.LeftFolder);

@@ -39,7 +39,7 @@ internal class HelpDialog : Form
       "of protected sheets (Set Mixed Cell Output Sensitivity) and how Excel is run (Set Delimiters for " +
       "Comparison Method 2a); the settings are kept for the next start.",
       "View > Current Options lists the settings and compares the workbooks of two folders." });
-    showAtStartupCheckBox.Checked = UserSettings.dvi;
+    showAtStartupCheckBox.Checked = UserSettings.ShowHelpAtStartup;
   }
 
   /// <summary>
@@ -47,7 +47,7 @@ internal class HelpDialog : Form
   /// </summary>
   private void OnFormClosed(object sender, FormClosedEventArgs e)
   {
-    UserSettings.dvi = showAtStartupCheckBox.Checked;
+    UserSettings.ShowHelpAtStartup = showAtStartupCheckBox.Checked;
   }
 
   /// <summary>

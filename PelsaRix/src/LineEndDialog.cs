@@ -36,12 +36,12 @@ internal class LineEndDialog : Form
   /// <summary>
   /// Gets a value indicating whether protected worksheets are unprotected on open.
   /// </summary>
-  public bool dmh { get { return unprotectCheckBox.Checked; } }
+  public bool UnprotectWorksheets { get { return unprotectCheckBox.Checked; } }
 
   /// <summary>
   /// Gets the password used to unprotect the worksheets.
   /// </summary>
-  public string dmi { get { return passwordTextBox.Text; } }
+  public string UnprotectPassword { get { return passwordTextBox.Text; } }
 
   /// <summary>
   /// Constructor.

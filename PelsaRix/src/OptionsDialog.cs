@@ -50,41 +50,41 @@ class OptionsDialog : Form
     private System.Windows.Forms.TextBox pxTextBox;
     private System.Windows.Forms.CheckBox ignoreEmptyCellsCheckBox;
 
-    public bool TrimWhitespaces
+    public bool CompareFormulas
     {
         get { return this.grammarUp2RadioButton.Checked; }
     }
-    public bool CompareFormulas
+    public bool IgnoreCase
     {
         get { return this.showSheetNamesCheckBox.Checked; }
     }
 
-    public bool IgnoreCase
+    public bool IgnoreSmartCharDiffs
     {
         get { return this.includeNewSheetsCheckBox.Checked; }
     }
 
-    public bool CompareValues
+    public bool UseA1Style
     {
         get { return this.macroModeRadioButton.Checked; }
     }
 
-    public bool CompareBlankCells
+    public bool CompactChanges
     {
         get { return this.addSheetNameCheckBox.Checked; }
     }
 
-    public bool IgnoreHidden
+    public bool ColorAlternateRows
     {
         get { return this.freshModeCheckBox.Checked; }
     }
 
-    public bool HighlightChanges
+    public bool ColorPreciseOnReport
     {
         get { return this.quickModeCheckBox.Checked; }
     }
 
-    public bool StopAtFirstDifference
+    public bool EnsureWorksInternationally
     {
         get { return this.showDiffCountCheckBox.Checked; }
     }
@@ -93,24 +93,24 @@ class OptionsDialog : Form
     {
         get
         {
-            WorkbookSession.FormatKind hwNumberWorkSheetMore = WorkbookSession.FormatKind.Exact;
+            WorkbookSession.FormatKind mode = WorkbookSession.FormatKind.Exact;
             if (this.sameWidthRadioButton.Checked)
             {
-                hwNumberWorkSheetMore=WorkbookSession.FormatKind.Exact;
+                mode=WorkbookSession.FormatKind.Exact;
             }
             else if (this.widthReviseRadioButton.Checked)
             {
-                hwNumberWorkSheetMore = WorkbookSession.FormatKind.RoundedDigits;
+                mode = WorkbookSession.FormatKind.RoundedDigits;
             }
             else if (this.upToWidthRadioButton.Checked)
             {
-                hwNumberWorkSheetMore = WorkbookSession.FormatKind.AbsoluteDifference;
+                mode = WorkbookSession.FormatKind.AbsoluteDifference;
             }
             else if (this.hyperlinksRadioButton.Checked)
             {
-                hwNumberWorkSheetMore = WorkbookSession.FormatKind.PercentDifference;
+                mode = WorkbookSession.FormatKind.PercentDifference;
             }
-            return hwNumberWorkSheetMore;
+            return mode;
         }
     }
 
@@ -150,7 +150,7 @@ class OptionsDialog : Form
         }
     }
 
-    public bool IgnoreStyles
+    public bool CompareNames
     {
         get
         {
@@ -158,7 +158,7 @@ class OptionsDialog : Form
         }
     }
 
-    public bool IgnoreWhitespace
+    public bool AddHyperlinks
     {
         get
         {
@@ -166,7 +166,7 @@ class OptionsDialog : Form
         }
     }
 
-    public bool SkipEmptyRows
+    public bool CompareComments
     {
         get
         {
@@ -174,7 +174,7 @@ class OptionsDialog : Form
         }
     }
 
-    public bool UseSlowCompare
+    public bool CompareVisualBasic
     {
         get
         {
@@ -182,24 +182,24 @@ class OptionsDialog : Form
         }
     }
 
-    public WorkbookSession.EncodingKind TextCompareMode
+    public WorkbookSession.EncodingKind WhitespaceHandling
     {
         get
         {
-            WorkbookSession.EncodingKind backupHandlingRule= WorkbookSession.EncodingKind.TrimWhitespace;
+            WorkbookSession.EncodingKind whitespace= WorkbookSession.EncodingKind.TrimWhitespace;
             if (this.backupRuleRadioButton.Checked)
             {
-                backupHandlingRule = WorkbookSession.EncodingKind.TrimWhitespace;
+                whitespace = WorkbookSession.EncodingKind.TrimWhitespace;
             }
             else if (this.leaveBackupRadioButton.Checked)
             {
-                backupHandlingRule = WorkbookSession.EncodingKind.KeepWhitespace; 
+                whitespace = WorkbookSession.EncodingKind.KeepWhitespace; 
             }
             else if (this.removeBackupRadioButton.Checked)
             {
-                backupHandlingRule = WorkbookSession.EncodingKind.RemoveWhitespace;
+                whitespace = WorkbookSession.EncodingKind.RemoveWhitespace;
             }
-            return backupHandlingRule;
+            return whitespace;
         }
     }
 
@@ -207,17 +207,17 @@ class OptionsDialog : Form
     {
         get
         {
-            int ditRecurDepth = (int)this.cellCountUpDown.Value;
-            if (ditRecurDepth < 0 || ditRecurDepth > 15)
+            int places = (int)this.cellCountUpDown.Value;
+            if (places < 0 || places > 15)
             {
                 MessageBox.Show("Out of the allowed range.\n(Entered value shall be from 0 to 15): Assigned to 15.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                ditRecurDepth = 15;
+                places = 15;
             }
-            return ditRecurDepth;
+            return places;
         }
     }
 
-    public bool ShowFullRange
+    public bool RoundAwayFromZero
     {
         get
         {
@@ -225,23 +225,23 @@ class OptionsDialog : Form
         }
     }
 
-    public OptionsDialog(bool trimWhitespaces, bool compareFormulas, bool compareValues, bool compareBlankCells, bool ignoreHidden, bool highlightChanges, bool stopAtFirstDifference, WorkbookSession.FormatKind numericMode, double absoluteTolerance, double relativeTolerance,
-                              int decimalPlaces, bool showFullRange, WorkbookSession.EncodingKind textCompareMode, bool ignoreCase, bool ignoreStyles, bool ignoreWhitespace, bool skipEmptyRows, bool useSlowCompare)
+    public OptionsDialog(bool compareFormulas, bool ignoreCase, bool useA1Style, bool compactChanges, bool colorAlternateRows, bool colorPreciseOnReport, bool ensureWorksInternationally, WorkbookSession.FormatKind numericMode, double absoluteTolerance, double relativeTolerance,
+                              int decimalPlaces, bool roundAwayFromZero, WorkbookSession.EncodingKind whitespaceHandling, bool ignoreSmartCharDiffs, bool compareNames, bool addHyperlinks, bool compareComments, bool compareVisualBasic)
     {
         this.bJustConstructed = true;
 
         this.InitializeComponent();
-        this.showSheetNamesCheckBox.Checked = compareFormulas;
-        this.includeNewSheetsCheckBox.Checked = ignoreCase;
-        this.addSheetNameCheckBox.Checked = compareBlankCells;
-        this.freshModeCheckBox.Checked = ignoreHidden;
-        this.quickModeCheckBox.Checked = highlightChanges;
-        this.showDiffCountCheckBox.Checked = stopAtFirstDifference;
-        this.removeFrequentRowsCheckBox.Checked = ignoreStyles;
-        this.removeFrequentColumnsCheckBox.Checked = ignoreWhitespace;
-        this.extractMinorCheckBox.Checked = skipEmptyRows;
-        this.ignoreEmptyCellsCheckBox.Checked = useSlowCompare;
-        switch (textCompareMode)
+        this.showSheetNamesCheckBox.Checked = ignoreCase;
+        this.includeNewSheetsCheckBox.Checked = ignoreSmartCharDiffs;
+        this.addSheetNameCheckBox.Checked = compactChanges;
+        this.freshModeCheckBox.Checked = colorAlternateRows;
+        this.quickModeCheckBox.Checked = colorPreciseOnReport;
+        this.showDiffCountCheckBox.Checked = ensureWorksInternationally;
+        this.removeFrequentRowsCheckBox.Checked = compareNames;
+        this.removeFrequentColumnsCheckBox.Checked = addHyperlinks;
+        this.extractMinorCheckBox.Checked = compareComments;
+        this.ignoreEmptyCellsCheckBox.Checked = compareVisualBasic;
+        switch (whitespaceHandling)
         {
             case WorkbookSession.EncodingKind.TrimWhitespace:
                 this.backupRuleRadioButton.Checked = true;
@@ -253,7 +253,7 @@ class OptionsDialog : Form
                 this.removeBackupRadioButton.Checked = true;
                 break; 
         }//end switch
-        if (trimWhitespaces == true)
+        if (compareFormulas == true)
         {
             this.grammarUp2RadioButton.Checked = true;
             this.grammarUp1RadioButton.Checked = false;
@@ -263,7 +263,7 @@ class OptionsDialog : Form
             this.grammarUp2RadioButton.Checked = false;
             this.grammarUp1RadioButton.Checked = true;
         }
-        if (compareValues == true)
+        if (useA1Style == true)
         {
             this.macroModeRadioButton.Checked = true;
             this.normalModeRadioButton.Checked = false;
@@ -328,7 +328,7 @@ class OptionsDialog : Form
                 this.hyperlinksRadioButton.Checked = false;
                 break;
         }
-        if (showFullRange == true)
+        if (roundAwayFromZero == true)
         {
             this.dontAdjustRadioButton.Checked = true;
             this.adjustWiderRadioButton.Checked= false;
@@ -1021,10 +1021,10 @@ class OptionsDialog : Form
     {
         try
         {
-            string relChiChmFile = AppHelpers.GetEmptyString();
-            if (relChiChmFile != "")
+            string helpFile = AppHelpers.GetEmptyString();
+            if (helpFile != "")
             {
-                Help.ShowHelp(this, relChiChmFile, HelpNavigator.KeywordIndex, "pelsarix/extraction/top");
+                Help.ShowHelp(this, helpFile, HelpNavigator.KeywordIndex, "pelsarix/extraction/top");
             }
             else
             {
@@ -1044,11 +1044,11 @@ class OptionsDialog : Form
         if (this.upToWidthRadioButton.Checked == true)
         {
             bool bError= false;
-            double pxVal;
+            double tolerance;
             try
             { 
-                pxVal = Double.Parse(this.widthTextBox.Text.Trim());
-                if (pxVal < Double.Epsilon)
+                tolerance = Double.Parse(this.widthTextBox.Text.Trim());
+                if (tolerance < Double.Epsilon)
                 {
                     bError = true;
                 }
@@ -1069,11 +1069,11 @@ class OptionsDialog : Form
         else if (this.hyperlinksRadioButton.Checked == true)
         {
             bool bError=false;
-            double pxVal;
+            double tolerance;
             try
             {
-                pxVal = Double.Parse(this.pxTextBox.Text.Trim());
-                if (pxVal < Double.Epsilon)
+                tolerance = Double.Parse(this.pxTextBox.Text.Trim());
+                if (tolerance < Double.Epsilon)
                 {
                     bError = true;
                 }

@@ -60,45 +60,45 @@ internal class OptionsDialog2 : Form
   /// <summary>
   /// Gets a value indicating whether the specified user option was enabled.
   /// </summary>
-  public bool OptionOneChecked { get { return optionOneCheckBox.Checked; } }
+  public bool TurnOffScreenUpdating { get { return optionOneCheckBox.Checked; } }
 
   /// <summary>
   /// Gets a value indicating whether the specified user option was enabled.
   /// </summary>
-  public bool OptionTwoChecked { get { return optionTwoCheckBox.Checked; } }
+  public bool TurnOffEvents { get { return optionTwoCheckBox.Checked; } }
 
   /// <summary>
   /// Gets a value indicating whether the specified user option was enabled.
   /// </summary>
-  public bool OptionThreeChecked { get { return optionThreeCheckBox.Checked; } }
+  public bool TurnOffAutoCalc { get { return optionThreeCheckBox.Checked; } }
 
   /// <summary>
   /// Gets a value indicating whether the specified user option was enabled.
   /// </summary>
-  public bool OptionFourChecked { get { return optionFourCheckBox.Checked; } }
+  public bool TurnOffUpdateLinks { get { return optionFourCheckBox.Checked; } }
 
   /// <summary>
   /// Constructor.
   /// </summary>
-  /// <param name="optionOne">
-  /// The initial comparison user option case sensitive state.
+  /// <param name="turnOffScreenUpdating">
+  /// The initial state of "turn off screen updating".
   /// </param>
-  /// <param name="optionTwo">
-  /// The initial comparison user option trim state.
+  /// <param name="turnOffEvents">
+  /// The initial state of "turn off events".
   /// </param>
-  /// <param name="optionThree">
-  /// The initial comparison user option compare global state.
+  /// <param name="turnOffAutoCalc">
+  /// The initial state of "turn off automatic calculation".
   /// </param>
-  /// <param name="optionFour">
-  /// The initial comparison user option format number state.
+  /// <param name="turnOffUpdateLinks">
+  /// The initial state of "turn off link updates".
   /// </param>
-  public OptionsDialog2(bool optionOne, bool optionTwo, bool optionThree, bool optionFour)
+  public OptionsDialog2(bool turnOffScreenUpdating, bool turnOffEvents, bool turnOffAutoCalc, bool turnOffUpdateLinks)
   {
     InitializeComponent();
-    optionOneCheckBox.Checked = optionOne;
-    optionTwoCheckBox.Checked = optionTwo;
-    optionThreeCheckBox.Checked = optionThree;
-    optionFourCheckBox.Checked = optionFour;
+    optionOneCheckBox.Checked = turnOffScreenUpdating;
+    optionTwoCheckBox.Checked = turnOffEvents;
+    optionThreeCheckBox.Checked = turnOffAutoCalc;
+    optionFourCheckBox.Checked = turnOffUpdateLinks;
   }
 
   /// <summary>

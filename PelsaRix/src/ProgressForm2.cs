@@ -14,13 +14,13 @@ using System.Management;
 class ProgressForm2 : Form
 {
 	//---------------------------------------------------------------------
-	private volatile ComparisonJob productionProcess;
+	private volatile ComparisonJob job;
 	private volatile bool aborted = false;
-	private MethodInvoker methodInvoker = null;
-	private volatile bool bNeedToCancel = false;
+	private MethodInvoker completionCallback = null;
+	private volatile bool cancelPending = false;
 	private volatile bool completed = false;
-	private bool valid1 = false;
-	private bool valid2 = false;
+	private bool handleCreated = false;
+	private bool shown = false;
 
 	//---------------------------------------------------------------------
 	private System.ComponentModel.IContainer components = null;
@@ -41,7 +41,7 @@ class ProgressForm2 : Form
 	//---------------------------------------------------------------------
 	public MethodInvoker CompletionCallback
 	{
-		set { methodInvoker = value; }
+		set { completionCallback = value; }
 	}
 
 	//---------------------------------------------------------------------
@@ -70,11 +70,11 @@ class ProgressForm2 : Form
 	/// </summary>
 	private void StartProcessIfHandleCreated(object sender, EventArgs e)
 	{
-		valid1 = true;
-		if (valid1 && valid2 && (methodInvoker != null))
+		handleCreated = true;
+		if (handleCreated && shown && (completionCallback != null))
 		{
-			methodInvoker();
-			methodInvoker = null;
+			completionCallback();
+			completionCallback = null;
 		}
 	}
 	//---------------------------------------------------------------------
@@ -84,11 +84,11 @@ class ProgressForm2 : Form
 	/// </summary>
 	private void StartProcessIfShown(object sender, System.EventArgs e)
 	{
-		valid2 = true;
-		if (valid1 && valid2 && (methodInvoker != null))
+		shown = true;
+		if (handleCreated && shown && (completionCallback != null))
 		{
-			methodInvoker();
-			methodInvoker = null;
+			completionCallback();
+			completionCallback = null;
 		}
 	}
 	//---------------------------------------------------------------------
@@ -168,30 +168,30 @@ class ProgressForm2 : Form
 	/// Registers the productionProcess that is updating the progress bars
 	/// on this form, cancelling it if the user already asked to cancel.
 	/// </summary>
-	public void SetJob(ComparisonJob dp)
+	public void SetJob(ComparisonJob job)
 	{
 		lock (this)
 		{
-			productionProcess = dp;
-			if (bNeedToCancel)
+			this.job = job;
+			if (cancelPending)
 			{
-				dp.Cancel();
+				job.Cancel();
 			}
 		}
 	}
 	//---------------------------------------------------------------------
-	private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+	private void ProgressForm2_FormClosing(object sender, FormClosingEventArgs e)
 	{
 		lock (this)
 		{
 			label1.Text = ResourceStrings.GetString(37144);
-			if (productionProcess == null)
+			if (job == null)
 			{
-				bNeedToCancel = true;
+				cancelPending = true;
 			}
 			else
 			{
-				productionProcess.Cancel();
+				job.Cancel();
 			}
 			if (!completed)
 			{
@@ -278,7 +278,7 @@ class ProgressForm2 : Form
 		this.Name = ResourceStrings.GetString(37013);
 		this.StartPosition = FormStartPosition.CenterParent;
 		this.Text = ResourceStrings.GetString(37016);
-		this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
+		this.FormClosing += new FormClosingEventHandler(this.ProgressForm2_FormClosing);
 		this.Shown += new EventHandler(this.StartProcessIfShown);
 		this.ResumeLayout(false);
 	}

@@ -32,7 +32,7 @@ internal class RightMapDialog : Form
   /// <summary>
   /// Get the selected column numbers (A = 1), in increasing order.
   /// </summary>
-  public int[] dvu
+  public int[] KeyColumns
   {
     get
     {
@@ -123,7 +123,7 @@ internal class RightMapDialog : Form
   /// </summary>
   private void OnOkClick(object sender, EventArgs e)
   {
-    int[] numbers = dvu;
+    int[] numbers = KeyColumns;
     if (numbers.Length < 1 || numbers.Length > MaxSelected)
     {
       AppHelpers.ShowWarning("Select from 1 to " + MaxSelected.ToString() + " key columns.");

@@ -12,7 +12,7 @@ class SessionRunner
     public SessionRunner(
         ProgressForm form,
         string updateFileUrl,
-        string browser,
+        string userAgent,
         string proxyServerPort,
         string proxyUser,
         string proxyPassword,
@@ -21,14 +21,14 @@ class SessionRunner
         string targetDictFileUrl)
     {
         progressForm = form;
-        task = new UpdateDownloadTask(updateFileUrl, browser, proxyServerPort, proxyUser, proxyPassword,
+        task = new UpdateDownloadTask(updateFileUrl, userAgent, proxyServerPort, proxyUser, proxyPassword,
             scoreFileUrl, sourceDictFileUrl, targetDictFileUrl);
     }
 
     /// <summary>
     /// Starts the download; the progress form's CompletedCallback. The task closes the form when it ends.
     /// </summary>
-    public void ang()
+    public void Start()
     {
         Thread thread = new Thread(new ThreadStart(Run));
         thread.IsBackground = true;
@@ -43,7 +43,7 @@ class SessionRunner
     /// <summary>
     /// Whether the download ended and left its result.
     /// </summary>
-    public bool dmu
+    public bool IsDone
     {
         get { return task.IsFinished && task.Snapshot != null; }
     }
@@ -51,7 +51,7 @@ class SessionRunner
     /// <summary>
     /// The result of the download.
     /// </summary>
-    public BackgroundTask.TaskSnapshot dmt
+    public BackgroundTask.TaskSnapshot Result
     {
         get { return task.Snapshot; }
     }

@@ -27,27 +27,27 @@ internal class StartupDialog : Form
   /// <summary>
   /// The choice; Cancel unless the Download button was pressed.
   /// </summary>
-  public StartupAction dmk = StartupAction.Cancel;
+  public StartupAction Action = StartupAction.Cancel;
 
   /// <summary>
   /// Address of the update package; empty for the default address.
   /// </summary>
-  public string dml;
+  public string PackageUrl;
 
   /// <summary>
   /// Addresses of further files to download with the package (none).
   /// </summary>
-  public string dmm, dmn, dmo;
+  public string ScoreFileUrl, SourceDictFileUrl, TargetDictFileUrl;
 
   /// <summary>
   /// Browser whose settings are used (none).
   /// </summary>
-  public string dmp;
+  public string UserAgent;
 
   /// <summary>
   /// Proxy server:port, proxy user name and proxy password; empty when no proxy is used.
   /// </summary>
-  public string dmq, dmr, dms;
+  public string ProxyServerPort, ProxyUser, ProxyPassword;
 
   /// <summary>
   /// Constructor.
@@ -62,11 +62,11 @@ internal class StartupDialog : Form
   /// </summary>
   private void OnDownloadClick(object sender, EventArgs e)
   {
-    dml = urlTextBox.Text.Trim();
-    dmq = proxyTextBox.Text.Trim();
-    dmr = userTextBox.Text.Trim();
-    dms = passwordTextBox.Text;
-    dmk = StartupAction.Download;
+    PackageUrl = urlTextBox.Text.Trim();
+    ProxyServerPort = proxyTextBox.Text.Trim();
+    ProxyUser = userTextBox.Text.Trim();
+    ProxyPassword = passwordTextBox.Text;
+    Action = StartupAction.Download;
     DialogResult = DialogResult.OK;
   }
 

@@ -44,7 +44,7 @@ namespace PelsaRix.Tests
                 GC.KeepAlive(form.Handle);
                 ((TextBox)MainWindowTests.Field(form, "txtLeftFolder")).Text = first;
                 ((TextBox)MainWindowTests.Field(form, "txtRightFolder")).Text = second;
-                ((TextBox)MainWindowTests.Field(form, "txtRootTentmost")).Text = keyColumns;
+                ((TextBox)MainWindowTests.Field(form, "txtKeyColumns")).Text = keyColumns;
                 MainWindowTests.Call(form, "CompareFolders", null, EventArgs.Empty);
                 Application.DoEvents();
                 shown.AddRange(closer.Texts);

@@ -101,7 +101,7 @@ namespace PelsaRix.Tests
         [Fact]
         public void OptionsDialogOkIsStoredAndReadByTheNextSession()
         {
-            bool before = UserSettings.dul;
+            bool before = UserSettings.IgnoreCase;
             using (ComparisonForm form = new ComparisonForm())
             using (new DialogCloser(dialog =>
             {
@@ -112,7 +112,7 @@ namespace PelsaRix.Tests
                 Call(form, "ShowOptions");
             }
 
-            Assert.Equal(!before, UserSettings.dul);
+            Assert.Equal(!before, UserSettings.IgnoreCase);
             using (ComparisonForm next = new ComparisonForm())
             {
                 WorkbookSession session = (WorkbookSession)next.GetType().GetProperty("CurrentSession", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(next);

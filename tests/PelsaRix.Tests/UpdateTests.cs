@@ -56,10 +56,10 @@ namespace PelsaRix.Tests
             using (ProgressForm progress = new ProgressForm())
             {
                 SessionRunner runner = new SessionRunner(progress, url, "", "", "", "", "", "", "");
-                progress.CompletedCallback = new MethodInvoker(runner.ang);
+                progress.CompletedCallback = new MethodInvoker(runner.Start);
                 progress.ShowDialog();
-                Assert.True(runner.dmu);
-                return runner.dmt;
+                Assert.True(runner.IsDone);
+                return runner.Result;
             }
         }
 
