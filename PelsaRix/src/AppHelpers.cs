@@ -76,14 +76,14 @@ internal static class AppHelpers
     }
 
     /// <summary>The help file's path, or "" when there is none.</summary>
-    public static string GetEmptyString()
+    public static string GetHelpFilePath()
     {
         string path = GetAssemblyDirectory() + AppConstants.HelpFileName;
         return File.Exists(path) ? path : "";
     }
 
     /// <summary>True for a delimited text file (.csv, .tsv, .txt).</summary>
-    public static bool EndsWithText(string path)
+    public static bool IsDelimitedTextFile(string path)
     {
         string extension = Path.GetExtension(path ?? "").ToLowerInvariant();
         return extension == ".csv" || extension == ".tsv" || extension == ".txt";
@@ -103,7 +103,7 @@ internal static class AppHelpers
         return false;
     }
 
-    public static Excel.Worksheet[] AreAllUnique(List<Excel.Worksheet> list)
+    public static Excel.Worksheet[] ToWorksheetArray(List<Excel.Worksheet> list)
     {
         return list.ToArray();
     }
@@ -156,13 +156,13 @@ internal static class AppHelpers
         return "$" + GetColumnName(column) + "$" + row.ToString(CultureInfo.InvariantCulture);
     }
 
-    public static string FormatIntPair(int row, int column)
+    public static string FormatR1C1Reference(int row, int column)
     {
         return "R" + row.ToString(CultureInfo.InvariantCulture) + "C" + column.ToString(CultureInfo.InvariantCulture);
     }
 
     /// <summary>Text written into a report cell: a leading '=' is quoted so that it stays text.</summary>
-    public static string EnsureUrlScheme(string text)
+    public static string QuoteLeadingEquals(string text)
     {
         return text != null && text.StartsWith("=") ? "'" + text : text;
     }
@@ -313,15 +313,15 @@ internal static class AppHelpers
     }
 
     /// <summary>Downloads url to path through the proxy (when given), reporting progress; false on failure.</summary>
-    public static bool DownloadFileWithProxy(string url, string path, ProgressHandler progress, string browser, string proxyHostPort, string proxyUser, string proxyPassword)
+    public static bool DownloadFileWithProxy(string url, string path, ProgressHandler progress, string userAgent, string proxyHostPort, string proxyUser, string proxyPassword)
     {
         try
         {
             using (WebClient client = CreateClient(proxyHostPort, proxyUser, proxyPassword))
             {
-                if (!string.IsNullOrEmpty(browser))
+                if (!string.IsNullOrEmpty(userAgent))
                 {
-                    client.Headers[HttpRequestHeader.UserAgent] = browser;
+                    client.Headers[HttpRequestHeader.UserAgent] = userAgent;
                 }
                 using (Stream input = client.OpenRead(EnsureScheme(url)))
                 using (Stream output = File.Create(path))

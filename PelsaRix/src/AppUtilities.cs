@@ -163,7 +163,7 @@ internal static class AppUtilities
     }
 
     /// <summary>n blank lines.</summary>
-    public static string GetIndentString(int n)
+    public static string GetLineBreaks(int n)
     {
         StringBuilder sb = new StringBuilder();
         for (int i = 0; i < n; i++)

@@ -3,7 +3,7 @@ using System.Text;
 using System.Threading;
 
 /// <summary>
-/// A job whose outcome is kept in a snapshot. SetObserver runs it at once on the calling thread
+/// A job whose outcome is kept in a snapshot. Run runs it at once on the calling thread
 /// (for the workbook comparison the COM worker thread, which owns the Excel objects).
 /// </summary>
 internal abstract class BackgroundTask
@@ -41,7 +41,7 @@ internal abstract class BackgroundTask
     /// <summary>
     /// Attaches the observer (null in batch mode), runs the task and tells the observer it is done.
     /// </summary>
-    public void SetObserver(ProgressForm form)
+    public void Run(ProgressForm form)
     {
         observer = form;
         statusText = null;

@@ -22,25 +22,24 @@ internal class CacheFolders
   }
 
   /// <summary>
-  /// Convert the specified number of elapsed seconds to a string.
+  /// Describe a workbook pair's comparison exit code.
   /// A value of zero is special cased.
-  /// Values greater than zero are assumed to be an actual elapsed
-  /// time, so indicate how many documents were compared, and in how long.
-  /// Values less than zero represent a reason why no documents were compared.
+  /// Values greater than zero are the number of differences.
+  /// Values less than zero are the comparison's other codes: an error, or a difference that is not in the cells.
   /// </summary>
-  /// <param name="seconds">
-  /// The number of elapsed seconds.
+  /// <param name="exitCode">
+  /// The exit code of the comparison.
   /// </param>
   /// <returns>
-  /// String that represents the specified number of elapsed seconds.
+  /// String that describes the exit code.
   /// </returns>
-  public static string FormatCode(long seconds)
+  public static string DescribeExitCode(long exitCode)
   {
-    if (seconds == 0) { return ResourceStrings.GetString(37007); }
-    if (seconds > 0) { return string.Format(ResourceStrings.GetString(37045), seconds.ToString()); }
+    if (exitCode == 0) { return ResourceStrings.GetString(37007); }
+    if (exitCode > 0) { return string.Format(ResourceStrings.GetString(37045), exitCode.ToString()); }
 
     string text;
-    switch (seconds)
+    switch (exitCode)
     {
       case -1: text = ResourceStrings.GetString(37074); break;
       case -2: text = ResourceStrings.GetString(37084); break;
@@ -342,7 +341,7 @@ internal class CacheFolders
   /// Thrown if the list has fewer than 1 or more than 80 entries, an entry is empty, not alphabetic or
   /// out of range, or the columns are not contiguous.
   /// </exception> 
-  public static int[] ParseCodeList(List<string> columns)
+  public static int[] ParseKeyList(List<string> columns)
   {
     // Service the request
     if (columns == null) { return null; }
@@ -397,7 +396,7 @@ internal class CacheFolders
   /// Thrown if the list has fewer than 1 or more than 80 entries, a row number is out of range,
   /// or the row numbers are not contiguous.
   /// </exception> 
-  public static int[] ParseCodeList(List<int> rows)
+  public static int[] ParseKeyList(List<int> rows)
   {
     // Service the request
     if (rows == null) { return null; }

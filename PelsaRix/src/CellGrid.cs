@@ -4,19 +4,19 @@ using System.Text;
 
 internal class CellGrid
 {
-	private class ColumnEntry : IComparable<CellGrid.ColumnEntry>
+	private class RowEntry : IComparable<CellGrid.RowEntry>
 	{
 		private int index;
 
 		public SparseCellGrid Cells;
 
-		public ColumnEntry(int index, CellGrid owner)
+		public RowEntry(int index, CellGrid owner)
 		{
 			this.index = index;
 			this.Cells = new SparseCellGrid(ExcelVersionInfo.MaxColumns, owner.isStandalone);
 		}
 
-		public int CompareTo(CellGrid.ColumnEntry obj)
+		public int CompareTo(CellGrid.RowEntry obj)
 		{
 			return this.index.CompareTo(obj.index);
 		}
@@ -87,12 +87,12 @@ internal class CellGrid
 			column = this.columns[0];
 		}
 
-		public List<string> GetFormulaTokens(bool useAlternateFormat)
+		public List<string> GetAddressSegments(bool useR1C1)
 		{
 			SegmentBuilder builder = new SegmentBuilder();
-			if (useAlternateFormat)
+			if (useR1C1)
 			{
-				builder.UseAlternateFormat = true;
+				builder.UseR1C1 = true;
 			}
 			int count = this.rows.Count;
 			for (int i = 0; i < count; i++)
@@ -103,12 +103,12 @@ internal class CellGrid
 			return builder.Segments;
 		}
 
-		public string ToFormula(IndexMapper mapper, bool useAlternateFormat)
+		public string FormatAddresses(IndexMapper mapper, bool useR1C1)
 		{
 			SegmentBuilder builder = new SegmentBuilder();
-			if (useAlternateFormat)
+			if (useR1C1)
 			{
-				builder.UseAlternateFormat = true;
+				builder.UseR1C1 = true;
 			}
 			int count = this.rows.Count;
 			for (int i = 0; i < count; i++)
@@ -200,7 +200,7 @@ internal class CellGrid
 
 	public struct CellInfo
 	{
-		public bool isPending;
+		public bool hasValue;
 
 		public int row;
 
@@ -210,14 +210,14 @@ internal class CellGrid
 
 		public string formula;
 
-		public bool isShared;
+		public bool isGroupStart;
 
 		public CellGrid.CellGroup group;
 	}
 
-	private Dictionary<int, CellGrid.ColumnEntry> rowsByIndex;
+	private Dictionary<int, CellGrid.RowEntry> rowsByIndex;
 
-	private List<CellGrid.ColumnEntry> rowList;
+	private List<CellGrid.RowEntry> rowList;
 
 	private List<int> changedRows;
 
@@ -249,7 +249,7 @@ internal class CellGrid
 	{
 		get
 		{
-			CellGrid.ColumnEntry entry;
+			CellGrid.RowEntry entry;
 			if (this.rowsByIndex.TryGetValue(excelRowIndex, out entry))
 			{
 				return entry.Cells;
@@ -272,8 +272,8 @@ internal class CellGrid
 
 	public CellGrid(List<int> changedRows, WorkbookSession session)
 	{
-		this.rowsByIndex = new Dictionary<int, CellGrid.ColumnEntry>(16411);
-		this.rowList = new List<CellGrid.ColumnEntry>(8192);
+		this.rowsByIndex = new Dictionary<int, CellGrid.RowEntry>(16411);
+		this.rowList = new List<CellGrid.RowEntry>(8192);
 		this.groups = new List<CellGrid.CellGroup>(512);
 		this.isStandalone = true;
 		this.changedRows = changedRows;
@@ -292,12 +292,12 @@ internal class CellGrid
 	{
 		bool result = true;
 		int num = -1;
-		CellGrid.ColumnEntry entry = null;
+		CellGrid.RowEntry entry = null;
 		int count = rows.Count;
 		for (int i = 0; i < count; i++)
 		{
 			int key = rows[i];
-			CellGrid.ColumnEntry entry2;
+			CellGrid.RowEntry entry2;
 			if (key == num)
 			{
 				entry2 = entry;
@@ -309,7 +309,7 @@ internal class CellGrid
 			if (entry2 != null)
 			{
 				int key2 = columns[i];
-				if (entry2.Cells[key2 - 1].isPending)
+				if (entry2.Cells[key2 - 1].hasValue)
 				{
 					result = false;
 					break;
@@ -340,7 +340,7 @@ internal class CellGrid
 			}
 			else
 			{
-				CellGrid.ColumnEntry entry;
+				CellGrid.RowEntry entry;
 				if (other.rowsByIndex.TryGetValue(rowIndex, out entry))
 				{
 					cells2 = entry.Cells;
@@ -350,7 +350,7 @@ internal class CellGrid
 			if (cells2 != null)
 			{
 				CellGrid.CellInfo cell = cells2[columnIndex - 1];
-				if (cell.isPending && cell.isShared && current.SameCellsAs(cell.group))
+				if (cell.hasValue && cell.isGroupStart && current.SameCellsAs(cell.group))
 				{
 					flag = true;
 				}
@@ -394,17 +394,17 @@ internal class CellGrid
 				}
 				else
 				{
-					CellGrid.ColumnEntry entry;
+					CellGrid.RowEntry entry;
 					if (this.rowsByIndex.TryGetValue(key, out entry))
 					{
 						cells2 = entry.Cells;
 					}
 				}
 				int column = key2 - 1;
-				cells2.SetCellFormat(column, current);
+				cells2.SetCellGroup(column, current);
 				if (flag)
 				{
-					cells2.SetCellFlag(column, true);
+					cells2.SetGroupStart(column, true);
 					flag = false;
 				}
 				num = key;
@@ -416,9 +416,9 @@ internal class CellGrid
 			int row;
 			int column2;
 			source.GetFirstCell(out row, out column2);
-			CellGrid.ColumnEntry entry2 = this.rowsByIndex[row];
+			CellGrid.RowEntry entry2 = this.rowsByIndex[row];
 			SparseCellGrid cells3 = entry2.Cells;
-			cells3.SetCellFlag(column2 - 1, true);
+			cells3.SetGroupStart(column2 - 1, true);
 		}
 	}
 
@@ -463,7 +463,7 @@ internal class CellGrid
 			}
 			else
 			{
-				CellGrid.ColumnEntry entry;
+				CellGrid.RowEntry entry;
 				if (other.rowsByIndex.TryGetValue(key, out entry))
 				{
 					cells2 = entry.Cells;
@@ -472,7 +472,7 @@ internal class CellGrid
 			if (cells2 != null)
 			{
 				CellGrid.CellInfo cell = cells2[num2 - 1];
-				if (cell.isPending)
+				if (cell.hasValue)
 				{
 					CellGrid.CellGroup group = cell.group;
 					int groupId = group.GroupId;
@@ -496,18 +496,18 @@ internal class CellGrid
 		}
 		if (this.parent != null)
 		{
-			Dictionary<int, CellGrid.ColumnEntry> dictionary = this.parent.rowsByIndex;
-			CellGrid.ColumnEntry parentEntry;
+			Dictionary<int, CellGrid.RowEntry> dictionary = this.parent.rowsByIndex;
+			CellGrid.RowEntry parentEntry;
 			if (dictionary.TryGetValue(rowIndex, out parentEntry))
 			{
 				SparseCellGrid parentCells = parentEntry.Cells;
 				int column = columnIndex - 1;
-				if (parentCells.IsFlagSet(column))
+				if (parentCells.IsCleared(column))
 				{
 					return;
 				}
 				CellGrid.CellInfo parentCell = parentCells[column];
-				if (parentCell.isPending)
+				if (parentCell.hasValue)
 				{
 					string parentText = parentCell.text;
 					bool flag = false;
@@ -558,10 +558,10 @@ internal class CellGrid
 				}
 			}
 		}
-		CellGrid.ColumnEntry entry;
+		CellGrid.RowEntry entry;
 		if (!this.rowsByIndex.TryGetValue(rowIndex, out entry))
 		{
-			entry = new CellGrid.ColumnEntry(rowIndex, this);
+			entry = new CellGrid.RowEntry(rowIndex, this);
 			this.rowsByIndex.Add(rowIndex, entry);
 			this.rowList.Add(entry);
 			this.changedRows.Add(rowIndex);
@@ -573,8 +573,8 @@ internal class CellGrid
 	public void AssignMergeGroups()
 	{
 		this.rowList.Sort();
-		CellGrid.ColumnEntry entry = null;
-		CellGrid.ColumnEntry previousEntry = null;
+		CellGrid.RowEntry entry = null;
+		CellGrid.RowEntry previousEntry = null;
 		SparseCellGrid cells = null;
 		CellGrid.CellInfo left = default(CellGrid.CellInfo);
 		CellGrid.CellInfo above = default(CellGrid.CellInfo);
@@ -590,19 +590,19 @@ internal class CellGrid
 				for (int j = minIndex; j <= maxIndex; j++)
 				{
 					CellGrid.CellInfo cell = cells[j];
-					if (cell.isPending)
+					if (cell.hasValue)
 					{
 						bool flag = false;
 						bool flag2 = false;
 						if (previousEntry != null)
 						{
 							above = previousEntry.Cells[j];
-							if (above.isPending && above.row == cell.row - 1)
+							if (above.hasValue && above.row == cell.row - 1)
 							{
 								flag = true;
 							}
 						}
-						if (left.isPending && left.column == cell.column - 1)
+						if (left.hasValue && left.column == cell.column - 1)
 						{
 							flag2 = true;
 						}
@@ -610,7 +610,7 @@ internal class CellGrid
 						{
 							CellGrid.CellGroup group = left.group;
 							group.AddCell(cell.row, cell.column);
-							cells.SetCellFormat(j, group);
+							cells.SetCellGroup(j, group);
 						}
 						else
 						{
@@ -618,21 +618,21 @@ internal class CellGrid
 							{
 								CellGrid.CellGroup group2 = above.group;
 								group2.AddCell(cell.row, cell.column);
-								cells.SetCellFormat(j, group2);
+								cells.SetCellGroup(j, group2);
 							}
 							else
 							{
 								CellGrid.CellGroup group3 = new CellGrid.CellGroup(this.nextGroupId++);
 								this.groups.Add(group3);
 								group3.AddCell(cell.row, cell.column);
-								cells.SetCellFlagAndFormat(j, true, group3);
+								cells.SetGroupStartAndGroup(j, true, group3);
 							}
 						}
 						left = cells[j];
 					}
 				}
 				previousEntry = entry;
-				left.isPending = false;
+				left.hasValue = false;
 			}
 		}
 	}

@@ -79,7 +79,7 @@ internal class ChangeTracker
 			SparseTextStore parentStore;
 			if (dictionary.TryGetValue(rowIndex, out parentStore))
 			{
-				if (parentStore.IsFlagSet(columnIndex - 1))
+				if (parentStore.IsCleared(columnIndex - 1))
 				{
 					return;
 				}

@@ -545,7 +545,7 @@ internal class ColorOptionsForm : Form {
         object sender,
         EventArgs e) {
         try {
-            string helpFile = AppHelpers.GetEmptyString();
+            string helpFile = AppHelpers.GetHelpFilePath();
             if ("" != helpFile) {
                 Help.ShowHelp(
                     this,

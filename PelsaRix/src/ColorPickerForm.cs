@@ -63,10 +63,10 @@ class ColorPickerForm : Form
     {
         int x = LeftMargin;
         int y = TopMargin;
-        swatchLabels = new Label[56];
+        swatchLabels = new Label[AppConstants.SwatchCount];
         var palette = AppConstants.Instance.PaletteColors;
         SuspendLayout();
-        for (int index = 0; index < 56; index++)
+        for (int index = 0; index < AppConstants.SwatchCount; index++)
         {
             var swatch = swatchLabels[index] = new Label();
             swatch.Name = ResourceStrings.GetString(18687) + index.ToString();

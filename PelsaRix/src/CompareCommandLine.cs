@@ -195,7 +195,7 @@ class CompareCommandLine
       sheets = options.ContainsKey("sheets") ? SplitList(options["sheets"]) : null;
       if (options.ContainsKey("alignrows"))
       {
-        keyColumns = CacheFolders.ParseCodeList(SplitList(options["alignrows"]));
+        keyColumns = CacheFolders.ParseKeyList(SplitList(options["alignrows"]));
       }
       if (options.ContainsKey("aligncolumns"))
       {
@@ -204,7 +204,7 @@ class CompareCommandLine
         {
           rows.Add(ParseInteger("aligncolumns", item, 1, int.MaxValue));
         }
-        keyRows = CacheFolders.ParseCodeList(rows);
+        keyRows = CacheFolders.ParseKeyList(rows);
       }
     }
     catch (ComparisonException ex)
@@ -301,7 +301,7 @@ class CompareCommandLine
   private bool IsDelimiterInput
     ()
   {
-    return AppHelpers.EndsWithText(GetMainFilePath()) || AppHelpers.EndsWithText(GetSecondaryFilePath());
+    return AppHelpers.IsDelimitedTextFile(GetMainFilePath()) || AppHelpers.IsDelimitedTextFile(GetSecondaryFilePath());
   }
 
 

@@ -331,7 +331,7 @@ class CompareForm : Form
 			List<string> columnNames =
 				CacheFolders.SplitTrimmedNames
 				(keyColumnText);
-			CacheFolders.ParseCodeList(columnNames);
+			CacheFolders.ParseKeyList(columnNames);
 		}
 		catch
 		{
@@ -353,7 +353,7 @@ class CompareForm : Form
 			List<int> rowNumbers =
 				CacheFolders.ParseIntegerList
 				(keyRowText);
-			CacheFolders.ParseCodeList(rowNumbers);
+			CacheFolders.ParseKeyList(rowNumbers);
 		}
 		catch
 		{
@@ -385,7 +385,7 @@ class CompareForm : Form
 					CacheFolders.SplitTrimmedNames
 					(keyColumnText);
 				keyColumns =
-					CacheFolders.ParseCodeList(columnNames);
+					CacheFolders.ParseKeyList(columnNames);
 			}
 		}
 		catch (Exception ex)
@@ -404,7 +404,7 @@ class CompareForm : Form
 					CacheFolders.ParseIntegerList
 					(keyRowText);
 				keyRows =
-					CacheFolders.ParseCodeList(rowNumbers);
+					CacheFolders.ParseKeyList(rowNumbers);
 			}
 		}
 		catch (Exception ex)
@@ -549,7 +549,7 @@ class CompareForm : Form
 	{
 		try
 		{
-			string helpFile = AppHelpers.GetEmptyString();
+			string helpFile = AppHelpers.GetHelpFilePath();
 			if (helpFile != "")
 			{
 				Help.ShowHelp(this, helpFile,

@@ -1086,7 +1086,7 @@ class ComparisonForm :
     List<string> fileList = commandLine.GetSheetList();
     if (fileList != null)
     {
-      if (AppHelpers.EndsWithText(mainFile) || AppHelpers.EndsWithText(secondaryFile))
+      if (AppHelpers.IsDelimitedTextFile(mainFile) || AppHelpers.IsDelimitedTextFile(secondaryFile))
       {
         int count = fileList.Count;
 
@@ -1490,12 +1490,12 @@ class ComparisonForm :
         }
 
         // check for any exception that was thrown during the comparison operation
-        if (comWorker.GetHasDifferences() && comWorker.GetResult() != null)
+        if (comWorker.IsComparisonFinished() && comWorker.GetResult() != null)
         {
           BackgroundTask.TaskSnapshot snapshot = comWorker.GetResult();
           if (snapshot.Aborted)
           {
-            comWorker.RequestContinue();
+            comWorker.RequestFinish();
             MessageBox.Show("Operation was canceled by user.", Application.ProductName);
             exitCode = -1;
           }
@@ -1582,7 +1582,7 @@ class ComparisonForm :
       startup = new StartupDialog();
       startup.ShowDialog();
 
-      if ((int)startup.Action == 0)
+      if (startup.Action == StartupDialog.StartupAction.Download)
       {
         string path = startup.PackageUrl;
         if (path == null || path.Length == 0)
@@ -2365,7 +2365,7 @@ class ComparisonForm :
   {
     try
     {
-      string helpPath = AppHelpers.GetEmptyString();
+      string helpPath = AppHelpers.GetHelpFilePath();
       if (helpPath != "")
       {
         Help.ShowHelp(this, helpPath);
@@ -2675,7 +2675,7 @@ class ComparisonForm :
     (int color, int defaultIndex)
   {
     int index = defaultIndex;
-    for (int i = 0; i < 56; i++)
+    for (int i = 0; i < AppConstants.SwatchCount; i++)
     {
       if (color == AppConstants.Instance.PaletteColors[i])
       {
@@ -2793,12 +2793,12 @@ class ComparisonForm :
             StartFileComparison();
           }
 
-          if (comWorker.GetHasDifferences() && comWorker.GetResult() != null)
+          if (comWorker.IsComparisonFinished() && comWorker.GetResult() != null)
           {
             BackgroundTask.TaskSnapshot snapshot = comWorker.GetResult();
             if (snapshot.Aborted)
             {
-              comWorker.RequestContinue();
+              comWorker.RequestFinish();
               MessageBox.Show("Operation was canceled by user.", Application.ProductName);
               exitCode = -1;
             }
@@ -2925,7 +2925,7 @@ class ComparisonForm :
       session.SecondFilePath = second;
       comWorker.RunComparison(null, session, new List<string>(), new List<string>(), false);
 
-      BackgroundTask.TaskSnapshot snapshot = comWorker.GetHasDifferences() ? comWorker.GetResult() : null;
+      BackgroundTask.TaskSnapshot snapshot = comWorker.IsComparisonFinished() ? comWorker.GetResult() : null;
       if (snapshot == null || snapshot.Aborted || snapshot.Faulted)
       {
         return -1;

@@ -50,11 +50,11 @@ class ComparisonRun : ComparisonJob
 		int[] keyRows = null;
 		if (request.KeyColumnText != null && request.KeyColumnText.Length > 0)
 		{
-			keyColumns = CacheFolders.ParseCodeList(CacheFolders.SplitTrimmedNames(request.KeyColumnText));
+			keyColumns = CacheFolders.ParseKeyList(CacheFolders.SplitTrimmedNames(request.KeyColumnText));
 		}
 		if (request.KeyRowText != null && request.KeyRowText.Length > 0)
 		{
-			keyRows = CacheFolders.ParseCodeList(CacheFolders.ParseIntegerList(request.KeyRowText));
+			keyRows = CacheFolders.ParseKeyList(CacheFolders.ParseIntegerList(request.KeyRowText));
 		}
 
 		SortedDictionary<string, string> left = ListWorkbooks(request.LeftFolder);
@@ -99,7 +99,7 @@ class ComparisonRun : ComparisonJob
 				}
 				highlights.Add(new RowHighlight(messages.Count, differs ? Color.Red : Color.DarkOrange));
 			}
-			Add(messages, pairs, entry.Key + ": " + CacheFolders.FormatCode(code), new FilePair(entry.Value, rightPath));
+			Add(messages, pairs, entry.Key + ": " + CacheFolders.DescribeExitCode(code), new FilePair(entry.Value, rightPath));
 		}
 		foreach (string name in right.Keys)
 		{

@@ -601,7 +601,7 @@ internal sealed class DiffHtmlRenderer
 	{
 		if(trailingCount > 1)
 		{
-			string indent = AppUtilities.GetIndentString(trailingCount - 1);
+			string indent = AppUtilities.GetLineBreaks(trailingCount - 1);
 			stream.WriteLine(indent);
 		}
 	}

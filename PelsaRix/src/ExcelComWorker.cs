@@ -21,10 +21,10 @@ class ExcelComWorker
         OpenFirstWorkbook = 2,
         OpenSecondWorkbook = 3,
         StartComparison = 4,
-        ContinueComparison = 5,
+        FinishComparison = 5,
         QuitExcel = 6,
         ReleaseExcel = 7,
-        GetHasDifferences = 8,
+        IsComparisonFinished = 8,
         GetResult = 9,
     }
 
@@ -33,23 +33,23 @@ class ExcelComWorker
     private Workbook firstWorkbook;
     private Workbook secondWorkbook;
     private Thread thr;
-    private WorkbookComparer engDiff;
+    private WorkbookComparer comparer;
     private bool globalSettingsApplied;
     private bool eventsDisabled;
     private List<string> openSheetNames;
     private List<bool> openSheetProtects;
     private string openFileName;
-    private StringBuilder openMessage;
+    private StringBuilder openBookName;
     private bool unprotectOnOpen;
     private string openPassword;
     private bool disableEventsOnOpen;
-    private WorkbookSession diffView_v;
+    private WorkbookSession session;
     private ProgressForm progressForm;
     private List<string> firstSheetNames;
     private List<string> secondSheetNames;
-    private bool result_bool_001;
+    private bool comparisonFinished;
     private bool useEnglishCulture;
-    private BackgroundTask.TaskSnapshot result_cida_status;
+    private BackgroundTask.TaskSnapshot snapshot;
     private bool running = true;
     private bool savedScreenUpdating = true;
     private bool savedAskToUpdateLinks = true;
@@ -105,8 +105,8 @@ class ExcelComWorker
         return r;
     }
 
-    public bool OpenFirstWorkbook(string name, List<string> sheetNames, List<bool> sheetProtects, StringBuilder message,
-        bool unprotectSheets, string passSpreadsheets, bool disableEvents)
+    public bool OpenFirstWorkbook(string name, List<string> sheetNames, List<bool> sheetProtects, StringBuilder bookName,
+        bool unprotectSheets, string password, bool disableEvents)
     {
         bool result = false;
 
@@ -115,10 +115,10 @@ class ExcelComWorker
             disableEventsOnOpen = disableEvents;
 
             unprotectOnOpen = unprotectSheets;
-            openPassword = passSpreadsheets;
+            openPassword = password;
 
             openFileName = name;
-            openMessage = message;
+            openBookName = bookName;
 
             openSheetNames = sheetNames;
             openSheetProtects = sheetProtects;
@@ -136,8 +136,8 @@ class ExcelComWorker
         return result;
     }
 
-    public bool OpenSecondWorkbook(string name, List<string> sheetNames, List<bool> sheetProtects, StringBuilder message,
-        bool unprotectSheets, string passSpreadsheets, bool disableEvents)
+    public bool OpenSecondWorkbook(string name, List<string> sheetNames, List<bool> sheetProtects, StringBuilder bookName,
+        bool unprotectSheets, string password, bool disableEvents)
     {
         bool result = false;
 
@@ -146,10 +146,10 @@ class ExcelComWorker
             disableEventsOnOpen = disableEvents;
 
             unprotectOnOpen = unprotectSheets;
-            openPassword = passSpreadsheets;
+            openPassword = password;
 
             openFileName = name;
-            openMessage = message;
+            openBookName = bookName;
 
             openSheetNames = sheetNames;
             openSheetProtects = sheetProtects;
@@ -167,29 +167,29 @@ class ExcelComWorker
         return result;
     }
 
-    public void RunComparison(ProgressForm progress, WorkbookSession diffView, List<string> cellsField1_v, List<string> cellsField2_v, bool wait)
+    public void RunComparison(ProgressForm progress, WorkbookSession session, List<string> firstSheets, List<string> secondSheets, bool returnAtOnce)
     {
         lock (this)
         {
-            firstSheetNames = cellsField1_v;
-            secondSheetNames = cellsField2_v;
-            diffView_v = diffView;
+            firstSheetNames = firstSheets;
+            secondSheetNames = secondSheets;
+            this.session = session;
             progressForm = progress;
 
             state = WorkerCommand.StartComparison;
             Monitor.Pulse(this);
 
             // without a progress window nothing else waits for the worker
-            if (wait == false || progress == null)
+            if (returnAtOnce == false || progress == null)
                 Monitor.Wait(this);
         }
     }
 
-    public void RequestContinue()
+    public void RequestFinish()
     {
         lock (this)
         {
-            state = WorkerCommand.ContinueComparison;
+            state = WorkerCommand.FinishComparison;
             Monitor.Pulse(this);
 
             Monitor.Wait(this);
@@ -218,16 +218,16 @@ class ExcelComWorker
         }
     }
 
-    public bool GetHasDifferences()
+    public bool IsComparisonFinished()
     {
         lock (this)
         {
-            state = WorkerCommand.GetHasDifferences;
+            state = WorkerCommand.IsComparisonFinished;
             Monitor.Pulse(this);
 
             Monitor.Wait(this);
         }
-        return result_bool_001;
+        return comparisonFinished;
     }
 
     public BackgroundTask.TaskSnapshot GetResult()
@@ -239,7 +239,7 @@ class ExcelComWorker
 
             Monitor.Wait(this);
         }
-        return result_cida_status;
+        return snapshot;
     }
 
 
@@ -271,21 +271,21 @@ class ExcelComWorker
                             TryStartComparison();
                             break;
 
-                        case WorkerCommand.GetHasDifferences:
-                            result_bool_001 = false;
-                            if (engDiff != null)
-                                result_bool_001 = engDiff.IsFinished;
+                        case WorkerCommand.IsComparisonFinished:
+                            comparisonFinished = false;
+                            if (comparer != null)
+                                comparisonFinished = comparer.IsFinished;
 
                             break;
 
                         case WorkerCommand.GetResult:
-                            result_cida_status = null;
-                            if (engDiff != null)
-                                result_cida_status = engDiff.Snapshot; // can be null
+                            snapshot = null;
+                            if (comparer != null)
+                                snapshot = comparer.Snapshot; // can be null
 
                             break;
 
-                        case WorkerCommand.ContinueComparison:
+                        case WorkerCommand.FinishComparison:
                             FinishComparison();
                             break;
 
@@ -380,10 +380,10 @@ class ExcelComWorker
             wb = excelAppRef.Workbooks.Add(openFileName);
 
 
-            openMessage.Length = 0;
+            openBookName.Length = 0;
 
             string wbName = RetryGetName(GetWorkbookName, wb, true);
-            openMessage.Append(wbName);
+            openBookName.Append(wbName);
 
             Sheets wsSet = wb.Worksheets;
 
@@ -425,7 +425,7 @@ class ExcelComWorker
 
     private void ShowHiddenWindows()
     {
-        if (diffView_v.ColorDifferences && diffView_v.UnhideWorkbooks)
+        if (session.ColorDifferences && session.UnhideWorkbooks)
         {
             Windows wnSet = excelAppRef.Windows;
             foreach (Window wn in wnSet)
@@ -445,7 +445,7 @@ class ExcelComWorker
         catch (Exception)
         {
             // the task never ran: the caller reports it as not captured; this thread must live on
-            engDiff = null;
+            comparer = null;
             if (progressForm != null)
                 progressForm.TaskDone();
         }
@@ -457,20 +457,20 @@ class ExcelComWorker
 
         ApplyGlobalSettings();
 
-        diffView_v.SourceWorkbook = firstWorkbook;
-        diffView_v.TargetWorkbook = secondWorkbook;
+        session.SourceWorkbook = firstWorkbook;
+        session.TargetWorkbook = secondWorkbook;
 
-        diffView_v.SourceSheets = GetSelectedWorksheets(firstWorkbook, firstSheetNames);
-        diffView_v.TargetSheets = GetSelectedWorksheets(secondWorkbook, secondSheetNames);
+        session.SourceSheets = GetSelectedWorksheets(firstWorkbook, firstSheetNames);
+        session.TargetSheets = GetSelectedWorksheets(secondWorkbook, secondSheetNames);
 
-        engDiff = new WorkbookComparer(excelAppRef, diffView_v);
+        comparer = new WorkbookComparer(excelAppRef, session);
 
-        engDiff.SetObserver(progressForm);
+        comparer.Run(progressForm);
     }
 
     private void FinishComparison()
     {
-        engDiff.OnFinished();
+        comparer.OnFinished();
     }
 
 
@@ -480,9 +480,9 @@ class ExcelComWorker
 
         RestoreGlobalSettings();
 
-        if (engDiff != null)
+        if (comparer != null)
         {
-            engDiff.MarkWorkbooksSaved();
+            comparer.MarkWorkbooksSaved();
         }
 
         int excelMajorVersion = Utility.GetExcelMajorVersion(excelAppRef);
@@ -502,8 +502,8 @@ class ExcelComWorker
 
     private void ReleaseReferences()
     {
-        diffView_v = null;
-        engDiff = null;
+        session = null;
+        comparer = null;
         firstWorkbook = null;
         secondWorkbook = null;
         excelAppRef = null;
@@ -523,17 +523,17 @@ class ExcelComWorker
         {
             try
             {
-                if (engDiff != null)
+                if (comparer != null)
                 {
-                    engDiff.OnFinished();
+                    comparer.OnFinished();
                 }
 
-                if (diffView_v != null)
+                if (session != null)
                 {
-                    if (diffView_v.SourceWorkbook != null)
+                    if (session.SourceWorkbook != null)
                         firstWorkbook.Saved = true;
 
-                    if (diffView_v.TargetWorkbook != null)
+                    if (session.TargetWorkbook != null)
                         secondWorkbook.Saved = true;
                 }
                 else
@@ -560,21 +560,21 @@ class ExcelComWorker
 
 
 
-    private Worksheet[] GetSelectedWorksheets(Workbook SSet, List<string> pWSStrArr)
+    private Worksheet[] GetSelectedWorksheets(Workbook workbook, List<string> sheetNames)
     {
-        List<Worksheet> lst = new List<Worksheet>();
+        List<Worksheet> selected = new List<Worksheet>();
 
-        Sheets sheets = SSet.Worksheets;
+        Sheets sheets = workbook.Worksheets;
         string WSName;
 
         foreach (Worksheet sheet in sheets)
         {
             WSName = sheet.Name;
-            if (AppHelpers.ContainsIgnoreCase(pWSStrArr, WSName))
-                lst.Add(sheet);
+            if (AppHelpers.ContainsIgnoreCase(sheetNames, WSName))
+                selected.Add(sheet);
         }
 
-        return AppHelpers.AreAllUnique(lst);
+        return AppHelpers.ToWorksheetArray(selected);
     }
 
 
@@ -603,17 +603,17 @@ class ExcelComWorker
             savedAskToUpdateLinks = excelAppRef.AskToUpdateLinks;
 
 
-            if (diffView_v.TurnOffAutoCalc)
+            if (session.TurnOffAutoCalc)
             {
                 excelAppRef.Calculation = XlCalculation.xlCalculationManual;
             }
 
-            if (diffView_v.TurnOffScreenUpdating)
+            if (session.TurnOffScreenUpdating)
             {
                 excelAppRef.ScreenUpdating = false;
             }
 
-            if (diffView_v.TurnOffUpdateLinks)
+            if (session.TurnOffUpdateLinks)
             {
                 excelAppRef.AskToUpdateLinks = false; // Preventing popup boxes
             }
@@ -622,19 +622,19 @@ class ExcelComWorker
 
     private void RestoreGlobalSettings()
     {
-        if (diffView_v.TurnOffAutoCalc)
+        if (session.TurnOffAutoCalc)
         {
             Retry(RestoreCalculation, true);
         }
-        if (diffView_v.TurnOffScreenUpdating)
+        if (session.TurnOffScreenUpdating)
         {
             Retry(RestoreScreenUpdating, true);
         }
-        if (diffView_v.TurnOffUpdateLinks)
+        if (session.TurnOffUpdateLinks)
         {
             Retry(RestoreAskToUpdateLinks, true);
         }
-        if (diffView_v.TurnOffEvents)
+        if (session.TurnOffEvents)
         {
             Retry(RestoreEnableEvents, true);
         }
@@ -677,14 +677,14 @@ class ExcelComWorker
             }
             catch (Exception e)
             {
-                if (rethrow && counter == 4)
+                if (rethrow && counter == AppConstants.RetryCount)
                     throw e;
 
                 restored = false;
-                if (counter < 4)
+                if (counter < AppConstants.RetryCount)
                     Thread.Sleep(10000);
             }
-        } while (!restored && counter < 4);
+        } while (!restored && counter < AppConstants.RetryCount);
     }
 
     private string RetryGetName(WorkbookNameGetter d, Workbook wb, bool rethrow)
@@ -705,14 +705,14 @@ class ExcelComWorker
             }
             catch (Exception e)
             {
-                if (rethrow && counter == 4)
+                if (rethrow && counter == AppConstants.RetryCount)
                     throw e;
 
                 restored = false;
-                if (counter < 4)
+                if (counter < AppConstants.RetryCount)
                     Thread.Sleep(10000);
             }
-        } while (!restored && counter < 4);
+        } while (!restored && counter < AppConstants.RetryCount);
 
 
         return returnStr;

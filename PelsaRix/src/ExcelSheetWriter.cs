@@ -248,7 +248,7 @@ internal class ExcelSheetWriter
         AppendRow(text);
     }
 
-    public void HighlightDifferences(int startRow, int color, int sourceColumn, int targetColumn, bool diffOption1, bool diffOption2)
+    public void HighlightDifferences(int startRow, int color, int sourceColumn, int targetColumn, bool ignoreCase, bool normalizeQuotes)
     {
         object missing = System.Reflection.Missing.Value;
         AppHelpers.GetUsedExtent(worksheet, out int rows, out int columns);
@@ -291,7 +291,7 @@ internal class ExcelSheetWriter
                             targetCell.WrapText = true;
                         }
 
-                        CharLcsDiff diff = new CharLcsDiff(sourceText.ToCharArray(), targetText.ToCharArray(), diffOption1, diffOption2);
+                        CharLcsDiff diff = new CharLcsDiff(sourceText.ToCharArray(), targetText.ToCharArray(), ignoreCase, normalizeQuotes);
                         diff.ComputeLcs();
                         int[,] matchedPairs = diff.GetMatchedPairs();
 
@@ -372,7 +372,7 @@ internal class ExcelSheetWriter
         addresses.Append(part);
     }
 
-    public void AddComment(int row, int column, string target, int targetRow, int targetColumn)
+    public void AddSheetLink(int row, int column, string target, int targetRow, int targetColumn)
     {
         if (hyperlinks != null)
         {

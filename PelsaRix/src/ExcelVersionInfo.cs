@@ -24,14 +24,14 @@ internal sealed class ExcelVersionInfo
             object o = Activator.CreateInstance(type);
             ExcelMajorVersion = Utility.GetExcelMajorVersion(o);
 
-            if (ExcelMajorVersion >= 12)
+            if (ExcelMajorVersion >= Constants.EXCEL_2007_MAJOR_VERSION)
             {
                 MaxRows = MaxRowsModern;
-                MaxColumns = 16384;
+                MaxColumns = MaxColumnsModern;
             }
             else
             {
-                MaxRows = 65536;
+                MaxRows = MaxRowsLegacy;
                 MaxColumns = MaxColumnsLegacy;
             }
 
@@ -43,9 +43,9 @@ internal sealed class ExcelVersionInfo
         {
             AppHelpers.ShowInfoDialog(ResourceStrings.GetString(20011));
 
-            MaxRows = 1048576;
-            MaxColumns = 16384;
-            ExcelMajorVersion = 10;
+            MaxRows = MaxRowsModern;
+            MaxColumns = MaxColumnsModern;
+            ExcelMajorVersion = Constants.EXCEL_2002_MAJOR_VERSION;
         }
         finally
         {

@@ -1021,7 +1021,7 @@ class OptionsDialog : Form
     {
         try
         {
-            string helpFile = AppHelpers.GetEmptyString();
+            string helpFile = AppHelpers.GetHelpFilePath();
             if (helpFile != "")
             {
                 Help.ShowHelp(this, helpFile, HelpNavigator.KeywordIndex, "pelsarix/extraction/top");

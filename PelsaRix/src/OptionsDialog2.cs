@@ -133,7 +133,7 @@ internal class OptionsDialog2 : Form
     // Service the request
     try
     {
-      string helpFile = AppHelpers.GetEmptyString();
+      string helpFile = AppHelpers.GetHelpFilePath();
       if (helpFile != ResourceStrings.GetString(12988)) { Help.ShowHelp(this, helpFile, HelpNavigator.KeywordIndex, ResourceStrings.GetString(37937)); }
       else { AppHelpers.OpenAddress(ResourceStrings.GetString(37944)); }
     }

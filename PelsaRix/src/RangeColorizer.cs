@@ -42,7 +42,7 @@ internal sealed class RangeColorizer
                 Range range = sheet.get_Range(addresses, Missing.Value);
                 switch ((WorkbookComparer.RowChangeKind)kind)
                 {
-                    case WorkbookComparer.RowChangeKind.NoChange:
+                    case WorkbookComparer.RowChangeKind.Modified:
                         range.Interior.Color = session.ModifiedColor;
                         break;
                     case WorkbookComparer.RowChangeKind.OnlyInFirst:

@@ -420,7 +420,7 @@ internal class RangeSelectionDialog : Form
     // Service the request
     try
     {
-      string helpFile = AppHelpers.GetEmptyString();
+      string helpFile = AppHelpers.GetHelpFilePath();
       if (helpFile != ResourceStrings.GetString(12988)) { Help.ShowHelp(this, helpFile, HelpNavigator.KeywordIndex, ResourceStrings.GetString(44952)); }
       else { AppHelpers.OpenAddress(ResourceStrings.GetString(44928)); }
     }

@@ -11,7 +11,7 @@ internal sealed class SegmentBuilder
     private RangeInfo range;
     private RunInfo run;
     private List<string> segments;
-    private bool useAlternateFormat;
+    private bool useR1C1;
 
     public List<string> Segments
     {
@@ -21,11 +21,11 @@ internal sealed class SegmentBuilder
         }
     }
 
-    public bool UseAlternateFormat
+    public bool UseR1C1
     {
         set
         {
-            useAlternateFormat = value;
+            useR1C1 = value;
         }
     }
 
@@ -50,7 +50,7 @@ internal sealed class SegmentBuilder
 
     private void Initialize()
     {
-        useAlternateFormat = false;
+        useR1C1 = false;
         range = new RangeInfo();
         run = new RunInfo();
         segments = new List<string>();
@@ -126,9 +126,9 @@ internal sealed class SegmentBuilder
 
     private string FormatAddress(int row, int column)
     {
-        if (useAlternateFormat)
+        if (useR1C1)
         {
-            return AppHelpers.FormatIntPair(row, column);
+            return AppHelpers.FormatR1C1Reference(row, column);
         }
         return AppHelpers.FormatCellReference(row, column);
     }

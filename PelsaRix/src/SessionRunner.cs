@@ -37,7 +37,7 @@ class SessionRunner
 
     private void Run()
     {
-        task.SetObserver(progressForm);
+        task.Run(progressForm);
     }
 
     /// <summary>

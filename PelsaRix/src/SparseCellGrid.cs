@@ -59,7 +59,7 @@ class SparseCellGrid
 
     CellGrid.CellInfo[] GetBlock(int index, bool create)
     {
-        int blockIndex = index / 32;
+        int blockIndex = index / BlockSize;
         int lastBlock = blocks.GetLength(0) - 1;
         if (create)
         {
@@ -69,7 +69,7 @@ class SparseCellGrid
             }
             if (blocks[blockIndex] == null)
             {
-                blocks[blockIndex] = new CellGrid.CellInfo[32];
+                blocks[blockIndex] = new CellGrid.CellInfo[BlockSize];
             }
             return (blocks[blockIndex]);
         }
@@ -86,7 +86,7 @@ class SparseCellGrid
         {
             return (null);
         }
-        int blockIndex = index / 32;
+        int blockIndex = index / BlockSize;
         int lastBlock = flagBlocks.GetLength(0) - 1;
         if (create)
         {
@@ -231,25 +231,25 @@ class SparseCellGrid
         }
     }
 
-    public void SetCellFormat(int index, CellGrid.CellGroup group)
+    public void SetCellGroup(int index, CellGrid.CellGroup group)
     {
-        int offset = index % 32;
+        int offset = index % BlockSize;
         CellGrid.CellInfo[] block = GetBlock(index, true);
         block[offset].group = (group);
     }
 
-    public void SetCellFlag(int index, bool isShared)
+    public void SetGroupStart(int index, bool isGroupStart)
     {
-        int offset = index % 32;
+        int offset = index % BlockSize;
         CellGrid.CellInfo[] block = GetBlock(index, true);
-        block[offset].isShared = (isShared);
+        block[offset].isGroupStart = (isGroupStart);
     }
 
-    public void SetCellFlagAndFormat(int index, bool isShared, CellGrid.CellGroup group)
+    public void SetGroupStartAndGroup(int index, bool isGroupStart, CellGrid.CellGroup group)
     {
-        int offset = index % 32;
+        int offset = index % BlockSize;
         CellGrid.CellInfo[] block = GetBlock(index, true);
-        block[offset].isShared = (isShared);
+        block[offset].isGroupStart = (isGroupStart);
         block[offset].group = (group);
     }
 
@@ -268,30 +268,30 @@ class SparseCellGrid
         {
             maxIndex = index;
         }
-        int offset = index % 32;
-        int blockIndex = index / 32;
+        int offset = index % BlockSize;
+        int blockIndex = index / BlockSize;
         CellGrid.CellInfo[] block = GetBlock(index, true);
         if (block == null) 
         {
-            blocks[blockIndex] = block = new CellGrid.CellInfo[32];
-            block[offset].isPending = true;
+            blocks[blockIndex] = block = new CellGrid.CellInfo[BlockSize];
+            block[offset].hasValue = true;
             block[offset].row = row;
             block[offset].column = column;
             block[offset].text = text;
             block[offset].formula = formula;
-            block[offset].isShared = false;
+            block[offset].isGroupStart = false;
             block[offset].group = null;
             count++;
             return;
         }
-        if (!block[offset].isPending)
+        if (!block[offset].hasValue)
         {
-            block[offset].isPending = true;
+            block[offset].hasValue = true;
             block[offset].row = row;
             block[offset].column = column;
             block[offset].text = text;
             block[offset].formula = formula;
-            block[offset].isShared = false;
+            block[offset].isGroupStart = false;
             block[offset].group = null;
             count++;
         }
@@ -310,32 +310,32 @@ class SparseCellGrid
             {
                 return (emptyCell);
             }
-            return (block[position % 32]);
+            return (block[position % BlockSize]);
         }
     }
 
-    public bool IsFlagSet(int index)
+    public bool IsCleared(int index)
     {
         bool[] flags = GetFlagBlock(index, false);
         if (flags == null)
         {
             return (false);
         }
-        return (flags[index % 32]);
+        return (flags[index % BlockSize]);
     }
 
     public void ClearCell(int index)
     {
-        int offset = index % 32;
-        int blockIndex = index / 32;
+        int offset = index % BlockSize;
+        int blockIndex = index / BlockSize;
         if (blocks != null)
         {
             CellGrid.CellInfo[] cells = GetBlock(index, false);
-            if (cells != null && cells[offset].isPending)
+            if (cells != null && cells[offset].hasValue)
             {
                 cells[offset].text = null;
                 cells[offset].formula = null;
-                cells[offset].isPending = false;
+                cells[offset].hasValue = false;
                 count--;
             }
             if (count == 0)
@@ -351,7 +351,7 @@ class SparseCellGrid
         bool[] flags = GetFlagBlock(index, true);
         if (flags == null)
         {
-            flagBlocks[blockIndex] = flags = new bool[32];
+            flagBlocks[blockIndex] = flags = new bool[BlockSize];
             flags[offset] = true;
             return;
         }

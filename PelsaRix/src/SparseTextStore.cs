@@ -55,7 +55,7 @@ class SparseTextStore
 
     string[] GetBlock(int index, bool create)
     {
-        int blockIndex = index / 64;
+        int blockIndex = index / BlockSize;
         int lastBlock = blocks.GetLength(0) - 1;
         if (create)
         {
@@ -78,7 +78,7 @@ class SparseTextStore
         {
             return (null);
         }
-        int blockIndex = index / 64;
+        int blockIndex = index / BlockSize;
         int lastBlock = flagBlocks.GetLength(0) - 1;
         if (create)
         {
@@ -140,7 +140,7 @@ class SparseTextStore
             {
                 return (null);
             }
-            return (block[position % 64]);
+            return (block[position % BlockSize]);
         }
         set
         {
@@ -156,12 +156,12 @@ class SparseTextStore
             {
                 maxIndex = position;
             }
-            int offset = position % 64;
-            int blockIndex = position / 64;
+            int offset = position % BlockSize;
+            int blockIndex = position / BlockSize;
             string[] block = GetBlock(position, true);
             if (block == null)
             {
-                blocks[blockIndex] = block = new string[64];
+                blocks[blockIndex] = block = new string[BlockSize];
                 block[offset] = value;
                 count++;
                 return;
@@ -174,20 +174,20 @@ class SparseTextStore
         }
     }
 
-    public bool IsFlagSet(int index)
+    public bool IsCleared(int index)
     {
         bool[] flags = GetFlagBlock(index, false);
         if (flags == null)
         {
             return (false);
         }
-        return (flags[index % 64]);
+        return (flags[index % BlockSize]);
     }
 
     public void RemoveText(int index)
     {
-        int offset = index % 64;
-        int blockIndex = index / 64;
+        int offset = index % BlockSize;
+        int blockIndex = index / BlockSize;
         if (blocks != null)
         {
             string[] texts = GetBlock(index, false);
@@ -209,7 +209,7 @@ class SparseTextStore
         bool[] flags = GetFlagBlock(index, true);
         if (flags == null)
         {
-            flagBlocks[blockIndex] = flags = new bool[64];
+            flagBlocks[blockIndex] = flags = new bool[BlockSize];
             flags[offset] = true;
             return;
         }

@@ -36,7 +36,7 @@ internal sealed class VbaDiffReport
         int current = 0;
         foreach (KeyValuePair<string, string> module in firstModules)
         {
-            comparer.ReportProgress(module.Key, ++current, firstModules.Count);
+            comparer.ReportModuleProgress(module.Key, ++current, firstModules.Count);
             string secondText;
             if (!secondModules.TryGetValue(module.Key, out secondText))
             {

@@ -52,8 +52,8 @@ internal class WorkbookComparer : BackgroundTask
     private bool hasProtectedSheets;
     private bool hasUnmatchedSheets;
     private bool alignmentFailed;
-    private bool vbaFirstFlag;
-    private bool vbaSecondFlag;
+    private bool firstVbaUnreadable;
+    private bool secondVbaUnreadable;
     private int vbaAddedCount;
     private int vbaRemovedCount;
     private int vbaChangedCount;
@@ -301,7 +301,7 @@ internal class WorkbookComparer : BackgroundTask
 
     private void writeUnmatchedComment(CellPosition position, string text, bool isSourceSheet)
     {
-        text = AppHelpers.EnsureUrlScheme(text);
+        text = AppHelpers.QuoteLeadingEquals(text);
         string address;
         if (session.UseA1Style)
         {
@@ -309,7 +309,7 @@ internal class WorkbookComparer : BackgroundTask
         }
         else
         {
-            address = AppHelpers.FormatIntPair(position.Row, position.Column);
+            address = AppHelpers.FormatR1C1Reference(position.Row, position.Column);
         }
 
         if (isSourceSheet)
@@ -323,8 +323,8 @@ internal class WorkbookComparer : BackgroundTask
 
     private void writeCommentDifference(CellPosition position, string sourceText, string targetText)
     {
-        sourceText = AppHelpers.EnsureUrlScheme(sourceText);
-        targetText = AppHelpers.EnsureUrlScheme(targetText);
+        sourceText = AppHelpers.QuoteLeadingEquals(sourceText);
+        targetText = AppHelpers.QuoteLeadingEquals(targetText);
         string address;
         if (session.UseA1Style)
         {
@@ -332,7 +332,7 @@ internal class WorkbookComparer : BackgroundTask
         }
         else
         {
-            address = AppHelpers.FormatIntPair(position.Row, position.Column);
+            address = AppHelpers.FormatR1C1Reference(position.Row, position.Column);
         }
 
         commentsSheet.AppendRow(new object[] { address, sourceText, targetText, address, address });
@@ -340,8 +340,8 @@ internal class WorkbookComparer : BackgroundTask
 
     private void writeMappedCommentDifference(CellPosition position, string sourceText, string targetText, int sheetIndex)
     {
-        sourceText = AppHelpers.EnsureUrlScheme(sourceText);
-        targetText = AppHelpers.EnsureUrlScheme(targetText);
+        sourceText = AppHelpers.QuoteLeadingEquals(sourceText);
+        targetText = AppHelpers.QuoteLeadingEquals(targetText);
         int row = position.Row;
         int column = position.Column;
         string address;
@@ -351,7 +351,7 @@ internal class WorkbookComparer : BackgroundTask
         }
         else
         {
-            address = AppHelpers.FormatIntPair(row, column);
+            address = AppHelpers.FormatR1C1Reference(row, column);
         }
 
         string sourceAddress, targetAddress;
@@ -371,7 +371,7 @@ internal class WorkbookComparer : BackgroundTask
                 }
                 else
                 {
-                    sourceAddress = AppHelpers.FormatIntPair(sourceRow, sourceColumn);
+                    sourceAddress = AppHelpers.FormatR1C1Reference(sourceRow, sourceColumn);
                 }
             }
 
@@ -383,7 +383,7 @@ internal class WorkbookComparer : BackgroundTask
                 }
                 else
                 {
-                    targetAddress = AppHelpers.FormatIntPair(targetRow, targetColumn);
+                    targetAddress = AppHelpers.FormatR1C1Reference(targetRow, targetColumn);
                 }
             }
         }
@@ -431,7 +431,7 @@ internal class WorkbookComparer : BackgroundTask
         summarySheet.WriteValues(out row, out column, new object[] { ResourceStrings.GetString(36317) });
         if (session.AddHyperlinks)
         {
-            summarySheet.AddComment(row, column, ResourceStrings.GetString(36149), 1, 1);
+            summarySheet.AddSheetLink(row, column, ResourceStrings.GetString(36149), 1, 1);
         }
     }
 
@@ -444,7 +444,7 @@ internal class WorkbookComparer : BackgroundTask
         ExcelSheetWriter.CellStyle savedStyle;
         try
         {
-            if (session.Mode == 0)
+            if (session.Mode == WorkbookSession.ModeKind.WholeWorkbooks)
             {
                 compareWorkbookNames();
             }
@@ -806,7 +806,7 @@ internal class WorkbookComparer : BackgroundTask
         summarySheet.WriteValues(out row, out column, new object[] { ResourceStrings.GetString(33472) });
         if (session.AddHyperlinks)
         {
-            summarySheet.AddComment(row, column, ResourceStrings.GetString(33318), 1, 1);
+            summarySheet.AddSheetLink(row, column, ResourceStrings.GetString(33318), 1, 1);
         }
 
         summarySheet.AdvanceRow();
@@ -1272,8 +1272,8 @@ internal class WorkbookComparer : BackgroundTask
         hasProtectedSheets = false;
         hasUnmatchedSheets = false;
         alignmentFailed = false;
-        vbaFirstFlag = false;
-        vbaSecondFlag = false;
+        firstVbaUnreadable = false;
+        secondVbaUnreadable = false;
         vbaAddedCount = vbaRemovedCount = vbaChangedCount = 0;
     }
 
@@ -1383,7 +1383,7 @@ internal class WorkbookComparer : BackgroundTask
         saveWorkbooks();
         if (session.VbaReportFolder != null)
         {
-            new VbaDiffReport(session, this).Run(ref vbaFirstFlag, ref vbaSecondFlag, ref vbaAddedCount, ref vbaRemovedCount, ref vbaChangedCount);
+            new VbaDiffReport(session, this).Run(ref firstVbaUnreadable, ref secondVbaUnreadable, ref vbaAddedCount, ref vbaRemovedCount, ref vbaChangedCount);
         }
 
         object missing = Missing.Value;
@@ -1410,12 +1410,12 @@ internal class WorkbookComparer : BackgroundTask
             return -5;
         }
 
-        if (vbaFirstFlag)
+        if (firstVbaUnreadable)
         {
             return -6;
         }
 
-        if (vbaSecondFlag)
+        if (secondVbaUnreadable)
         {
             return -7;
         }
@@ -2116,7 +2116,7 @@ internal class WorkbookComparer : BackgroundTask
                 if (sourceRow != null)
                 {
                     sourceCell = sourceRow[index];
-                    hasSource = sourceCell.isPending;
+                    hasSource = sourceCell.hasValue;
                 }
 
                 if (hasSource && sourceCell.group.IsMarked)
@@ -2127,7 +2127,7 @@ internal class WorkbookComparer : BackgroundTask
                 if (targetRow != null)
                 {
                     targetCell = targetRow[index];
-                    hasTarget = targetCell.isPending;
+                    hasTarget = targetCell.hasValue;
                 }
 
                 if (hasTarget && targetCell.group.IsMarked)
@@ -2140,7 +2140,7 @@ internal class WorkbookComparer : BackgroundTask
                     continue;
                 }
 
-                changeKind = RowChangeKind.NoChange;
+                changeKind = RowChangeKind.Modified;
                 if (!hasSource)
                 {
                     changeKind = RowChangeKind.OnlyInSecond;
@@ -2150,12 +2150,12 @@ internal class WorkbookComparer : BackgroundTask
                     changeKind = RowChangeKind.OnlyInFirst;
                 }
 
-                if (changeKind == RowChangeKind.NoChange)
+                if (changeKind == RowChangeKind.Modified)
                 {
                     groupHandled = false;
                     CellGrid.CellGroup sourceGroup = sourceCell.group;
                     CellGrid.CellGroup targetGroup = targetCell.group;
-                    if (sourceCell.isShared && targetCell.isShared && sourceGroup.SameCellsAs(targetGroup))
+                    if (sourceCell.isGroupStart && targetCell.isGroupStart && sourceGroup.SameCellsAs(targetGroup))
                     {
                         sourceGroup.IsMarked = true;
                         targetGroup.IsMarked = true;
@@ -2195,7 +2195,7 @@ internal class WorkbookComparer : BackgroundTask
                 else
                 {
                     groupHandled = false;
-                    if (changeKind == RowChangeKind.OnlyInSecond && targetCell.isShared)
+                    if (changeKind == RowChangeKind.OnlyInSecond && targetCell.isGroupStart)
                     {
                         CellGrid.CellGroup targetGroup = targetCell.group;
                         if (sourceGrid.AreCellsFree(targetGroup.RowIndexes, targetGroup.ColumnIndexes))
@@ -2211,7 +2211,7 @@ internal class WorkbookComparer : BackgroundTask
                             writeGroupDifference(sheetIndex, targetGroup, "", targetCell.text, sourceColorizer, targetColorizer, changeKind);
                         }
                     }
-                    else if (changeKind == RowChangeKind.OnlyInFirst && sourceCell.isShared)
+                    else if (changeKind == RowChangeKind.OnlyInFirst && sourceCell.isGroupStart)
                     {
                         CellGrid.CellGroup sourceGroup = sourceCell.group;
                         if (targetGrid.AreCellsFree(sourceGroup.RowIndexes, sourceGroup.ColumnIndexes))
@@ -2278,7 +2278,7 @@ internal class WorkbookComparer : BackgroundTask
         if (session.AddHyperlinks)
         {
             summarySheet.WriteValues(out summaryRow, out summaryColumn, new object[] { source.Name, target.Name, differencesCount });
-            summarySheet.AddComment(summaryRow, summaryColumn, reportSheets[sheetIndex].SheetName, 1, 1);
+            summarySheet.AddSheetLink(summaryRow, summaryColumn, reportSheets[sheetIndex].SheetName, 1, 1);
         }
         else
         {
@@ -2349,7 +2349,7 @@ internal class WorkbookComparer : BackgroundTask
             if (session.CreateReport || session.ColorDifferences)
             {
                 isFirst = true;
-                tokens = group.GetFormulaTokens(false);
+                tokens = group.GetAddressSegments(false);
                 foreach (string token in tokens)
                 {
                     if (session.ColorDifferences && !session.AlignmentPlus)
@@ -2379,7 +2379,7 @@ internal class WorkbookComparer : BackgroundTask
         {
             if (session.ColorDifferences && !session.AlignmentPlus)
             {
-                tokens = group.GetFormulaTokens(false);
+                tokens = group.GetAddressSegments(false);
                 foreach (string token in tokens)
                 {
                     sourceColorizer.AppendRangeText(token, changeKind);
@@ -2390,7 +2390,7 @@ internal class WorkbookComparer : BackgroundTask
             if (session.CreateReport)
             {
                 isFirst = true;
-                tokens = group.GetFormulaTokens(true);
+                tokens = group.GetAddressSegments(true);
                 foreach (string token in tokens)
                 {
                     if (isFirst)
@@ -2416,8 +2416,8 @@ internal class WorkbookComparer : BackgroundTask
             if (trackIndexes)
             {
                 useR1C1 = !session.UseA1Style;
-                sourceAddress = group.ToFormula(sourceMappers[sheetIndex], useR1C1);
-                targetAddress = group.ToFormula(targetMappers[sheetIndex], useR1C1);
+                sourceAddress = group.FormatAddresses(sourceMappers[sheetIndex], useR1C1);
+                targetAddress = group.FormatAddresses(targetMappers[sheetIndex], useR1C1);
             }
             else
             {
@@ -2582,7 +2582,7 @@ internal class WorkbookComparer : BackgroundTask
                     continue;
                 }
 
-                changeKind = RowChangeKind.NoChange;
+                changeKind = RowChangeKind.Modified;
                 if (sourceText == null)
                 {
                     if (isBlank(targetText))
@@ -2618,7 +2618,7 @@ internal class WorkbookComparer : BackgroundTask
                     writeCellDifference(sheetIndex, row, index + 1, sourceText, targetText);
                 }
 
-                if (changeKind == RowChangeKind.NoChange && session.ColorPreciseOnWorkbooks)
+                if (changeKind == RowChangeKind.Modified && session.ColorPreciseOnWorkbooks)
                 {
                     ExcelDiffHighlighter.HighlightDifferences(source, target, row, index + 1, 255, session.IgnoreCase, session.IgnoreSmartCharDiffs, session.CompareFormulas, session.UseA1Style);
                 }
@@ -2651,7 +2651,7 @@ internal class WorkbookComparer : BackgroundTask
         }
         else
         {
-            address = AppHelpers.FormatIntPair(row, column);
+            address = AppHelpers.FormatR1C1Reference(row, column);
         }
 
         string sourceAddress, targetAddress;
@@ -2670,7 +2670,7 @@ internal class WorkbookComparer : BackgroundTask
                 }
                 else
                 {
-                    sourceAddress = AppHelpers.FormatIntPair(sourceRow, sourceColumn);
+                    sourceAddress = AppHelpers.FormatR1C1Reference(sourceRow, sourceColumn);
                 }
             }
 
@@ -2682,7 +2682,7 @@ internal class WorkbookComparer : BackgroundTask
                 }
                 else
                 {
-                    targetAddress = AppHelpers.FormatIntPair(targetRow, targetColumn);
+                    targetAddress = AppHelpers.FormatR1C1Reference(targetRow, targetColumn);
                 }
             }
         }
@@ -3433,14 +3433,14 @@ internal class WorkbookComparer : BackgroundTask
         writeError(sheetIndex, 6, message);
     }
 
-    private void writeError(int sheetIndex, int column, string message)
+    private void writeError(int sheetIndex, int row, string message)
     {
         if (session.CreateReport)
         {
             ExcelSheetWriter sheetWriter = reportSheets[sheetIndex];
             ExcelSheetWriter.CellStyle savedStyle = sheetWriter.CurrentStyle;
             sheetWriter.CurrentStyle = ExcelSheetWriter.CellStyle.Error;
-            sheetWriter.WriteRowAt(column, new object[] { message });
+            sheetWriter.WriteRowAt(row, new object[] { message });
             sheetWriter.CurrentStyle = savedStyle;
             savedStyle = summarySheet.CurrentStyle;
             summarySheet.CurrentStyle = ExcelSheetWriter.CellStyle.Error;
@@ -3879,7 +3879,7 @@ internal class WorkbookComparer : BackgroundTask
             if (session.AddHyperlinks)
             {
                 sheetWriter.AppendRow(new object[] { ResourceStrings.GetString(33932) });
-                sheetWriter.AddComment(11, 1, ResourceStrings.GetString(33955), 1, 1);
+                sheetWriter.AddSheetLink(11, 1, ResourceStrings.GetString(33955), 1, 1);
             }
             else
             {
@@ -3909,7 +3909,7 @@ internal class WorkbookComparer : BackgroundTask
         if (session.AddHyperlinks)
         {
             commentsSheet.AppendRow(new object[] { ResourceStrings.GetString(34032) });
-            commentsSheet.AddComment(6, 1, ResourceStrings.GetString(33815), 1, 1);
+            commentsSheet.AddSheetLink(6, 1, ResourceStrings.GetString(33815), 1, 1);
         }
         else
         {
@@ -3936,7 +3936,7 @@ internal class WorkbookComparer : BackgroundTask
         if (session.AddHyperlinks)
         {
             namesSheet.AppendRow(new object[] { ResourceStrings.GetString(33831) });
-            namesSheet.AddComment(4, 1, ResourceStrings.GetString(33886), 1, 1);
+            namesSheet.AddSheetLink(4, 1, ResourceStrings.GetString(33886), 1, 1);
         }
         else
         {
@@ -4017,7 +4017,7 @@ internal class WorkbookComparer : BackgroundTask
 
     private void matchSheets()
     {
-        if (session.Mode == 0)
+        if (session.Mode == WorkbookSession.ModeKind.WholeWorkbooks)
         {
             matchWorkbookSheets();
         }
@@ -4052,10 +4052,10 @@ internal class WorkbookComparer : BackgroundTask
             }
         }
 
-        sourceSheets = AppHelpers.AreAllUnique(openSources);
-        targetSheets = AppHelpers.AreAllUnique(openTargets);
-        protectedSourceSheets = AppHelpers.AreAllUnique(protectedSources);
-        protectedTargetSheets = AppHelpers.AreAllUnique(protectedTargets);
+        sourceSheets = AppHelpers.ToWorksheetArray(openSources);
+        targetSheets = AppHelpers.ToWorksheetArray(openTargets);
+        protectedSourceSheets = AppHelpers.ToWorksheetArray(protectedSources);
+        protectedTargetSheets = AppHelpers.ToWorksheetArray(protectedTargets);
     }
 
     private void matchSelectedSheets()
@@ -4209,10 +4209,10 @@ internal class WorkbookComparer : BackgroundTask
             }
         }
 
-        sourceSheets = AppHelpers.AreAllUnique(matchedSources);
-        targetSheets = AppHelpers.AreAllUnique(matchedTargets);
-        sourceOnlySheets = AppHelpers.AreAllUnique(unmatchedSources);
-        targetOnlySheets = AppHelpers.AreAllUnique(unmatchedTargets);
+        sourceSheets = AppHelpers.ToWorksheetArray(matchedSources);
+        targetSheets = AppHelpers.ToWorksheetArray(matchedTargets);
+        sourceOnlySheets = AppHelpers.ToWorksheetArray(unmatchedSources);
+        targetOnlySheets = AppHelpers.ToWorksheetArray(unmatchedTargets);
     }
 
     #endregion
@@ -4248,12 +4248,12 @@ internal class WorkbookComparer : BackgroundTask
         reportPairProgress(ResourceStrings.GetString(39190), sourceName, targetName, current, total);
     }
 
-    public void ReportProgress(string sheetName, int current, int total)
+    public void ReportModuleProgress(string moduleName, int current, int total)
     {
         if (total > 0)
         {
             int percent = current * 100 / total;
-            string text = string.Format(ResourceStrings.GetString(39261), sheetName, current, total);
+            string text = string.Format(ResourceStrings.GetString(39261), moduleName, current, total);
             ReportProgress(text, percent);
         }
     }
@@ -4327,7 +4327,7 @@ internal class WorkbookComparer : BackgroundTask
 
     public enum RowChangeKind
     {
-        NoChange = 0,
+        Modified = 0,
         OnlyInFirst = 1,
         OnlyInSecond = 2
     }

@@ -8,7 +8,7 @@ internal class WorkbookWriter
     private Dictionary<string, ExcelSheetWriter> sheetWriters;
     private WorkbookSession session;
 
-    public WorkbookWriter(Application application, int[] sheetSizes, string[] sheetNames, WorkbookSession inSession)
+    public WorkbookWriter(Application application, int[] columnCounts, string[] sheetNames, WorkbookSession inSession)
     {
         session = inSession;
 
@@ -21,7 +21,7 @@ internal class WorkbookWriter
             AddSheets(sheetCount - 1);
         }
 
-        CreateSheetWriters(sheetSizes, sheetNames);
+        CreateSheetWriters(columnCounts, sheetNames);
     }
 
     private void AddSheets(int count)
@@ -80,7 +80,7 @@ internal class WorkbookWriter
         return sheetWriters[name];
     }
 
-    private void CreateSheetWriters(int[] sheetSizes, string[] sheetNames)
+    private void CreateSheetWriters(int[] columnCounts, string[] sheetNames)
     {
         int maxRows = ExcelVersionInfo.MaxRows;
         int maxColumns = ExcelVersionInfo.MaxColumns;
@@ -100,12 +100,12 @@ internal class WorkbookWriter
         foreach (string name in sheetNames)
         {
             Worksheet sheet = (Worksheet)workbook.Worksheets.get_Item(sheetIndex++);
-            int size = sheetSizes[sizeIndex++];
+            int columnCount = columnCounts[sizeIndex++];
 
             ExcelSheetWriter writer;
-            if (size > 0)
+            if (columnCount > 0)
             {
-                writer = new ExcelSheetWriter(sheet, name, size, session, maxRows, maxColumns);
+                writer = new ExcelSheetWriter(sheet, name, columnCount, session, maxRows, maxColumns);
             }
             else
             {

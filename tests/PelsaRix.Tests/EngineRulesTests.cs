@@ -28,10 +28,10 @@ namespace PelsaRix.Tests
             cells.SetCell(1, 5, "a", null);
             cells.ClearCell(4);
             cells.SetCell(1, 70, "b", null);
-            cells.SetCellFlag(100, true);
+            cells.SetGroupStart(100, true);
             Assert.Equal("b", cells[69].text);
-            Assert.True(cells[100].isShared);
-            Assert.True(cells.IsFlagSet(4));
+            Assert.True(cells[100].isGroupStart);
+            Assert.True(cells.IsCleared(4));
 
             SparseTextStore texts = new SparseTextStore(16384, true);
             texts[5] = "a";
@@ -43,8 +43,8 @@ namespace PelsaRix.Tests
             SparseTextStore secondTexts = new SparseTextStore(16384, false);
             secondCells.ClearCell(3);
             secondTexts.RemoveText(3);
-            Assert.False(secondCells.IsFlagSet(3));
-            Assert.False(secondTexts.IsFlagSet(3));
+            Assert.False(secondCells.IsCleared(3));
+            Assert.False(secondTexts.IsCleared(3));
         }
 
         [Fact]
