@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 /// <summary>
-/// The one cancel flag of a running comparison, under the names its readers use.
+/// The one cancel flag of a running comparison.
 /// </summary>
 internal static class AppFlags
 {
@@ -13,16 +13,6 @@ internal static class AppFlags
     {
         get { return cancelRequested; }
         set { cancelRequested = value; }
-    }
-
-    public static bool IsCancelled
-    {
-        get { return cancelRequested; }
-    }
-
-    public static bool dmg
-    {
-        get { return cancelRequested; }
     }
 }
 
@@ -42,19 +32,9 @@ internal sealed class AppContext
         return instance;
     }
 
-    public static AppContext akg()
-    {
-        return instance;
-    }
-
     public void DoEvents()
     {
         Application.DoEvents();
-    }
-
-    public void dwq()
-    {
-        DoEvents();
     }
 }
 

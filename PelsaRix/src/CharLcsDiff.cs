@@ -45,8 +45,8 @@ sealed class CharLcsDiff
 
     public void ComputeLcs()
     {
-        AppContext.akg().dwq();
-        if (AppFlags.dmg)
+        AppContext.GetInstance().DoEvents();
+        if (AppFlags.CancelRequested)
             return;
 
 

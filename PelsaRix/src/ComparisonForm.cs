@@ -91,9 +91,9 @@ class ComparisonForm :
   StringBuilder firstBookName = new StringBuilder();
   StringBuilder secondBookName = new StringBuilder();
   List<string>  firstSheets = new List<string>();
-  List<bool>    firstSheetFlags = new List<bool>();
+  List<bool>    firstSheetProtected = new List<bool>();
   List<string>  secondSheets = new List<string>();
-  List<bool>    secondSheetFlags = new List<bool>();
+  List<bool>    secondSheetProtected = new List<bool>();
 
   bool  compareFormulas = true;
   bool  ignoreCase;
@@ -806,7 +806,7 @@ class ComparisonForm :
     lineEndMenuItem.Name = "lineEndMenuItem";
     lineEndMenuItem.Size = new Size(295, 22);
     lineEndMenuItem.Text = "Set Mixed Cell Output S&ensitivity...";
-    lineEndMenuItem.Click += OnLineEndClick;
+    lineEndMenuItem.Click += OnUnprotectOptionsClick;
     //
     // sheetOptionsMenuItem
     //
@@ -828,7 +828,7 @@ class ComparisonForm :
     currentOptionsMenuItem.Name = "currentOptionsMenuItem";
     currentOptionsMenuItem.Size = new Size(164, 22);
     currentOptionsMenuItem.Text = "&Current Options";
-    currentOptionsMenuItem.Click += OnCurrentOptionsClick;
+    currentOptionsMenuItem.Click += OnFolderCompareClick;
     //
     // helpMenuItem
     //
@@ -867,7 +867,7 @@ class ComparisonForm :
     unregisterMenuItem.Name = "unregisterMenuItem";
     unregisterMenuItem.Size = new Size(181, 22);
     unregisterMenuItem.Text = "&Deregister Excel COM";
-    unregisterMenuItem.Click += OnUnregisterClick;
+    unregisterMenuItem.Click += OnUpdateClick;
     //
     // separator2
     //
@@ -1256,7 +1256,7 @@ class ComparisonForm :
       tib = textFrom;
       lib = listFrom;
       sheets = firstSheets;
-      flags = firstSheetFlags;
+      flags = firstSheetProtected;
       bookName = firstBookName;
     }
     else
@@ -1264,7 +1264,7 @@ class ComparisonForm :
       tib = textTo;
       lib = listTo;
       sheets = secondSheets;
-      flags = secondSheetFlags;
+      flags = secondSheetProtected;
       bookName = secondBookName;
     }
 
@@ -1572,7 +1572,7 @@ class ComparisonForm :
   }
 
 
-  private void OnUnregisterClick
+  private void OnUpdateClick
     (object sender, EventArgs e)
   {
     StartupDialog startup = null;
@@ -1916,7 +1916,7 @@ class ComparisonForm :
     }
 
     List<string> flagged = null;
-    if (CollectFlaggedSelections(ref flagged, firstSelected, secondSelected))
+    if (CollectProtectedSelections(ref flagged, firstSelected, secondSelected))
     {
       string message = "Workbook(s) listed here previously had heritage format modification operationsStarted:\n";
       for (int i = 0; i < flagged.Count; i++)
@@ -1958,7 +1958,7 @@ class ComparisonForm :
     }
 
     List<string> flagged = null;
-    if (CollectFlagged(ref flagged))
+    if (CollectProtectedSheets(ref flagged))
     {
       string message = "Workbook(s) listed here previously had heritage format modification " +
                    "operations performed:\n";
@@ -1978,7 +1978,7 @@ class ComparisonForm :
   }
 
 
-  private bool CollectFlagged
+  private bool CollectProtectedSheets
     (ref List<string> flagged)
   {
     flagged = new List<string>();
@@ -1989,7 +1989,7 @@ class ComparisonForm :
     for (int i = 0; i < firstCount; i++)
     {
       string sheet = firstSheets[i];
-      bool isFlagged = firstSheetFlags[i];
+      bool isFlagged = firstSheetProtected[i];
 
       if (isFlagged)
       {
@@ -2000,7 +2000,7 @@ class ComparisonForm :
     for (int i = 0; i < secondCount; i++)
     {
       string sheet = secondSheets[i];
-      bool isFlagged = secondSheetFlags[i];
+      bool isFlagged = secondSheetProtected[i];
 
       if (isFlagged)
       {
@@ -2011,7 +2011,7 @@ class ComparisonForm :
   }
 
 
-  private bool CollectFlaggedSelections
+  private bool CollectProtectedSelections
     (ref List<string> flagged, ListBox.SelectedObjectCollection firstSelected, ListBox.SelectedObjectCollection secondSelected)
   {
     flagged = new List<string>();
@@ -2019,13 +2019,13 @@ class ComparisonForm :
 
     foreach (string sheet in firstSelected)
     {
-      if (IsFlagged(sheet, FileSide.Left))
+      if (IsSheetProtected(sheet, FileSide.Left))
         flagged.Add(firstBookName.ToString() + " - " + sheet);
     }
 
     foreach (string sheet in secondSelected)
     {
-      if (IsFlagged(sheet, FileSide.Right))
+      if (IsSheetProtected(sheet, FileSide.Right))
         flagged.Add(secondBookName.ToString() + " - " + sheet);
     }
 
@@ -2033,7 +2033,7 @@ class ComparisonForm :
   }
 
 
-  private bool IsFlagged
+  private bool IsSheetProtected
     (string sheet, FileSide side)
   {
     bool result = false;
@@ -2042,12 +2042,12 @@ class ComparisonForm :
     if (side == FileSide.Left)
     {
       sheets = firstSheets;
-      flags = firstSheetFlags;
+      flags = firstSheetProtected;
     }
     else
     {
       sheets = secondSheets;
-      flags = secondSheetFlags;
+      flags = secondSheetProtected;
     }
 
     int count = sheets.Count;
@@ -2423,8 +2423,8 @@ class ComparisonForm :
   }
 
 
-  // Open dialog to display the current options
-  private void OnCurrentOptionsClick(object sender, EventArgs e)
+  // Open the folder comparison window (it shows the current options)
+  private void OnFolderCompareClick(object sender, EventArgs e)
   {
     CompareForm form = null;
 
@@ -2695,7 +2695,7 @@ class ComparisonForm :
 
   // Other main for the GUI
   public int CompareFiles
-    (string first, string second, int[] firstNumbers, int[] secondNumbers)
+    (string first, string second, int[] keyColumns, int[] keyRows)
   {
     commandLine = null;
     firstPath = first;
@@ -2723,8 +2723,8 @@ class ComparisonForm :
     }
 
 
-    selectedKeyColumns = firstNumbers;
-    selectedKeyRows = secondNumbers;
+    selectedKeyColumns = keyColumns;
+    selectedKeyRows = keyRows;
     if (!licensed)
     {
       if (TrialTracker.IsTrialExpired())
@@ -2942,8 +2942,8 @@ class ComparisonForm :
 #endregion
 
 
-  #region helpFormActivate
-  private void OnLineEndClick
+  #region unprotect options
+  private void OnUnprotectOptionsClick
     (object sender, EventArgs e)
   {
     LineEndDialog dialog = null;

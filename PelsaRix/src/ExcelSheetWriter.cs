@@ -50,7 +50,7 @@ internal class ExcelSheetWriter
             throw new CommandLineException(ResourceStrings.GetString(28802));
         }
         AppContext.GetInstance().DoEvents();
-        if (AppFlags.IsCancelled)
+        if (AppFlags.CancelRequested)
             return;
         this.session = session;
         this.columnCount = columnCount;

@@ -48,8 +48,8 @@ sealed class LcsDiff
 
     public void ComputeLcs()
     {
-        AppContext.akg().dwq();
-        if (AppFlags.dmg)
+        AppContext.GetInstance().DoEvents();
+        if (AppFlags.CancelRequested)
             return;
 
         for (int lb = 0; lb < leftLength; lb++)

@@ -38,8 +38,8 @@ internal sealed class LcsMatcher
 
   public void AddMatches(int stage)
   {
-    AppContext.akg().dwq();
-    if (AppFlags.dmg)
+    AppContext.GetInstance().DoEvents();
+    if (AppFlags.CancelRequested)
     {
       return;
     }

@@ -40,9 +40,9 @@ internal sealed class SequenceDiffer {
 
 		settings.LeftName = null;
 
-		AppContext.akg().dwq();
+		AppContext.GetInstance().DoEvents();
 
-		if (AppFlags.dmg) {
+		if (AppFlags.CancelRequested) {
 			return;
 		}
 
