@@ -92,7 +92,7 @@ internal sealed class ChainNodeList : IEnumerable<TextSpan>, IEnumerable
 			}
 			else
 			{
-				num += current.Level + 1;
+				num += current.WordCount + 1;
 			}
 		}
 		this.nodes = new List<TextSpan>(num);

@@ -1,8 +1,7 @@
 /// <summary>
 /// A run of adjacent nodes of the same kind. Start and End are character offsets; OldFirst/OldLast are
 /// the first and last node, AnchorLine/AnchorLineEnd the first and last line, NewFirst and MatchFirst the
-/// counterpart's first node and line. The engine and the writers use two names for some members:
-/// End = EndLine, OldLast = OldLastLine, NewFirst = NewFirstLine, MatchFirst = MatchFirstLine.
+/// counterpart's first node and line.
 /// </summary>
 internal sealed class DiffBlock
 {
@@ -32,30 +31,6 @@ internal sealed class DiffBlock
 		OldFirst = OldLast = firstNode;
 		AnchorLine = AnchorLineEnd = firstToken;
 		Cursor = -1;
-	}
-
-	public int EndLine
-	{
-		get { return End; }
-		set { End = value; }
-	}
-
-	public int OldLastLine
-	{
-		get { return OldLast; }
-		set { OldLast = value; }
-	}
-
-	public int NewFirstLine
-	{
-		get { return NewFirst; }
-		set { NewFirst = value; }
-	}
-
-	public int MatchFirstLine
-	{
-		get { return MatchFirst; }
-		set { MatchFirst = value; }
 	}
 
 	public int LineCount

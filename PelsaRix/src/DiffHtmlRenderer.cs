@@ -50,21 +50,21 @@ internal sealed class DiffHtmlRenderer
 	private TokenList originalTokens;
 	private TokenList modifiedTokens;
 
+	private string deletedSpan;
 	private string addedSpan;
-	private string removedSpan;
 	private string originalChangedSpan;
 	private string originalConflictSpan;
 	private string modifiedChangedSpan;
 	private string modifiedConflictSpan;
-	private string movedSpan;
+	private string notChangedSpan;
+	private string deletedStyle;
 	private string addedStyle;
-	private string removedStyle;
 	private string originalChangedStyle;
 	private string originalConflictStyle;
 	private string modifiedChangedStyle;
 	private string modifiedConflictStyle;
-	private string backgroundStyle;
-	private string textStyle;
+	private string reorderStyle1;
+	private string reorderStyle2;
 
 	private bool isInlineStripeFirst;
 	private bool isOriginalStripeFirst;
@@ -121,7 +121,7 @@ internal sealed class DiffHtmlRenderer
 		isModifiedStripeFirst = true;
 
 		options = settings;
-		isSingleStream = settings.HasChanges;
+		isSingleStream = settings.Composite;
 
 		originalText = originalChars;
 		modifiedText = modifiedChars;
@@ -137,7 +137,7 @@ internal sealed class DiffHtmlRenderer
 		originalStream = originalWriter;
 		modifiedStream = modifiedWriter;
 
-		if(settings.Formatting == DiffMode.IgnoreWhiteSpace)
+		if(settings.Formatting == DiffMode.Characters)
 		{
 			writeLineEnd = false;
 		}
@@ -146,12 +146,12 @@ internal sealed class DiffHtmlRenderer
 			writeLineEnd = true;
 		}
 
-		if(settings.Highlighting == AlgorithmLevel.Enabled)
+		if(settings.Spacing == AlgorithmLevel.Enabled)
 		{
 			segmentOpenTag = ResourceStrings.GetString(8569);
 			segmentCloseTag = ResourceStrings.GetString(8549);
 		}
-		else if(settings.Highlighting == AlgorithmLevel.Disabled)
+		else if(settings.Spacing == AlgorithmLevel.Disabled)
 		{
 			segmentOpenTag = "";
 			segmentCloseTag = ResourceStrings.GetString(8544);
@@ -167,11 +167,11 @@ internal sealed class DiffHtmlRenderer
 			segmentCloseTag = ResourceStrings.GetString(8549);
 		}
 
-		if(settings.Display == DisplayMode.Always)
+		if(settings.LineNumbers == DisplayMode.Always)
 		{
 			useTables = true;
 		}
-		else if(settings.Display == DisplayMode.Never)
+		else if(settings.LineNumbers == DisplayMode.Never)
 		{
 			useTables = false;
 		}
@@ -185,7 +185,7 @@ internal sealed class DiffHtmlRenderer
 		}
 
 
-		string backgroundColorStr = ConvertColorToHTML(settings.HeaderColor);
+		string backgroundColorStr = ConvertColorToHTML(settings.LineNumberColor);
 
 		rowOpen = ResourceStrings.GetString(8553) + backgroundColorStr + ResourceStrings.GetString(8381);
 		numberedRowFormat = ResourceStrings.GetString(8553) + backgroundColorStr + ResourceStrings.GetString(8406);
@@ -195,55 +195,55 @@ internal sealed class DiffHtmlRenderer
 
 	private void FillColoursArray()
 	{
-		if(options.WrapLines)
+		if(options.StrikeThroughOriginal)
 		{
 			string decoration = ResourceStrings.GetString(8447);
 
+			deletedSpan = ConvertColorToHTML(options.DeletedColor, decoration);
+			originalChangedSpan = ConvertColorToHTML(options.MovedUpColor, decoration);
+			originalConflictSpan = ConvertColorToHTML(options.MovedDownColor, decoration);
+
+			deletedStyle = ConvertColorToHTMLAsStyle(options.DeletedColor, decoration);
+			originalChangedStyle = ConvertColorToHTMLAsStyle(options.MovedUpColor, decoration);
+			originalConflictStyle = ConvertColorToHTMLAsStyle(options.MovedDownColor, decoration);
+		}
+		else
+		{
+			deletedSpan = ConvertColorToHTMLAsSpan(options.DeletedColor);
+			originalChangedSpan = ConvertColorToHTMLAsSpan(options.MovedUpColor);
+			originalConflictSpan = ConvertColorToHTMLAsSpan(options.MovedDownColor);
+
+			deletedStyle = ConvertColorToHTMLAsStyle(options.DeletedColor);
+			originalChangedStyle = ConvertColorToHTMLAsStyle(options.MovedUpColor);
+			originalConflictStyle = ConvertColorToHTMLAsStyle(options.MovedDownColor);
+		}
+
+		if(options.UnderlineModified)
+		{
+			string decoration = ResourceStrings.GetString(8418);
+
 			addedSpan = ConvertColorToHTML(options.AddedColor, decoration);
-			originalChangedSpan = ConvertColorToHTML(options.ChangedColor, decoration);
-			originalConflictSpan = ConvertColorToHTML(options.ConflictColor, decoration);
+			modifiedChangedSpan = ConvertColorToHTML(options.MovedUpColor, decoration);
+			modifiedConflictSpan = ConvertColorToHTML(options.MovedDownColor, decoration);
 
 			addedStyle = ConvertColorToHTMLAsStyle(options.AddedColor, decoration);
-			originalChangedStyle = ConvertColorToHTMLAsStyle(options.ChangedColor, decoration);
-			originalConflictStyle = ConvertColorToHTMLAsStyle(options.ConflictColor, decoration);
+			modifiedChangedStyle = ConvertColorToHTMLAsStyle(options.MovedUpColor, decoration);
+			modifiedConflictStyle = ConvertColorToHTMLAsStyle(options.MovedDownColor, decoration);
 		}
 		else
 		{
 			addedSpan = ConvertColorToHTMLAsSpan(options.AddedColor);
-			originalChangedSpan = ConvertColorToHTMLAsSpan(options.ChangedColor);
-			originalConflictSpan = ConvertColorToHTMLAsSpan(options.ConflictColor);
+			modifiedChangedSpan = ConvertColorToHTMLAsSpan(options.MovedUpColor);
+			modifiedConflictSpan = ConvertColorToHTMLAsSpan(options.MovedDownColor);
 
 			addedStyle = ConvertColorToHTMLAsStyle(options.AddedColor);
-			originalChangedStyle = ConvertColorToHTMLAsStyle(options.ChangedColor);
-			originalConflictStyle = ConvertColorToHTMLAsStyle(options.ConflictColor);
+			modifiedChangedStyle = ConvertColorToHTMLAsStyle(options.MovedUpColor);
+			modifiedConflictStyle = ConvertColorToHTMLAsStyle(options.MovedDownColor);
 		}
 
-		if(options.UseColors)
-		{
-			string decoration = ResourceStrings.GetString(8418);
-
-			removedSpan = ConvertColorToHTML(options.RemovedColor, decoration);
-			modifiedChangedSpan = ConvertColorToHTML(options.ChangedColor, decoration);
-			modifiedConflictSpan = ConvertColorToHTML(options.ConflictColor, decoration);
-
-			removedStyle = ConvertColorToHTMLAsStyle(options.RemovedColor, decoration);
-			modifiedChangedStyle = ConvertColorToHTMLAsStyle(options.ChangedColor, decoration);
-			modifiedConflictStyle = ConvertColorToHTMLAsStyle(options.ConflictColor, decoration);
-		}
-		else
-		{
-			removedSpan = ConvertColorToHTMLAsSpan(options.RemovedColor);
-			modifiedChangedSpan = ConvertColorToHTMLAsSpan(options.ChangedColor);
-			modifiedConflictSpan = ConvertColorToHTMLAsSpan(options.ConflictColor);
-
-			removedStyle = ConvertColorToHTMLAsStyle(options.RemovedColor);
-			modifiedChangedStyle = ConvertColorToHTMLAsStyle(options.ChangedColor);
-			modifiedConflictStyle = ConvertColorToHTMLAsStyle(options.ConflictColor);
-		}
-
-		movedSpan = ConvertColorToHTMLAsSpan(options.MovedColor);
-		backgroundStyle = ConvertColorToHTMLAsStyle(options.BackgroundColor);
-		textStyle = ConvertColorToHTMLAsStyle(options.TextColor);
+		notChangedSpan = ConvertColorToHTMLAsSpan(options.NotChangedColor);
+		reorderStyle1 = ConvertColorToHTMLAsStyle(options.ReorderColor1);
+		reorderStyle2 = ConvertColorToHTMLAsStyle(options.ReorderColor2);
 	}
 
 	private string ConvertColorToHTML(int color)
@@ -286,8 +286,8 @@ internal sealed class DiffHtmlRenderer
 	/// </summary>
 	public void CloseOpenTags()
 	{
-		SwitchSide(DiffSide.Original);
-		SwitchSide(DiffSide.Modified);
+		SwitchSide(DiffSide.Left);
+		SwitchSide(DiffSide.Right);
 
 		if(useTables)
 		{
@@ -338,7 +338,7 @@ internal sealed class DiffHtmlRenderer
 			return;
 		}
 
-		if(side == DiffSide.Original)
+		if(side == DiffSide.Left)
 		{
 			if(isOriginalSegmentOpen)
 			{
@@ -356,7 +356,7 @@ internal sealed class DiffHtmlRenderer
 
 			isOriginalMarkerRecorded = false;
 		}
-		else if(side == DiffSide.Modified)
+		else if(side == DiffSide.Right)
 		{
 			if(isModifiedSegmentOpen)
 			{
@@ -381,7 +381,7 @@ internal sealed class DiffHtmlRenderer
 		int index = block.OldFirst;
 		TextSpan span;
 
-		if(side == DiffSide.Original)
+		if(side == DiffSide.Left)
 		{
 			span = originalTable[index];
 		}
@@ -390,7 +390,7 @@ internal sealed class DiffHtmlRenderer
 			span = modifiedTable[index];
 		}
 
-		return span.Document;
+		return span.Owner;
 	}
 
 	private bool IsWhiteSpaceOnly(DiffBlock block, char[] text)
@@ -416,11 +416,11 @@ internal sealed class DiffHtmlRenderer
 	{
 		ChangeType changeType = block.Owner;
 		CellMarker marker = block.Marker;
-		char[] text = (side == DiffSide.Original) ? originalText : modifiedText;
+		char[] text = (side == DiffSide.Left) ? originalText : modifiedText;
 		bool isSelected = block.IsSelected;
 
 		bool isWhiteSpaceOnly = false;
-		if(diffMode == DiffMode.IgnoreWhiteSpace)
+		if(diffMode == DiffMode.Characters)
 		{
 			isWhiteSpaceOnly = IsWhiteSpaceOnly(block, text);
 		}
@@ -441,7 +441,7 @@ internal sealed class DiffHtmlRenderer
 
 		if(isSingleStream)
 		{
-			if(marker == CellMarker.Moved && side == DiffSide.Modified)
+			if(marker == CellMarker.Aligned && side == DiffSide.Right)
 			{
 				return;
 			}
@@ -474,11 +474,11 @@ internal sealed class DiffHtmlRenderer
 
 			if(isSelected)
 			{
-				stripeTag = isInlineStripeFirst ? backgroundStyle : textStyle;
+				stripeTag = isInlineStripeFirst ? reorderStyle1 : reorderStyle2;
 				isInlineStripeFirst = !isInlineStripeFirst;
 			}
 		}
-		else if(side == DiffSide.Original)
+		else if(side == DiffSide.Left)
 		{
 			stream = originalStream;
 
@@ -508,7 +508,7 @@ internal sealed class DiffHtmlRenderer
 
 			if(isSelected)
 			{
-				stripeTag = isOriginalStripeFirst ? backgroundStyle : textStyle;
+				stripeTag = isOriginalStripeFirst ? reorderStyle1 : reorderStyle2;
 				isOriginalStripeFirst = !isOriginalStripeFirst;
 			}
 		}
@@ -542,7 +542,7 @@ internal sealed class DiffHtmlRenderer
 
 			if(isSelected)
 			{
-				stripeTag = isModifiedStripeFirst ? backgroundStyle : textStyle;
+				stripeTag = isModifiedStripeFirst ? reorderStyle1 : reorderStyle2;
 				isModifiedStripeFirst = !isModifiedStripeFirst;
 			}
 		}
@@ -587,11 +587,11 @@ internal sealed class DiffHtmlRenderer
 		stream.WriteLine(segmentOpenTag);
 
 		TextToken firstToken = GetFirstToken(block, side);
-		int trailingCount = firstToken.TrailingCharCount;
+		int trailingCount = firstToken.LineBreakCount;
 
-		if(firstToken.LineLength > 0)
+		if(firstToken.IndentLength > 0)
 		{
-			AppUtilities.WriteIndent(stream, text, firstToken.LineStart, firstToken.LineLength);
+			AppUtilities.WriteIndent(stream, text, firstToken.IndentStart, firstToken.IndentLength);
 		}
 
 		return trailingCount;
@@ -608,7 +608,7 @@ internal sealed class DiffHtmlRenderer
 
 	private void WriteTrailingLines(StreamWriter stream, TextToken token)
 	{
-		WriteTrailingLines(stream, token.TrailingCharCount);
+		WriteTrailingLines(stream, token.LineBreakCount);
 	}
 
 	/// <summary>
@@ -616,7 +616,7 @@ internal sealed class DiffHtmlRenderer
 	/// </summary>
 	public void WriteDiffLine(TextToken token, DiffSide side, ChangeType changeType, CellMarker marker, bool recordMarker)
 	{
-		char[] text = (side == DiffSide.Original) ? originalText : modifiedText;
+		char[] text = (side == DiffSide.Left) ? originalText : modifiedText;
 
 		string markerTag;
 		int markerIndex;
@@ -646,8 +646,8 @@ internal sealed class DiffHtmlRenderer
 				isInlineTableOpen = true;
 			}
 
-			bool isMoved = marker == CellMarker.Moved;
-			if(isMoved && side == DiffSide.Modified)
+			bool isMoved = marker == CellMarker.Aligned;
+			if(isMoved && side == DiffSide.Right)
 			{
 				return;
 			}
@@ -656,19 +656,19 @@ internal sealed class DiffHtmlRenderer
 			{
 				string rowLabel;
 
-				if(side == DiffSide.Original && isMoved)
+				if(side == DiffSide.Left && isMoved)
 				{
-					int ordinal = token.Ordinal;
-					int otherOrdinal = GetNewDRSData(token).Ordinal;
+					int ordinal = token.LineNumber;
+					int otherOrdinal = GetModifiedToken(token).LineNumber;
 					rowLabel = ordinal.ToString() + ResourceStrings.GetString(10191) + otherOrdinal.ToString();
 				}
-				else if(side == DiffSide.Original)
+				else if(side == DiffSide.Left)
 				{
-					rowLabel = token.Ordinal.ToString();
+					rowLabel = token.LineNumber.ToString();
 				}
 				else
 				{
-					rowLabel = ResourceStrings.GetString(10191) + token.Ordinal.ToString();
+					rowLabel = ResourceStrings.GetString(10191) + token.LineNumber.ToString();
 				}
 
 				stream.WriteLine(string.Format(numberedRowFormat, rowLabel));
@@ -676,15 +676,15 @@ internal sealed class DiffHtmlRenderer
 		}
 		else
 		{
-			stream = (side == DiffSide.Original) ? originalStream : modifiedStream;
+			stream = (side == DiffSide.Left) ? originalStream : modifiedStream;
 
-			if(useTables && !isOriginalTableOpen && side == DiffSide.Original)
+			if(useTables && !isOriginalTableOpen && side == DiffSide.Left)
 			{
 				stream.WriteLine(ResourceStrings.GetString(10183));
 				isOriginalTableOpen = true;
 			}
 
-			if(useTables && !isModifiedTableOpen && side == DiffSide.Modified)
+			if(useTables && !isModifiedTableOpen && side == DiffSide.Right)
 			{
 				stream.WriteLine(ResourceStrings.GetString(10183));
 				isModifiedTableOpen = true;
@@ -692,7 +692,7 @@ internal sealed class DiffHtmlRenderer
 
 			if(useTables)
 			{
-				stream.WriteLine(string.Format(numberedRowFormat, token.Ordinal.ToString()));
+				stream.WriteLine(string.Format(numberedRowFormat, token.LineNumber.ToString()));
 			}
 		}
 
@@ -703,9 +703,9 @@ internal sealed class DiffHtmlRenderer
 	{
 		stream.WriteLine(segmentOpenTag);
 
-		if(token.LineLength > 0)
+		if(token.IndentLength > 0)
 		{
-			AppUtilities.WriteIndent(stream, text, token.LineStart, token.LineLength);
+			AppUtilities.WriteIndent(stream, text, token.IndentStart, token.IndentLength);
 		}
 
 		if(markerTag != string.Empty)
@@ -715,7 +715,7 @@ internal sealed class DiffHtmlRenderer
 
 		stream.Write(ruleOpenTag);
 
-		if(token.EndOfParagraph)
+		if(token.HasHtmlSpecialChars)
 		{
 			AppUtilities.WriteEscapedHtml(stream, text, token.ContentStart, token.TrimmedLength);
 		}
@@ -745,7 +745,7 @@ internal sealed class DiffHtmlRenderer
 
 	private DiffBlock GetCounterpartBlock(DiffBlock block, DiffSide side)
 	{
-		if(side == DiffSide.Original)
+		if(side == DiffSide.Left)
 		{
 			return GetModifiedBlock(block);
 		}
@@ -767,38 +767,38 @@ internal sealed class DiffHtmlRenderer
 		return span.Block;
 	}
 
-	private TextToken GetMergeDRSData(TextToken token,
-		DiffSide changeType)
+	private TextToken GetCounterpartToken(TextToken token,
+		DiffSide side)
 	{
-		if (changeType == DiffSide.Modified)
+		if (side == DiffSide.Right)
 		{
-			return GetOriginalDRSData(token);
+			return GetOriginalToken(token);
 		}
 		else
 		{
-			return GetNewDRSData(token);
+			return GetModifiedToken(token);
 		}
 	}
-	private TextToken GetOriginalDRSData(TextToken token)
+	private TextToken GetOriginalToken(TextToken token)
 	{
 		int tempIndex = token.MatchIndex;
 		return originalTokens[tempIndex];
 	}
-	private TextToken GetNewDRSData(TextToken token)
+	private TextToken GetModifiedToken(TextToken token)
 	{
 		int tempIndex = token.MatchIndex;
 		return modifiedTokens[tempIndex];
 	}
 
-	private DiffSide GetOppChangeType(DiffSide changeType)
+	private DiffSide GetOppositeSide(DiffSide side)
 	{
-		if(changeType == DiffSide.Original)
+		if(side == DiffSide.Left)
 		{
-			return DiffSide.Modified;
+			return DiffSide.Right;
 		}
 		else
 		{
-			return DiffSide.Original;
+			return DiffSide.Left;
 		}
 	}
 
@@ -808,7 +808,7 @@ internal sealed class DiffHtmlRenderer
 		ChainNodeList thisTable;
 		ChainNodeList otherTable;
 
-		if(changeType == DiffSide.Original)
+		if(changeType == DiffSide.Left)
 		{
 			thisTable = originalTable;
 			otherTable = modifiedTable;
@@ -824,7 +824,7 @@ internal sealed class DiffHtmlRenderer
 		{
 			TextSpan prevSpan = thisTable[lineNumber - 1];
 			DiffBlock prevBlock = prevSpan.Block;
-			if(prevBlock.Marker == CellMarker.Moved)
+			if(prevBlock.Marker == CellMarker.Aligned)
 			{
 				TextSpan prevInOtherTable = otherTable[prevSpan.Column];
 				int lastIndex = otherTable.Count - 1;
@@ -841,7 +841,7 @@ internal sealed class DiffHtmlRenderer
 		{
 			TextSpan nextSpan = thisTable[lineNumber + 1];
 			DiffBlock nextBlock = nextSpan.Block;
-			if(nextBlock.Marker == CellMarker.Moved)
+			if(nextBlock.Marker == CellMarker.Aligned)
 			{
 				TextSpan nextInOtherTable = otherTable[nextSpan.Column];
 
@@ -872,7 +872,7 @@ internal sealed class DiffHtmlRenderer
 		bool needsMarker;
 		bool isPaired;
 
-		if(side == DiffSide.Original)
+		if(side == DiffSide.Left)
 		{
 			ruleOpenTag = GetOriginalRuleTag(changeType, marker, out needsMarker, out isPaired, isWhiteSpaceOnly);
 		}
@@ -881,7 +881,7 @@ internal sealed class DiffHtmlRenderer
 			ruleOpenTag = GetModifiedRuleTag(changeType, marker, out needsMarker, out isPaired, isWhiteSpaceOnly);
 		}
 
-		if(isWhiteSpaceOnly && block.Owner == ChangeType.Added && !IsLineAdded(block, side))
+		if(isWhiteSpaceOnly && block.Owner == ChangeType.SpanChanged && !IsLineAdded(block, side))
 		{
 			needsMarker = false;
 			ruleOpenTag = ResourceStrings.GetString(10233);
@@ -902,7 +902,7 @@ internal sealed class DiffHtmlRenderer
 			return ruleOpenTag;
 		}
 
-		int existingId = (block != null) ? block.Cursor : token.SequenceNumber;
+		int existingId = (block != null) ? block.Cursor : token.MarkerId;
 		if(existingId != -1)
 		{
 			markerIndex = existingId;
@@ -911,7 +911,7 @@ internal sealed class DiffHtmlRenderer
 		}
 
 		markerSides.Add(side);
-		markerSides.Add(GetOppChangeType(side));
+		markerSides.Add(GetOppositeSide(side));
 		markerIndex = nextMarkerId;
 		markerTag = string.Format(markerFormat, nextMarkerId++);
 
@@ -922,8 +922,8 @@ internal sealed class DiffHtmlRenderer
 		}
 		else
 		{
-			TextToken counterpartToken = GetMergeDRSData(token, side);
-			counterpartToken.SequenceNumber = nextMarkerId++;
+			TextToken counterpartToken = GetCounterpartToken(token, side);
+			counterpartToken.MarkerId = nextMarkerId++;
 		}
 
 		return ruleOpenTag;
@@ -941,26 +941,26 @@ internal sealed class DiffHtmlRenderer
 
 		switch(changeType)
 		{
-			case ChangeType.Added:
-			case ChangeType.Deleted:
-				ruleOpenTag = useBackground ? addedStyle : addedSpan;
+			case ChangeType.SpanChanged:
+			case ChangeType.TokenChanged:
+				ruleOpenTag = useBackground ? deletedStyle : deletedSpan;
 				break;
 
-			case ChangeType.Changed:
-			case ChangeType.Replaced:
-			case ChangeType.Moved:
-			case ChangeType.MovedChanged:
-				if(marker == CellMarker.Moved)
+			case ChangeType.TokenMatched:
+			case ChangeType.TokenMoved:
+			case ChangeType.SpanMatched:
+			case ChangeType.SpanMoved:
+				if(marker == CellMarker.Aligned)
 				{
-					ruleOpenTag = movedSpan;
+					ruleOpenTag = notChangedSpan;
 					needsMarker = false;
 				}
-				else if(marker == CellMarker.Changed)
+				else if(marker == CellMarker.MovedUp)
 				{
 					ruleOpenTag = useBackground ? originalChangedStyle : originalChangedSpan;
 					isPaired = true;
 				}
-				else if(marker == CellMarker.Conflict)
+				else if(marker == CellMarker.MovedDown)
 				{
 					ruleOpenTag = useBackground ? originalConflictStyle : originalConflictSpan;
 					isPaired = true;
@@ -990,26 +990,26 @@ internal sealed class DiffHtmlRenderer
 
 		switch(changeType)
 		{
-			case ChangeType.Added:
-			case ChangeType.Deleted:
-				ruleOpenTag = useBackground ? removedStyle : removedSpan;
+			case ChangeType.SpanChanged:
+			case ChangeType.TokenChanged:
+				ruleOpenTag = useBackground ? addedStyle : addedSpan;
 				break;
 
-			case ChangeType.Changed:
-			case ChangeType.Replaced:
-			case ChangeType.Moved:
-			case ChangeType.MovedChanged:
-				if(marker == CellMarker.Moved)
+			case ChangeType.TokenMatched:
+			case ChangeType.TokenMoved:
+			case ChangeType.SpanMatched:
+			case ChangeType.SpanMoved:
+				if(marker == CellMarker.Aligned)
 				{
-					ruleOpenTag = movedSpan;
+					ruleOpenTag = notChangedSpan;
 					needsMarker = false;
 				}
-				else if(marker == CellMarker.Changed)
+				else if(marker == CellMarker.MovedUp)
 				{
 					ruleOpenTag = useBackground ? modifiedChangedStyle : modifiedChangedSpan;
 					isPaired = true;
 				}
-				else if(marker == CellMarker.Conflict)
+				else if(marker == CellMarker.MovedDown)
 				{
 					ruleOpenTag = useBackground ? modifiedConflictStyle : modifiedConflictSpan;
 					isPaired = true;

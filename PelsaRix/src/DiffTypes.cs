@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 
-// The engine (SequenceDiffer) and the writers (DiffHtmlRenderer, PagedIndexWriter) name the same
-// values differently: each alias below is the same value, never a separate one.
-
 internal enum DiffSide
 {
 	Left = 0,
-	Right = 1,
-	Original = Left,
-	Modified = Right
+	Right = 1
 }
 
 internal enum ChangeType
@@ -19,13 +14,7 @@ internal enum ChangeType
 	TokenMoved = 3,
 	SpanChanged = 4,
 	SpanMatched = 5,
-	SpanMoved = 6,
-	Deleted = TokenChanged,
-	Changed = TokenMatched,
-	Replaced = TokenMoved,
-	Added = SpanChanged,
-	Moved = SpanMatched,
-	MovedChanged = SpanMoved
+	SpanMoved = 6
 }
 
 internal enum CellMarker
@@ -33,17 +22,13 @@ internal enum CellMarker
 	Pending = 0,
 	Aligned = 1,
 	MovedUp = 2,
-	MovedDown = 3,
-	Moved = Aligned,
-	Changed = MovedUp,
-	Conflict = MovedDown
+	MovedDown = 3
 }
 
 // kind of a line (TextToken.Kind); 0 means not matched
 internal enum ChangeKind
 {
-	None = 0,
-	Unmatched = None,
+	Unmatched = 0,
 	Matched = 1,
 	Moved = 2
 }
@@ -59,11 +44,9 @@ internal enum EditKind
 // level of the differences: paragraph/line, word, character
 internal enum DiffMode
 {
-	None = 0,
-	Tokens = None,
+	Tokens = 0,
 	Words = 1,
-	Characters = 2,
-	IgnoreWhiteSpace = Characters
+	Characters = 2
 }
 
 internal enum ComparisonMode

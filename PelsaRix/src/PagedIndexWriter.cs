@@ -10,7 +10,7 @@ internal sealed class PagedIndexWriter
 {
 	const int LinesPerSection = 20; // lines per line section
 
-	private readonly bool sideBySide;
+	private readonly bool isComposite;
 	private readonly List<DiffSide> lineSides;
 	private readonly List<int> selectionIndices;
 	private readonly string targetFolder;
@@ -18,26 +18,26 @@ internal sealed class PagedIndexWriter
 	private string header;
 	private string prevLinkAttributes = "";
 	private string nextLinkAttributes = "";
-	private readonly bool isWhiteSpaceIgnored;
-	private readonly TokenList otherFileInfo;
-	private readonly TokenList thisFileInfo;
+	private readonly bool isCaseIgnored;
+	private readonly TokenList leftTokens;
+	private readonly TokenList rightTokens;
 	private string summary;
 
-	public PagedIndexWriter(bool side_by_side,
+	public PagedIndexWriter(bool composite,
 		List<DiffSide> lines,
 		List<int> selections,
 		string folder,
-		bool ignoreWhiteSpace,
-		TokenList otherInfo,
-		TokenList thisInfo)
+		bool ignoreCase,
+		TokenList left,
+		TokenList right)
 	{
-		sideBySide = side_by_side;
+		isComposite = composite;
 		lineSides = lines;
 		selectionIndices = selections;
 		targetFolder = folder;
-		isWhiteSpaceIgnored = ignoreWhiteSpace;
-		otherFileInfo = otherInfo;
-		thisFileInfo = thisInfo;
+		isCaseIgnored = ignoreCase;
+		leftTokens = left;
+		rightTokens = right;
 		lineCount = lines.Count;
 	}
 
@@ -67,13 +67,13 @@ internal sealed class PagedIndexWriter
 		CopyClientFiles();
 
 		summary = CreateCommonBlocksSummary();
-		if(sideBySide)
+		if(isComposite)
 		{
-			header = CreateSideBySideHeader();
+			header = CreateCompositeHeader();
 		}
 		else
 		{
-			header = CreateInlineHeader();
+			header = CreateSeparateFramesHeader();
 		}
 
 		StreamWriter file = null;
@@ -133,12 +133,12 @@ internal sealed class PagedIndexWriter
 		string id = null;
 		string cssClass = null;
 
-		if(sideBySide)
+		if(isComposite)
 		{
 			id = ResourceStrings.GetString(64516) + index.ToString();
 			cssClass = ResourceStrings.GetString(64570);
 		}
-		else if(line == DiffSide.Original)
+		else if(line == DiffSide.Left)
 		{
 			id = ResourceStrings.GetString(64544) + index.ToString();
 			cssClass = ResourceStrings.GetString(64583);
@@ -213,7 +213,7 @@ internal sealed class PagedIndexWriter
 	/// 
 	/// </summary>
 	/// <returns></returns>
-	private string CreateSideBySideHeader()
+	private string CreateCompositeHeader()
 	{
 		StringBuilder result = new StringBuilder();
 
@@ -246,7 +246,7 @@ internal sealed class PagedIndexWriter
 	/// 
 	/// </summary>
 	/// <returns></returns>
-	private string CreateInlineHeader()
+	private string CreateSeparateFramesHeader()
 	{
 		StringBuilder result = new StringBuilder();
 
@@ -255,7 +255,7 @@ internal sealed class PagedIndexWriter
 		for(int i=0; i<lineCount; i++)
 		{
 			DiffSide line = lineSides[i];
-			char delMod = (line == DiffSide.Original) ? 'o' : 'm';
+			char delMod = (line == DiffSide.Left) ? 'o' : 'm';
 
 			inlineDelMod.Append(delMod);
 		}
@@ -301,9 +301,9 @@ internal sealed class PagedIndexWriter
 
 		if (lineSides.Count == 0)
 		{
-			if(isWhiteSpaceIgnored)
+			if(isCaseIgnored)
 			{
-				TokenList.ComparisonResult status = otherFileInfo.CompareTo(thisFileInfo, isWhiteSpaceIgnored);
+				TokenList.ComparisonResult status = leftTokens.CompareTo(rightTokens, isCaseIgnored);
 
 				if(status == TokenList.ComparisonResult.Identical)
 				{
@@ -320,7 +320,7 @@ internal sealed class PagedIndexWriter
 			}
 			else
 			{
-				TokenList.ComparisonResult status = otherFileInfo.CompareTo(thisFileInfo, isWhiteSpaceIgnored);
+				TokenList.ComparisonResult status = leftTokens.CompareTo(rightTokens, isCaseIgnored);
 
 				if(status == TokenList.ComparisonResult.Identical)
 				{

@@ -10,17 +10,17 @@ internal sealed class SequenceDiffer {
 	private char[] leftCompareChars;
 	private char[] rightCompareChars;
 	private bool foldCase;
-	private bool singleLog;
+	private bool composite;
 
-	private StreamWriter resultWriter;
-	private StreamWriter debugWriter;
+	private StreamWriter indexWriter;
+	private StreamWriter compositeWriter;
 	private StreamWriter leftWriter;
 	private StreamWriter rightWriter;
 	private TokenList leftTokens;
 	private TokenList rightTokens;
 	private ChainNodeList leftSpans;
 	private ChainNodeList rightSpans;
-	private bool exceedsThreshold;
+	private bool looksLikeCode;
 	private DiffHtmlRenderer renderer;
 	private List<DiffBlock> pendingBlocks;
 	private bool pendingFlushed;
@@ -28,17 +28,17 @@ internal sealed class SequenceDiffer {
 	public SequenceDiffer(HtmlRenderOptions settings) {
 		options = settings;
 
-		foldCase = settings.ShowLineNumbers;
-		singleLog = settings.HasChanges;
+		foldCase = settings.IgnoreCase;
+		composite = settings.Composite;
 
-		leftChars = settings.LeftName.ToCharArray();
+		leftChars = settings.LeftText.ToCharArray();
 		if (foldCase) {
-			leftCompareChars = settings.LeftName.ToLower().ToCharArray();
+			leftCompareChars = settings.LeftText.ToLower().ToCharArray();
 		} else {
 			leftCompareChars = leftChars;
 		}
 
-		settings.LeftName = null;
+		settings.LeftText = null;
 
 		AppContext.GetInstance().DoEvents();
 
@@ -46,14 +46,14 @@ internal sealed class SequenceDiffer {
 			return;
 		}
 
-		rightChars = settings.RightName.ToCharArray();
+		rightChars = settings.RightText.ToCharArray();
 		if (foldCase) {
-			rightCompareChars = settings.RightName.ToLower().ToCharArray();
+			rightCompareChars = settings.RightText.ToLower().ToCharArray();
 		} else {
 			rightCompareChars = rightChars;
 		}
 
-		settings.RightName = null;
+		settings.RightText = null;
 	}
 
 	public string Compare(DirectoryInfo folder, string header) {
@@ -61,10 +61,10 @@ internal sealed class SequenceDiffer {
 
 		try {
 			basePath = folder.FullName + ResourceStrings.GetString(14996);
-			resultWriter = AppUtilities.CreateLogWriter(basePath + ResourceStrings.GetString(14994));
+			indexWriter = AppUtilities.CreateLogWriter(basePath + ResourceStrings.GetString(14994));
 
-			if (singleLog) {
-				debugWriter = AppUtilities.CreateLogWriter(basePath + ResourceStrings.GetString(14990));
+			if (composite) {
+				compositeWriter = AppUtilities.CreateLogWriter(basePath + ResourceStrings.GetString(14990));
 			} else {
 				leftWriter = AppUtilities.CreateLogWriter(basePath + ResourceStrings.GetString(15014));
 				rightWriter = AppUtilities.CreateLogWriter(basePath + ResourceStrings.GetString(15071));
@@ -73,13 +73,13 @@ internal sealed class SequenceDiffer {
 			SplitTokens();
 			AssignTokenIds();
 
-			exceedsThreshold = leftTokens.ExceedsChangeThreshold() || rightTokens.ExceedsChangeThreshold();
+			looksLikeCode = leftTokens.ExceedsChangeThreshold() || rightTokens.ExceedsChangeThreshold();
 			WriteHeader(header);
 
-			BeginJson();
+			BeginHtml();
 
 			int tokenMatches, tokenLevel, tokenLength;
-			bool repeat = options.KeepBlankLines;
+			bool repeat = options.FindMovedRegions;
 			MatchTokens(repeat, out tokenMatches, out tokenLevel, out tokenLength);
 
 			leftSpans = new ChainNodeList(leftTokens, options.Formatting);
@@ -87,7 +87,7 @@ internal sealed class SequenceDiffer {
 
 			int spanMatches = 0;
 
-			if (options.Formatting != DiffMode.None) {
+			if (options.Formatting != DiffMode.Tokens) {
 				if (options.Formatting == DiffMode.Words) {
 					AssignSpanIndices();
 				}
@@ -99,7 +99,7 @@ internal sealed class SequenceDiffer {
 			BuildBlocks();
 
 			int limit;
-			if (options.Formatting == DiffMode.None) {
+			if (options.Formatting == DiffMode.Tokens) {
 				limit = tokenLevel;
 			} else if (options.Formatting == DiffMode.Words) {
 				limit = tokenLevel;
@@ -108,8 +108,8 @@ internal sealed class SequenceDiffer {
 			}
 			ClassifyMoves(limit, spanMatches);
 
-			if (options.Formatting != DiffMode.None
-				&& options.KeepBlankLines == true) {
+			if (options.Formatting != DiffMode.Tokens
+				&& options.FindMovedRegions == true) {
 				MarkOverlaps();
 			}
 
@@ -117,20 +117,20 @@ internal sealed class SequenceDiffer {
 			List<DiffSide> sides = Render(pageBreaks);
 
 			pageBreaks.Sort();
-			PagedIndexWriter writer = new PagedIndexWriter(singleLog, sides, pageBreaks, basePath, options.ShowLineNumbers, leftTokens, rightTokens);
+			PagedIndexWriter writer = new PagedIndexWriter(composite, sides, pageBreaks, basePath, options.IgnoreCase, leftTokens, rightTokens);
 
 			writer.WritePages();
 
-			EndJson();
+			EndHtml();
 		} finally {
-			if (resultWriter != null) {
-				resultWriter.Flush();
-				resultWriter.Close();
+			if (indexWriter != null) {
+				indexWriter.Flush();
+				indexWriter.Close();
 			}
 
-			if (debugWriter != null) {
-				debugWriter.Flush();
-				debugWriter.Close();
+			if (compositeWriter != null) {
+				compositeWriter.Flush();
+				compositeWriter.Close();
 			}
 
 			if (leftWriter != null) {
@@ -143,22 +143,22 @@ internal sealed class SequenceDiffer {
 				rightWriter.Close();
 			}
 
-			resultWriter = debugWriter = leftWriter = rightWriter = null;
+			indexWriter = compositeWriter = leftWriter = rightWriter = null;
 		}
 
 		return ResourceStrings.GetString(14994);
 	}
 
 	private void DumpTokens() {
-		if (singleLog) {
+		if (composite) {
 			foreach (TextToken token in leftTokens) {
-				debugWriter.WriteLine(ResourceStrings.GetString(15048) + token.Key + ResourceStrings.GetString(15093) + token + ResourceStrings.GetString(15091));
-				debugWriter.WriteLine(ResourceStrings.GetString(15089));
+				compositeWriter.WriteLine(ResourceStrings.GetString(15048) + token.Key + ResourceStrings.GetString(15093) + token + ResourceStrings.GetString(15091));
+				compositeWriter.WriteLine(ResourceStrings.GetString(15089));
 			}
-			debugWriter.WriteLine(ResourceStrings.GetString(15098));
+			compositeWriter.WriteLine(ResourceStrings.GetString(15098));
 			foreach (TextToken token in rightTokens) {
-				debugWriter.WriteLine(ResourceStrings.GetString(15048) + token.Key + ResourceStrings.GetString(15093) + token + ResourceStrings.GetString(15091));
-				debugWriter.WriteLine(ResourceStrings.GetString(15089));
+				compositeWriter.WriteLine(ResourceStrings.GetString(15048) + token.Key + ResourceStrings.GetString(15093) + token + ResourceStrings.GetString(15091));
+				compositeWriter.WriteLine(ResourceStrings.GetString(15089));
 			}
 		} else {
 			foreach (TextToken token in leftTokens) {
@@ -204,7 +204,7 @@ internal sealed class SequenceDiffer {
 		string text;
 		string format;
 
-		if (singleLog) {
+		if (composite) {
 			text = string.Format(
 						ResourceStrings.GetString(14874),
 						ResourceStrings.GetString(14827) + title,
@@ -212,7 +212,7 @@ internal sealed class SequenceDiffer {
 						ResourceStrings.GetString(14650),
 						ResourceStrings.GetString(14674));
 		} else {
-			format = options.IgnoreCase ? ResourceStrings.GetString(16258) : ResourceStrings.GetString(14680);
+			format = options.SideBySide ? ResourceStrings.GetString(16258) : ResourceStrings.GetString(14680);
 			text = string.Format(
 						format,
 						ResourceStrings.GetString(14827) + title,
@@ -223,35 +223,35 @@ internal sealed class SequenceDiffer {
 						ResourceStrings.GetString(15877));
 		}
 
-		resultWriter.WriteLine(text);
+		indexWriter.WriteLine(text);
 	}
 
-	private void BeginJson() {
-		if (singleLog) {
-			WriteJsonItem(debugWriter, ResourceStrings.GetString(15884));
+	private void BeginHtml() {
+		if (composite) {
+			WriteHtmlHead(compositeWriter, ResourceStrings.GetString(15884));
 		} else {
-			WriteJsonItem(leftWriter, ResourceStrings.GetString(15929));
-			WriteJsonItem(rightWriter, ResourceStrings.GetString(15904));
+			WriteHtmlHead(leftWriter, ResourceStrings.GetString(15929));
+			WriteHtmlHead(rightWriter, ResourceStrings.GetString(15904));
 		}
 	}
 
-	private void EndJson() {
-		if (singleLog) {
-			WriteJsonEnd(debugWriter);
+	private void EndHtml() {
+		if (composite) {
+			WriteHtmlEnd(compositeWriter);
 		} else {
-			WriteJsonEnd(leftWriter);
-			WriteJsonEnd(rightWriter);
+			WriteHtmlEnd(leftWriter);
+			WriteHtmlEnd(rightWriter);
 		}
 	}
 
-	private void WriteJsonItem(StreamWriter writer, string name) {
+	private void WriteHtmlHead(StreamWriter writer, string name) {
 		string line = string.Format(ResourceStrings.GetString(15959),
 					name,
-					exceedsThreshold ? ResourceStrings.GetString(15637) : ResourceStrings.GetString(15812));
+					looksLikeCode ? ResourceStrings.GetString(15637) : ResourceStrings.GetString(15812));
 		writer.WriteLine(line);
 	}
 
-	private void WriteJsonEnd(StreamWriter writer) {
+	private void WriteHtmlEnd(StreamWriter writer) {
 		writer.WriteLine(ResourceStrings.GetString(15643));
 	}
 
@@ -342,8 +342,8 @@ internal sealed class SequenceDiffer {
 		List<DiffSide> sides = new List<DiffSide>(100);
 
 		renderer = new DiffHtmlRenderer(options, leftChars, rightChars,
-								 debugWriter, leftWriter, rightWriter, leftSpans, rightSpans, leftTokens, rightTokens,
-								 exceedsThreshold, sides, pageBreaks, options.Formatting);
+								 compositeWriter, leftWriter, rightWriter, leftSpans, rightSpans, leftTokens, rightTokens,
+								 looksLikeCode, sides, pageBreaks, options.Formatting);
 
 		pendingFlushed = false;
 
@@ -496,9 +496,9 @@ internal sealed class SequenceDiffer {
 				}
 
 				if (DiffSide.Left == side) {
-					leftIndex = block.OldLastLine;
+					leftIndex = block.OldLast;
 				} else {
-					rightIndex = block.OldLastLine;
+					rightIndex = block.OldLast;
 				}
 			}
 
@@ -573,7 +573,7 @@ internal sealed class SequenceDiffer {
 			}
 			break;
 		case ComparisonMode.PendingOnly:
-			if (!options.KeepBlankLines) {
+			if (!options.FindMovedRegions) {
 				throw new CompareException(ResourceStrings.GetString(13297));
 			}
 			if (block.Marker != CellMarker.Pending) {
@@ -620,7 +620,7 @@ internal sealed class SequenceDiffer {
 			if (span != null) {
 				DiffBlock block = span.Block;
 				if (afterChange) {
-					remaining = options.TabWidth;
+					remaining = options.ContextLines;
 				}
 				afterChange = true;
 				if (block.Owner == ChangeType.TokenMatched || block.Owner == ChangeType.TokenMoved) {
@@ -631,7 +631,7 @@ internal sealed class SequenceDiffer {
 						afterChange = false;
 					}
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -673,7 +673,7 @@ internal sealed class SequenceDiffer {
 			if (span != null) {
 				DiffBlock block = span.Block;
 				if (afterChange) {
-					remaining = options.TabWidth;
+					remaining = options.ContextLines;
 				}
 				afterChange = true;
 				if (block.Owner == ChangeType.TokenMatched || block.Owner == ChangeType.TokenMoved) {
@@ -717,9 +717,9 @@ internal sealed class SequenceDiffer {
 					order = span.Order;
 					column = span.Column;
 
-					if (order == block.OldLastLine + 1 && column == block.NewLastLine + 1) {
-						block.EndLine = span.EndIndex;
-						block.OldLastLine = span.Order;
+					if (order == block.OldLast + 1 && column == block.NewLastLine + 1) {
+						block.End = span.EndIndex;
+						block.OldLast = span.Order;
 						block.NewLastLine = span.Column;
 						span.Block = block;
 					} else {
@@ -729,8 +729,8 @@ internal sealed class SequenceDiffer {
 					line = token.LineIndex;
 					match = token.MatchIndex;
 					if (line == block.AnchorLineEnd + 1 && match == block.MatchLastLine + 1) {
-						block.EndLine = token.ContentEnd;
-						block.OldLastLine = span.Order;
+						block.End = token.ContentEnd;
+						block.OldLast = span.Order;
 						block.AnchorLineEnd = token.LineIndex;
 						block.MatchLastLine = token.MatchIndex;
 						span.Block = block;
@@ -738,14 +738,14 @@ internal sealed class SequenceDiffer {
 						current = ChangeType.None;
 					}
 				} else if (type == ChangeType.TokenChanged) {
-					block.EndLine = token.ContentEnd;
-					block.OldLastLine = span.Order;
+					block.End = token.ContentEnd;
+					block.OldLast = span.Order;
 					block.AnchorLineEnd = token.LineIndex;
 					span.Block = block;
 				} else if (type == ChangeType.SpanChanged) {
-					if (span.Order == block.OldLastLine + 1) {
-						block.EndLine = span.EndIndex;
-						block.OldLastLine = span.Order;
+					if (span.Order == block.OldLast + 1) {
+						block.End = span.EndIndex;
+						block.OldLast = span.Order;
 						span.Block = block;
 					} else {
 						current = ChangeType.None;
@@ -759,14 +759,14 @@ internal sealed class SequenceDiffer {
 					if (span.Kind == 0) {
 						block = new DiffBlock(type, span.StartIndex, span.EndIndex, span.Order, -1);
 						if (type != ChangeType.SpanChanged) {
-							block.NewFirstLine = span.Column;
+							block.NewFirst = span.Column;
 							block.NewLastLine = span.Column;
 						}
 						span.Block = block;
 					} else {
 						block = new DiffBlock(type, token.ContentStart, token.ContentEnd, span.Order, token.LineIndex);
 						if (type != ChangeType.TokenChanged) {
-							block.MatchFirstLine = token.MatchIndex;
+							block.MatchFirst = token.MatchIndex;
 							block.MatchLastLine = token.MatchIndex;
 						}
 						span.Block = block;
@@ -811,7 +811,7 @@ internal sealed class SequenceDiffer {
 			AlignBySpans();
 		}
 
-		if (options.KeepBlankLines) {
+		if (options.FindMovedRegions) {
 			string.Format(Strings.Localize(ResourceStrings.GetString(12947)), 2);
 			ClassifyMovedTokens();
 
@@ -856,7 +856,7 @@ internal sealed class SequenceDiffer {
 				} else if (CellMarker.Pending == block.Marker) {
 					block.SelectionStart = bound;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -918,7 +918,7 @@ internal sealed class SequenceDiffer {
 					}
 				}
 
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -968,7 +968,7 @@ internal sealed class SequenceDiffer {
 						pairedToken.Marker = CellMarker.Pending;
 					}
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1000,7 +1000,7 @@ internal sealed class SequenceDiffer {
 					pairedSpan.Marker = block.Marker;
 				}
 
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1022,7 +1022,7 @@ internal sealed class SequenceDiffer {
 				} else if (block.Owner == ChangeType.SpanMoved) {
 					block.SelectionStart = bound;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1075,7 +1075,7 @@ internal sealed class SequenceDiffer {
 
 					pairedToken.Marker = block.Marker;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1099,7 +1099,7 @@ internal sealed class SequenceDiffer {
 				} else if (block.Owner == ChangeType.TokenMoved) {
 					block.SelectionStart = bound;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1154,7 +1154,7 @@ internal sealed class SequenceDiffer {
 
 					pairedToken.Marker = block.Marker;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1175,7 +1175,7 @@ internal sealed class SequenceDiffer {
 				} else if (block.Owner == ChangeType.TokenMatched) {
 					block.SelectionStart = bound;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1200,7 +1200,7 @@ internal sealed class SequenceDiffer {
 	private void AlignByTokens() {
 		AlignTokensForward();
 
-		if (DiffMode.None != options.Formatting) {
+		if (DiffMode.Tokens != options.Formatting) {
 			BoundTokensBackward();
 			ClassifyMatchedSpans();
 		}
@@ -1225,7 +1225,7 @@ internal sealed class SequenceDiffer {
 
 					pairedSpan.Marker = block.Marker;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1246,7 +1246,7 @@ internal sealed class SequenceDiffer {
 				} else if (block.Owner == ChangeType.SpanMatched) {
 					block.SelectionStart = bound;
 				}
-				i = block.OldLastLine;
+				i = block.OldLast;
 			}
 		}
 	}
@@ -1273,7 +1273,7 @@ internal sealed class SequenceDiffer {
 
 		TextToken token = rightTokens[index];
 
-		TextSpan span = token.Change;
+		TextSpan span = token.Span;
 
 		return span.Block;
 	}
@@ -1366,7 +1366,7 @@ internal sealed class SequenceDiffer {
 			rightTokens.RemoveAt(right);
 
 			if (measure) {
-				level = level + leftTokens[left].Level;
+				level = level + leftTokens[left].WordCount;
 				length = length + leftTokens[left].TrimmedLength;
 			}
 		}
@@ -1414,7 +1414,7 @@ internal sealed class SequenceDiffer {
 			again = true;
 			first = false;
 			kind = EditKind.Moved;
-		} while (matched > 0 && leftRemaining > 0 && rightRemaining > 0 && repeat && runLength >= options.ContextLines);
+		} while (matched > 0 && leftRemaining > 0 && rightRemaining > 0 && repeat && runLength >= options.MinimumMoveLength);
 
 		return total;
 	}
@@ -1476,7 +1476,7 @@ internal sealed class SequenceDiffer {
 						rightEnd = column;
 					} else {
 						int runLength = leftEnd - leftStart + 1;
-						if (runLength < options.ContextLines) {
+						if (runLength < options.MinimumMoveLength) {
 							Unsync(leftStart, leftEnd, rightStart, rightEnd);
 						}
 
@@ -1489,7 +1489,7 @@ internal sealed class SequenceDiffer {
 
 		if (inRun) {
 			int lastRunLength = leftEnd - leftStart + 1;
-			if (lastRunLength < options.ContextLines) {
+			if (lastRunLength < options.MinimumMoveLength) {
 				Unsync(leftStart, leftEnd, rightStart, rightEnd);
 			}
 		}

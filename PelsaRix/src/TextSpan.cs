@@ -44,14 +44,9 @@ internal sealed class TextSpan
 		get { return owner; }
 	}
 
-	public TextToken Document
-	{
-		get { return owner; }
-	}
-
 	public void RegisterWithOwner()
 	{
-		owner.Change = this;
+		owner.Span = this;
 	}
 
 	public void SetCharValue(char value)

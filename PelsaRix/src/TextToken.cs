@@ -1,13 +1,13 @@
 internal sealed class TextToken : System.IComparable<TextToken>, System.IEquatable<TextToken>
 {
-  private int lineStart;
-  private int lineEnd;
+  private int indentStart;
+  private int indentEnd;
   private int contentStart;
   private int contentEnd;
-  private int spaceStart;
-  private int spaceEnd;
   private int trailingStart;
   private int trailingEnd;
+  private int breakStart;
+  private int breakEnd;
   private int trimmedLength;
   private char[] compareText;
   private char[] displayText;
@@ -21,24 +21,24 @@ internal sealed class TextToken : System.IComparable<TextToken>, System.IEquatab
   private int matchIndex;
   private bool ignoreSpaces;
   private bool isMatched;
-  private int level;
-  private bool endOfParagraph;
-  private TextSpan change;
+  private int wordCount;
+  private bool hasHtmlSpecialChars;
+  private TextSpan span;
   private bool isMarked;
-  private int sequenceNumber;
-  private int ordinal;
+  private int markerId;
+  private int lineNumber;
 
-  public TextToken(int lineStart, int lineEnd, int contentStart, int contentEnd, int spaceStart, int spaceEnd, int trailingStart, int trailingEnd, char[] compareText, char[] displayText, bool ignoreSpaces, int level,
-    bool endOfParagraph, int ordinal)
+  public TextToken(int indentStart, int indentEnd, int contentStart, int contentEnd, int trailingStart, int trailingEnd, int breakStart, int breakEnd, char[] compareText, char[] displayText, bool ignoreSpaces, int wordCount,
+    bool hasHtmlSpecialChars, int lineNumber)
   {
-    this.lineStart = lineStart;
-    this.lineEnd = lineEnd;
+    this.indentStart = indentStart;
+    this.indentEnd = indentEnd;
     this.contentStart = contentStart;
     this.contentEnd = contentEnd;
-    this.spaceStart = spaceStart;
-    this.spaceEnd = spaceEnd;
     this.trailingStart = trailingStart;
     this.trailingEnd = trailingEnd;
+    this.breakStart = breakStart;
+    this.breakEnd = breakEnd;
     this.compareText = compareText;
     this.displayText = displayText;
     if (contentStart != -1)
@@ -52,32 +52,32 @@ internal sealed class TextToken : System.IComparable<TextToken>, System.IEquatab
 
     lineIndex = -1;
     key = -1;
-    kind = ChangeKind.None;
+    kind = ChangeKind.Unmatched;
     matchIndex = -1;
     this.ignoreSpaces = ignoreSpaces;
     isMatched = false;
-    this.level = level;
-    this.endOfParagraph = endOfParagraph;
+    this.wordCount = wordCount;
+    this.hasHtmlSpecialChars = hasHtmlSpecialChars;
     hasHashCode = false;
     isMarked = false;
-    sequenceNumber = -1;
-    this.ordinal = ordinal;
+    markerId = -1;
+    this.lineNumber = lineNumber;
   }
 
-  public TextSpan Change
+  public TextSpan Span
   {
-    get { return change; }
-    set { change = value; }
+    get { return span; }
+    set { span = value; }
   }
 
-  public bool EndOfParagraph
+  public bool HasHtmlSpecialChars
   {
-    get { return endOfParagraph; }
+    get { return hasHtmlSpecialChars; }
   }
 
-  public int Level
+  public int WordCount
   {
-    get { return level; }
+    get { return wordCount; }
   }
 
   public bool IsMatched
@@ -104,15 +104,15 @@ internal sealed class TextToken : System.IComparable<TextToken>, System.IEquatab
     set { key = value; }
   }
 
-  public int SequenceNumber
+  public int MarkerId
   {
-    get { return sequenceNumber; }
-    set { sequenceNumber = value; }
+    get { return markerId; }
+    set { markerId = value; }
   }
 
-  public int Ordinal
+  public int LineNumber
   {
-    get { return ordinal; }
+    get { return lineNumber; }
   }
 
   public TextToken Next
@@ -148,39 +148,39 @@ internal sealed class TextToken : System.IComparable<TextToken>, System.IEquatab
     get { return trimmedLength; }
   }
 
-  public int LineStart
+  public int IndentStart
   {
-    get { return lineStart; }
+    get { return indentStart; }
   }
 
-  public int LineEnd
+  public int IndentEnd
   {
-    get { return lineEnd; }
+    get { return indentEnd; }
   }
 
-  public int LineLength
+  public int IndentLength
   {
     get
     {
-      if (lineStart != -1)
+      if (indentStart != -1)
       {
-        return lineEnd - lineStart + 1;
+        return indentEnd - indentStart + 1;
       }
 
       return 0;
     }
   }
 
-  public int TrailingCharCount
+  public int LineBreakCount
   {
     get
     {
-      if (trailingStart == -1)
+      if (breakStart == -1)
       {
         return 0;
       }
 
-      return AppUtilities.CountNewLines(compareText, trailingStart, trailingEnd - trailingStart + 1);
+      return AppUtilities.CountNewLines(compareText, breakStart, breakEnd - breakStart + 1);
     }
   }
 

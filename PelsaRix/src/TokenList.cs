@@ -273,22 +273,22 @@ internal sealed class TokenList : IEnumerable<TextToken>
     }
 
   public TextToken AddItem(
-    int tokenStart,
-    int tokenStartMinus1,
-    int left,
-    int right,
-    int pre,
-    int post,
-    int ptHead,
-    int ptTail,
-    int leafNum,
-    bool flag
+    int blankStart,
+    int blankEnd,
+    int wordStart,
+    int wordEnd,
+    int trailingStart,
+    int trailingEnd,
+    int breakStart,
+    int breakEnd,
+    int wordCount,
+    bool hasSpecialChars
     )
     {
-    CheckPair(left, right);
+    CheckPair(wordStart, wordEnd);
     int arrayPos = mLineList.Count;
-    TextToken line = new TextToken(tokenStart, tokenStartMinus1, left, right, pre, post, ptHead, ptTail, mStream, mCsEquivStream, mIgnoreCase, leafNum, flag, mHashToken);
-    CountLines(ptHead, ptTail);
+    TextToken line = new TextToken(blankStart, blankEnd, wordStart, wordEnd, trailingStart, trailingEnd, breakStart, breakEnd, mStream, mCsEquivStream, mIgnoreCase, wordCount, hasSpecialChars, mHashToken);
+    CountLines(breakStart, breakEnd);
     line.LineIndex = arrayPos;
     if (mHead == null)
       {

@@ -89,28 +89,28 @@ internal sealed class VbaDiffReport
     {
         DirectoryInfo folder = new DirectoryInfo(session.VbaReportFolder).CreateSubdirectory(name);
         HtmlRenderOptions options = new HtmlRenderOptions();
-        options.LeftName = firstText;
-        options.RightName = secondText;
-        options.ShowLineNumbers = session.IgnoreCase;
-        options.IgnoreCase = true;
-        options.KeepBlankLines = true;
+        options.LeftText = firstText;
+        options.RightText = secondText;
+        options.IgnoreCase = session.IgnoreCase;
+        options.SideBySide = true;
+        options.FindMovedRegions = true;
         options.Formatting = DiffMode.Words;
         options.Comparison = ComparisonMode.All;
-        options.TabWidth = 4;
-        options.ContextLines = 5;
-        options.Highlighting = AlgorithmLevel.Disabled;
-        options.Display = DisplayMode.Always;
-        options.WrapLines = true;
-        options.UseColors = true;
+        options.ContextLines = 4;
+        options.MinimumMoveLength = 5;
+        options.Spacing = AlgorithmLevel.Disabled;
+        options.LineNumbers = DisplayMode.Always;
+        options.StrikeThroughOriginal = true;
+        options.UnderlineModified = true;
         // the text-diff defaults: deleted, added, moved up, moved down, not changed, reorder stripes, line numbers
-        options.AddedColor = 0x000080;
-        options.RemovedColor = 0x408000;
-        options.ChangedColor = 0x804000;
-        options.ConflictColor = 0x808080;
-        options.MovedColor = 0x000000;
-        options.BackgroundColor = 0xdcf8ff;
-        options.TextColor = 0xfff8f0;
-        options.HeaderColor = 0xcdfaff;
+        options.DeletedColor = 0x000080;
+        options.AddedColor = 0x408000;
+        options.MovedUpColor = 0x804000;
+        options.MovedDownColor = 0x808080;
+        options.NotChangedColor = 0x000000;
+        options.ReorderColor1 = 0xdcf8ff;
+        options.ReorderColor2 = 0xfff8f0;
+        options.LineNumberColor = 0xcdfaff;
         new SequenceDiffer(options).Compare(folder, name);
     }
 }

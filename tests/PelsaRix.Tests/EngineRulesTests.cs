@@ -54,18 +54,18 @@ namespace PelsaRix.Tests
             try
             {
                 HtmlRenderOptions options = new HtmlRenderOptions();
-                options.LeftName = "alpha\nbeta\ngamma delta\nepsilon\nmoved\nomega\n";
-                options.RightName = "moved\nalpha\nbeta\ngamma DELTA\nepsilon\nomega\nadded\n";
-                options.KeepBlankLines = true;
+                options.LeftText = "alpha\nbeta\ngamma delta\nepsilon\nmoved\nomega\n";
+                options.RightText = "moved\nalpha\nbeta\ngamma DELTA\nepsilon\nomega\nadded\n";
+                options.FindMovedRegions = true;
                 options.Formatting = DiffMode.Words;
-                options.ContextLines = 5;
-                options.Display = DisplayMode.Never;
-                options.Highlighting = AlgorithmLevel.Disabled;
-                options.AddedColor = 0x102030;     // deleted text
-                options.RemovedColor = 0x405060;   // added text
-                options.ChangedColor = 0x708090;   // moved up
-                options.ConflictColor = 0x0A0B0C;  // moved down
-                options.MovedColor = 0x010203;     // not changed
+                options.MinimumMoveLength = 5;
+                options.LineNumbers = DisplayMode.Never;
+                options.Spacing = AlgorithmLevel.Disabled;
+                options.DeletedColor = 0x102030;     // deleted text
+                options.AddedColor = 0x405060;   // added text
+                options.MovedUpColor = 0x708090;   // moved up
+                options.MovedDownColor = 0x0A0B0C;  // moved down
+                options.NotChangedColor = 0x010203;     // not changed
 
                 new SequenceDiffer(options).Compare(folder, "test");
 
