@@ -6,40 +6,40 @@ class CharIndexMap
     private Dictionary<char, List<int>> indexMap;
 
     private bool ignoreCase;
-    private bool normalizeChars;
+    private bool normalizeQuotes;
 
-    public CharIndexMap(bool ignoreCase, bool normChars, char[] fpVFCharArr)
+    public CharIndexMap(bool ignoreCase, bool normalizeQuotes, char[] chars)
     {
         this.ignoreCase = ignoreCase;
 
-        normalizeChars = normChars;
+        this.normalizeQuotes = normalizeQuotes;
 
-        indexMap = new Dictionary<char, List<int>>(fpVFCharArr.Length);
+        indexMap = new Dictionary<char, List<int>>(chars.Length);
 
-        BuildIndex(fpVFCharArr);
+        BuildIndex(chars);
     }
 
-    private void BuildIndex(char[] fpVFCharArr)
+    private void BuildIndex(char[] chars)
     {
-        int fpVFArrLen = fpVFCharArr.Length;
+        int length = chars.Length;
 
-        for (int i = fpVFArrLen - 1; i >= 0; i--)
+        for (int i = length - 1; i >= 0; i--)
         {
-            char ch = fpVFCharArr[i];
+            char ch = chars[i];
             if (ignoreCase)
                 ch = char.ToUpper(ch);
-            if (normalizeChars)
+            if (normalizeQuotes)
                 ch = AppHelpers.NormalizeQuoteChar(ch);
 
-            List<int> lst;
-            if (indexMap.TryGetValue(ch, out lst))
-                lst.Add(i);
+            List<int> indices;
+            if (indexMap.TryGetValue(ch, out indices))
+                indices.Add(i);
             else
             {
-                lst = new List<int>();
+                indices = new List<int>();
 
-                lst.Add(i);
-                indexMap.Add(ch, lst);
+                indices.Add(i);
+                indexMap.Add(ch, indices);
             }
         }
     }
@@ -51,7 +51,7 @@ class CharIndexMap
     {
         if (ignoreCase)
             ch = char.ToUpper(ch);
-        if (normalizeChars)
+        if (normalizeQuotes)
             ch = AppHelpers.NormalizeQuoteChar(ch);
 
         List<int> result;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 sealed class CharLcsDiff
 {
     private bool ignoreCase;
-    private bool normChars;
+    private bool normalizeQuotes;
 
     // in sync
     private char[] left;
@@ -18,10 +18,10 @@ sealed class CharLcsDiff
     private int[] thresholds;
     private CharMatchNode[] links;
 
-    public CharLcsDiff(char[] s1, char[] s2, bool ignoreCase, bool normChars)
+    public CharLcsDiff(char[] s1, char[] s2, bool ignoreCase, bool normalizeQuotes)
     {
         this.ignoreCase = ignoreCase;
-        this.normChars = normChars;
+        this.normalizeQuotes = normalizeQuotes;
 
         leftLength = s1.Length;
         rightLength = s2.Length;
@@ -50,26 +50,26 @@ sealed class CharLcsDiff
             return;
 
 
-        for (int lb = 0; lb < leftLength; lb++)
+        for (int leftIndex = 0; leftIndex < leftLength; leftIndex++)
         {
-            List<int> cxRefs = matchLists[lb];
+            List<int> matches = matchLists[leftIndex];
 
 
-            if (cxRefs != null)
+            if (matches != null)
             {
-                int s = cxRefs.Count;
+                int s = matches.Count;
 
                 for (int i = 0; i < s; i++)
                 {
-                    int sidx = cxRefs[i];
-                    int sIdx = FindSlot(sidx);
+                    int rightIndex = matches[i];
+                    int slot = FindSlot(rightIndex);
 
-                    if (sidx < thresholds[sIdx])
+                    if (rightIndex < thresholds[slot])
                     // true if it can be appended to an existing serie
                     {
-                        thresholds[sIdx] = sidx;
-                        links[sIdx] = new CharMatchNode(lb, sidx,
-                                                        links[sIdx - 1]);
+                        thresholds[slot] = rightIndex;
+                        links[slot] = new CharMatchNode(leftIndex, rightIndex,
+                                                        links[slot - 1]);
                     }
                 }
             }
@@ -78,34 +78,34 @@ sealed class CharLcsDiff
 
     public int[,] GetMatchedPairs()
     {
-        int placesCount2 = 0;
+        int length = 0;
 
         for (int i = 0; i <= minLength; i++) // state 0 is included
         {
-            if (thresholds[i] != rightLength && i > placesCount2)
-                placesCount2 = i;
+            if (thresholds[i] != rightLength && i > length)
+                length = i;
         }
 
-        if (placesCount2 == 0)
+        if (length == 0)
             return null;
 
 
-        int[,] returnN = new int[placesCount2, 2]; // only places, initial state not included
-        int serieIdx = placesCount2 - 1;
+        int[,] pairs = new int[length, 2]; // only places, initial state not included
+        int pairIndex = length - 1;
 
-        for (CharMatchNode cN = links[placesCount2];
-             cN != null;
-             cN = cN.Previous)
+        for (CharMatchNode node = links[length];
+             node != null;
+             node = node.Previous)
         {
-            returnN[serieIdx, 0] = cN.LeftIndex;
-            returnN[serieIdx, 1] = cN.RightIndex;
+            pairs[pairIndex, 0] = node.LeftIndex;
+            pairs[pairIndex, 1] = node.RightIndex;
 
-            serieIdx--;
+            pairIndex--;
         }
-        return returnN;
+        return pairs;
     }
 
-    private int FindSlot(int sidx)
+    private int FindSlot(int rightIndex)
     {
         // binary search -> O(log n)
         int lowIndex = 1;
@@ -115,14 +115,14 @@ sealed class CharLcsDiff
         {
             int midIndex = (lowIndex + highIndex) / 2;
 
-            int loguVal1 = thresholds[midIndex - 1];
-            int loguVal2 = thresholds[midIndex];
+            int lower = thresholds[midIndex - 1];
+            int upper = thresholds[midIndex];
 
-            if (sidx > loguVal1 && sidx <= loguVal2)
+            if (rightIndex > lower && rightIndex <= upper)
             {
                 return midIndex;
             }
-            else if (sidx > loguVal2)
+            else if (rightIndex > upper)
                 lowIndex = midIndex + 1;
             else
                 highIndex = midIndex - 1;
@@ -140,10 +140,10 @@ sealed class CharLcsDiff
 
     private void BuildMatchLists()
     {
-        CharIndexMap first = new CharIndexMap(ignoreCase, normChars, right);
+        CharIndexMap indexMap = new CharIndexMap(ignoreCase, normalizeQuotes, right);
 
         for (int i = 0; i < leftLength; i++)
-            matchLists[i] = first.Lookup(left[i]);
+            matchLists[i] = indexMap.Lookup(left[i]);
     }
 
     private sealed class CharMatchNode

@@ -72,8 +72,8 @@ sealed class CharPositionIndex : IndexBase, IEnumerable<CharPosition>
                 for (int i = 0; i < w; i++)
                 {
                     CharPosition p;
-                    p.bfs = clump.Order;
-                    p.bft = list[i];
+                    p.LeftIndex = clump.Order;
+                    p.RightIndex = list[i];
                     yield return p;
                 }
             }

@@ -87,11 +87,11 @@ internal enum StepState
 	Returning = 3
 }
 
-// a matching pair: bfs = index on the left, bft = index on the right
+// a matching pair: the index on the left and on the right
 internal struct CharPosition
 {
-	public int bfs;
-	public int bft;
+	public int LeftIndex;
+	public int RightIndex;
 }
 
 internal interface IndexBase : IEnumerable<CharPosition>

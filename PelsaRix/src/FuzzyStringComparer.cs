@@ -22,9 +22,9 @@ internal class FuzzyStringComparer : IEqualityComparer<string>
   private const int FoldShift = 24;
 
   /// <summary>
-  /// Value indicating case sensitivity.
+  /// Value indicating whether case is ignored.
   /// </summary>
-  private bool caseSensitivity;
+  private bool ignoreCase;
 
   /// <summary>
   /// Value indicating white space handling.
@@ -32,28 +32,28 @@ internal class FuzzyStringComparer : IEqualityComparer<string>
   private WorkbookSession.EncodingKind whiteSpaceHandling;
 
   /// <summary>
-  /// Value indicating whether Global comparisons must be equal.
+  /// Value indicating whether typographic quotes and dashes compare as their plain forms.
   /// </summary>
-  private bool compareGlobal;
+  private bool normalizeQuotes;
 
   /// <summary>
   /// Constructor.
   /// </summary>
-  /// <param name="caseOption">
-  /// Case sensitivity.
+  /// <param name="ignoreCaseOption">
+  /// Whether case is ignored.
   /// </param>
   /// <param name="whiteSpaceOption">
   /// Tell whether white space is ignored.
   /// </param>
-  /// <param name="globalOption">
-  /// Tell whether Global comparisons must be equal.
+  /// <param name="normalizeQuotesOption">
+  /// Tell whether typographic quotes and dashes compare as their plain forms.
   /// </param>
-  public FuzzyStringComparer(bool caseOption, WorkbookSession.EncodingKind whiteSpaceOption, bool globalOption)
+  public FuzzyStringComparer(bool ignoreCaseOption, WorkbookSession.EncodingKind whiteSpaceOption, bool normalizeQuotesOption)
   {
     // Save values
-    caseSensitivity = caseOption;
+    ignoreCase = ignoreCaseOption;
     whiteSpaceHandling = whiteSpaceOption;
-    compareGlobal = globalOption;
+    normalizeQuotes = normalizeQuotesOption;
   }
 
   /// <summary>
@@ -68,7 +68,7 @@ internal class FuzzyStringComparer : IEqualityComparer<string>
   /// <returns>
   /// True if the specified values are equal and false if they're not.
   /// </returns>
-  public bool Equals(string s1, string s2) { return AppHelpers.CompareWithOptions(s1, s2, caseSensitivity, whiteSpaceHandling, compareGlobal) == 0; }
+  public bool Equals(string s1, string s2) { return AppHelpers.CompareWithOptions(s1, s2, ignoreCase, whiteSpaceHandling, normalizeQuotes) == 0; }
 
   /// <summary>
   /// Return a 32-bit hash value.
@@ -99,10 +99,10 @@ internal class FuzzyStringComparer : IEqualityComparer<string>
       if (!char.IsWhiteSpace(character))
       {
         // See whether character needs to be converted to upper case
-        if (caseSensitivity) { character = char.ToUpper(character); }
+        if (ignoreCase) { character = char.ToUpper(character); }
 
         // See whether character needs to be converted to the appropriate data replacement-free character
-        if (compareGlobal) { character = AppHelpers.NormalizeQuoteChar(character); }
+        if (normalizeQuotes) { character = AppHelpers.NormalizeQuoteChar(character); }
 
         hash = (hash << ShiftBits) + character;
         top = hash & highBits;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 sealed class LcsDiff
 {
     private bool ignoreCase;
-    private WorkbookSession.EncodingKind stringComparison;
-    private bool normSpaces;
+    private WorkbookSession.EncodingKind whitespaceHandling;
+    private bool normalizeQuotes;
 
     // in sync
     private string[] left;
@@ -19,11 +19,11 @@ sealed class LcsDiff
     private int[] thresholds;
     private LcsMatchNode[] links;
 
-    public LcsDiff(string[] s1, string[] s2, bool ignoreCase, WorkbookSession.EncodingKind pStringComparison, bool normSpaces)
+    public LcsDiff(string[] s1, string[] s2, bool ignoreCase, WorkbookSession.EncodingKind whitespaceHandling, bool normalizeQuotes)
     {
         this.ignoreCase = ignoreCase;
-        stringComparison = pStringComparison;
-        this.normSpaces = normSpaces;
+        this.whitespaceHandling = whitespaceHandling;
+        this.normalizeQuotes = normalizeQuotes;
 
 
         leftLength = s1.Length;
@@ -52,23 +52,23 @@ sealed class LcsDiff
         if (AppFlags.CancelRequested)
             return;
 
-        for (int lb = 0; lb < leftLength; lb++)
+        for (int leftIndex = 0; leftIndex < leftLength; leftIndex++)
         {
-            List<int> cxRefs = matchLists[lb];
+            List<int> matches = matchLists[leftIndex];
 
-            if (cxRefs != null)
+            if (matches != null)
             {
-                int s = cxRefs.Count;
+                int s = matches.Count;
 
                 for (int i = 0; i < s; i++)
                 {
-                    int sidx = cxRefs[i];
-                    int sIdx = FindSlot(sidx);
+                    int rightIndex = matches[i];
+                    int slot = FindSlot(rightIndex);
 
-                    if (sidx < thresholds[sIdx]) // true if it can be appended to an existing serie
+                    if (rightIndex < thresholds[slot]) // true if it can be appended to an existing serie
                     {
-                        thresholds[sIdx] = sidx;
-                        links[sIdx] = new LcsMatchNode(lb, sidx, links[sIdx - 1]);
+                        thresholds[slot] = rightIndex;
+                        links[slot] = new LcsMatchNode(leftIndex, rightIndex, links[slot - 1]);
                     }
                 }
             }
@@ -77,32 +77,32 @@ sealed class LcsDiff
 
     public int[,] GetMatchedPairs()
     {
-        int placesCount2 = 0;
+        int length = 0;
 
         for (int i = 0; i <= minLength; i++) // state 0 is included
         {
-            if (thresholds[i] != rightLength && i > placesCount2)
-                placesCount2 = i;
+            if (thresholds[i] != rightLength && i > length)
+                length = i;
         }
 
-        if (placesCount2 == 0)
+        if (length == 0)
             return null;
 
 
-        int[,] returnN = new int[placesCount2, 2]; // only places, initial state not included
-        int serieIdx = placesCount2 - 1;
+        int[,] pairs = new int[length, 2]; // only places, initial state not included
+        int pairIndex = length - 1;
 
-        for (LcsMatchNode cN = links[placesCount2]; cN != null; cN = cN.Previous)
+        for (LcsMatchNode node = links[length]; node != null; node = node.Previous)
         {
-            returnN[serieIdx, 0] = cN.LeftIndex;
-            returnN[serieIdx, 1] = cN.RightIndex;
+            pairs[pairIndex, 0] = node.LeftIndex;
+            pairs[pairIndex, 1] = node.RightIndex;
 
-            serieIdx--;
+            pairIndex--;
         }
-        return returnN;
+        return pairs;
     }
 
-    private int FindSlot(int sidx)
+    private int FindSlot(int rightIndex)
     {
         // binary search -> O(log n)
         int lowIndex = 1;
@@ -112,14 +112,14 @@ sealed class LcsDiff
         {
             int midIndex = (lowIndex + highIndex) / 2;
 
-            int loguVal1 = thresholds[midIndex - 1];
-            int loguVal2 = thresholds[midIndex];
+            int lower = thresholds[midIndex - 1];
+            int upper = thresholds[midIndex];
 
-            if (sidx > loguVal1 && sidx <= loguVal2)
+            if (rightIndex > lower && rightIndex <= upper)
             {
                 return midIndex;
             }
-            else if (sidx > loguVal2)
+            else if (rightIndex > upper)
                 lowIndex = midIndex + 1;
             else
                 highIndex = midIndex - 1;
@@ -137,7 +137,7 @@ sealed class LcsDiff
 
     private void BuildMatchLists()
     {
-        StringIndexMap indexMap = new StringIndexMap(ignoreCase, stringComparison, normSpaces, right);
+        StringIndexMap indexMap = new StringIndexMap(ignoreCase, whitespaceHandling, normalizeQuotes, right);
         for (int i = 0; i < leftLength; i++)
             matchLists[i] = indexMap.Lookup(left[i]);
 

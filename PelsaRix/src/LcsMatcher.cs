@@ -46,8 +46,8 @@ internal sealed class LcsMatcher
 
     foreach (var pair in pairs)
     {
-      var index1 = pair.bfs;
-      var index2 = pair.bft;
+      var index1 = pair.LeftIndex;
+      var index2 = pair.RightIndex;
       var slot = FindSlot(index2);
       if (index2 < thresholds[slot])
       {

@@ -58,8 +58,8 @@ internal sealed class MatchFinder : System.Collections.Generic.IEnumerable<CharP
       for (var i = 0; i < count; i++)
       {
         var pair = new CharPosition();
-        pair.bfs = token.LineIndex;
-        pair.bft = lines[i];
+        pair.LeftIndex = token.LineIndex;
+        pair.RightIndex = lines[i];
         yield return pair;
       }
     }

@@ -50,8 +50,8 @@ internal sealed class MatchIndex : IndexBase
 				for (int i = 0; i < list.Count; i++)
 				{
 					CharPosition p;
-					p.bfs = span.Order;
-					p.bft = list[i];
+					p.LeftIndex = span.Order;
+					p.RightIndex = list[i];
 					yield return p;
 				}
 			}

@@ -309,7 +309,7 @@ internal sealed class PagedIndexWriter
 				{
 					bodyText = Strings.Localize(ResourceStrings.GetString(8623));
 				}
-				else if(status == TokenList.ComparisonResult.LineBreaksDifferent)
+				else if(status == TokenList.ComparisonResult.CaseOnly)
 				{
 					bodyText =  Strings.Localize(ResourceStrings.GetString(8646));
 				}

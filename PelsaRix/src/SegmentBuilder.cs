@@ -60,17 +60,17 @@ internal sealed class SegmentBuilder
     {
         if (run.state == RunState.Empty)
         {
-            run.startValue = row;
-            run.endValue = column;
+            run.row = row;
+            run.startColumn = column;
             run.state = RunState.Single;
             return;
         }
 
         if (run.state == RunState.Single)
         {
-            if (row == run.startValue && column == run.endValue + 1)
+            if (row == run.row && column == run.startColumn + 1)
             {
-                run.lastValue = column;
+                run.endColumn = column;
                 run.state = RunState.Run;
                 return;
             }
@@ -88,17 +88,17 @@ internal sealed class SegmentBuilder
                 MergeRunIntoRange();
             }
 
-            run.startValue = row;
-            run.endValue = column;
+            run.row = row;
+            run.startColumn = column;
             run.state = RunState.Single;
             return;
         }
 
         if (run.state == RunState.Run)
         {
-            if (row == run.startValue && column == run.lastValue + 1)
+            if (row == run.row && column == run.endColumn + 1)
             {
-                run.lastValue = column;
+                run.endColumn = column;
                 return;
             }
 
@@ -115,8 +115,8 @@ internal sealed class SegmentBuilder
                 MergeRunIntoRange();
             }
 
-            run.startValue = row;
-            run.endValue = column;
+            run.row = row;
+            run.startColumn = column;
             run.state = RunState.Single;
             return;
         }
@@ -153,13 +153,13 @@ internal sealed class SegmentBuilder
     {
         if (run.state == RunState.Single)
         {
-            string address = FormatAddress(run.startValue, run.endValue);
+            string address = FormatAddress(run.row, run.startColumn);
             AppendPart(address);
         }
         else
         {
-            string fromAddress = FormatAddress(run.startValue, run.endValue);
-            string toAddress = FormatAddress(run.startValue, run.lastValue);
+            string fromAddress = FormatAddress(run.row, run.startColumn);
+            string toAddress = FormatAddress(run.row, run.endColumn);
             AppendPart(fromAddress + ResourceStrings.GetString(29048) + toAddress);
         }
         run.state = RunState.Empty;
@@ -236,17 +236,17 @@ internal sealed class SegmentBuilder
 
     private void GetRunBounds(out int startRow, out int startColumn, out int endRow, out int endColumn)
     {
-        startRow = run.startValue;
-        startColumn = run.endValue;
-        endRow = run.startValue;
+        startRow = run.row;
+        startColumn = run.startColumn;
+        endRow = run.row;
 
         if (run.state == RunState.Single)
         {
-            endColumn = run.endValue;
+            endColumn = run.startColumn;
         }
         else
         {
-            endColumn = run.lastValue;
+            endColumn = run.endColumn;
         }
     }
 
@@ -296,9 +296,9 @@ internal sealed class SegmentBuilder
     private sealed class RunInfo
     {
         public RunState state;
-        public int startValue;
-        public int endValue;
-        public int lastValue;
+        public int row;
+        public int startColumn;
+        public int endColumn;
     }
 
     private enum RunState

@@ -73,7 +73,7 @@ internal sealed class SequenceDiffer {
 			SplitTokens();
 			AssignTokenIds();
 
-			looksLikeCode = leftTokens.ExceedsChangeThreshold() || rightTokens.ExceedsChangeThreshold();
+			looksLikeCode = leftTokens.LooksLikeCode() || rightTokens.LooksLikeCode();
 			WriteHeader(header);
 
 			BeginHtml();

@@ -5,43 +5,43 @@ class StringIndexMap
 {
     private Dictionary<string, List<int>> indexMap;
 
-    public StringIndexMap(bool ignoreCase, WorkbookSession.EncodingKind pStringComparison, bool normSpaces, string[] fpVFArr)
+    public StringIndexMap(bool ignoreCase, WorkbookSession.EncodingKind whitespaceHandling, bool normalizeQuotes, string[] texts)
     {
-        IEqualityComparer<string> iEq;
-        if (pStringComparison == WorkbookSession.EncodingKind.KeepWhitespace && !normSpaces)
+        IEqualityComparer<string> comparer;
+        if (whitespaceHandling == WorkbookSession.EncodingKind.KeepWhitespace && !normalizeQuotes)
         {
             if (ignoreCase)
-                iEq = StringComparer.OrdinalIgnoreCase;
+                comparer = StringComparer.OrdinalIgnoreCase;
             else
-                iEq = StringComparer.Ordinal;
+                comparer = StringComparer.Ordinal;
         }
         else
-            iEq = new FuzzyStringComparer(ignoreCase, pStringComparison, normSpaces);
+            comparer = new FuzzyStringComparer(ignoreCase, whitespaceHandling, normalizeQuotes);
 
-        int fpVLen = fpVFArr.Length;
+        int count = texts.Length;
 
-        indexMap = new Dictionary<string, List<int>>(fpVLen, iEq);
-        BuildIndex(fpVFArr);
+        indexMap = new Dictionary<string, List<int>>(count, comparer);
+        BuildIndex(texts);
     }
 
-    private void BuildIndex(string[] fpVFArr)
+    private void BuildIndex(string[] texts)
     {
-        int fpVFArrLen = fpVFArr.Length;
+        int length = texts.Length;
 
-        for (int i = fpVFArrLen - 1; i >= 0; i--)
+        for (int i = length - 1; i >= 0; i--)
         {
-            string str = fpVFArr[i];
+            string str = texts[i];
 
-            List<int> lst;
+            List<int> indices;
 
-            if (indexMap.TryGetValue(str, out lst))
-                lst.Add(i);
+            if (indexMap.TryGetValue(str, out indices))
+                indices.Add(i);
             else
             {
-                lst = new List<int>();
+                indices = new List<int>();
 
-                lst.Add(i);
-                indexMap.Add(str, lst);
+                indices.Add(i);
+                indexMap.Add(str, indices);
             }
         }
     }

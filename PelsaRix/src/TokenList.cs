@@ -21,30 +21,30 @@ internal sealed class TokenList : IEnumerable<TextToken>
   /// Number of items currently linked between the head and the tail.
   /// </summary>
   private Int32 mLineCount = 0;
-  private bool mIgnoreCase;
-  private bool mLotsOfBlanks = false;
+  private bool mIgnoreSpaces;
+  private bool mStartsWithMarkup = false;
   private int mMaxChecks = -1;
-  private int mNumChecked;
-  private int mHashToken = 1;
+  private int mCodeLikeLines;
+  private int mLineNumber = 1;
   #endregion
   /// <summary>
   /// constructor for TokenList
   /// </summary>
   /// <param name="stream"></param>
   /// <param name="csStream"></param>
-  /// <param name="ignoreCase"></param>
+  /// <param name="ignoreSpaces"></param>
   public TokenList(
     char[] stream,
     char[] csStream,
-    bool ignoreCase
+    bool ignoreSpaces
     )
     {
     mLineList = new List<TextToken>(5000);
     mStream = stream;
     mCsEquivStream = csStream;
-    mIgnoreCase = ignoreCase;
+    mIgnoreSpaces = ignoreSpaces;
     mLineCount = 0;
-    mLotsOfBlanks = false;
+    mStartsWithMarkup = false;
     }
 
   /// <summary>
@@ -95,13 +95,13 @@ internal sealed class TokenList : IEnumerable<TextToken>
     get { return mLineList[index]; }
     }
 
-  public bool ExceedsChangeThreshold()
+  public bool LooksLikeCode()
     {
     if (Count == 0)
       { return false; }
-    if (mLotsOfBlanks)
+    if (mStartsWithMarkup)
       { return true; }
-    int pct = 100 * mNumChecked / Count;
+    int pct = 100 * mCodeLikeLines / Count;
     if (pct > 30)
       { return true; }
     return false;
@@ -112,9 +112,9 @@ internal sealed class TokenList : IEnumerable<TextToken>
   /// </summary>
   /// <param name="ll">the other list to compare to</param>
   /// <returns></returns>
-  public ComparisonResult CompareTo(TokenList ll, bool CorrespondingOrder)
+  public ComparisonResult CompareTo(TokenList ll, bool ignoreCase)
     {
-    if (CorrespondingOrder)
+    if (ignoreCase)
       {
       bool wsSame = CharArraysEqual(mCsEquivStream, ll.mCsEquivStream);
       if (wsSame)
@@ -124,7 +124,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
       bool csSame = CharArraysEqual(mStream, ll.mStream);
       if (csSame)
         {
-        return ComparisonResult.FormatOnly;
+        return ComparisonResult.CaseOnly;
         }
       else
         {
@@ -185,7 +185,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
     mMaxChecks = head;
     if (head != -1)
       {
-      mHashToken += AppUtilities.CountNewLines(mStream, 0, head + 1);
+      mLineNumber += AppUtilities.CountNewLines(mStream, 0, head + 1);
       }
     }
 
@@ -195,7 +195,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
       {
       return;
       }
-    mHashToken += AppUtilities.CountNewLines(mStream, head, tail - head + 1);
+    mLineNumber += AppUtilities.CountNewLines(mStream, head, tail - head + 1);
     }
 
   /// <summary>
@@ -232,7 +232,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
     mLineCount--;
     }
 
-  private void CheckPair(int left, int right)
+  private void CountCodeLikeLine(int left, int right)
     {
     if (left != -1)
       {
@@ -241,8 +241,8 @@ internal sealed class TokenList : IEnumerable<TextToken>
         {
         if (charLeft == '<' || charLeft == '#')
           {
-          mLotsOfBlanks = true;
-          mNumChecked++;
+          mStartsWithMarkup = true;
+          mCodeLikeLines++;
           return;
           }
         }
@@ -252,7 +252,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
         case '<':
         case '/':
         case '{':
-          mNumChecked++;
+          mCodeLikeLines++;
           return;
         default:
           break;
@@ -264,7 +264,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
         case ';':
         case '>':
         case '{':
-          mNumChecked++;
+          mCodeLikeLines++;
           return;
         default:
           break;
@@ -285,9 +285,9 @@ internal sealed class TokenList : IEnumerable<TextToken>
     bool hasSpecialChars
     )
     {
-    CheckPair(wordStart, wordEnd);
+    CountCodeLikeLine(wordStart, wordEnd);
     int arrayPos = mLineList.Count;
-    TextToken line = new TextToken(blankStart, blankEnd, wordStart, wordEnd, trailingStart, trailingEnd, breakStart, breakEnd, mStream, mCsEquivStream, mIgnoreCase, wordCount, hasSpecialChars, mHashToken);
+    TextToken line = new TextToken(blankStart, blankEnd, wordStart, wordEnd, trailingStart, trailingEnd, breakStart, breakEnd, mStream, mCsEquivStream, mIgnoreSpaces, wordCount, hasSpecialChars, mLineNumber);
     CountLines(breakStart, breakEnd);
     line.LineIndex = arrayPos;
     if (mHead == null)
@@ -334,8 +334,7 @@ internal sealed class TokenList : IEnumerable<TextToken>
     {
     Identical = 0,
     Changed = 1,
-    FormatOnly = 2,
-    LineBreaksDifferent = FormatOnly,
+    CaseOnly = 2,
     }
   }
 #endregion
