@@ -225,21 +225,21 @@ internal class CellGrid
 
 	private int nextGroupId;
 
-	private bool isHidden;
+	private bool ignoreCase;
 
-	private bool isMacroEnabled;
+	private bool ignoreSmartCharDiffs;
 
-	private WorkbookSession.EncodingKind encoding;
+	private WorkbookSession.EncodingKind whitespaceHandling;
 
-	private WorkbookSession.FormatKind format;
+	private WorkbookSession.FormatKind numericMode;
 
-	private double zoomLevel;
+	private double absoluteTolerance;
 
-	private double aspectRatio;
+	private double relativeTolerance;
 
-	private int priority;
+	private int decimalPlaces;
 
-	private bool isCompressed;
+	private bool roundAwayFromZero;
 
 	private List<CellGrid.CellGroup> groups;
 
@@ -277,14 +277,14 @@ internal class CellGrid
 		this.groups = new List<CellGrid.CellGroup>(512);
 		this.isStandalone = true;
 		this.changedRows = changedRows;
-		this.isHidden = session.IgnoreCase;
-		this.isMacroEnabled = session.IgnoreSmartCharDiffs;
-		this.encoding = session.WhitespaceHandling;
-		this.format = session.NumericMode;
-		this.zoomLevel = session.AbsoluteTolerance;
-		this.aspectRatio = session.RelativeTolerance;
-		this.priority = session.DecimalPlaces;
-		this.isCompressed = session.RoundAwayFromZero;
+		this.ignoreCase = session.IgnoreCase;
+		this.ignoreSmartCharDiffs = session.IgnoreSmartCharDiffs;
+		this.whitespaceHandling = session.WhitespaceHandling;
+		this.numericMode = session.NumericMode;
+		this.absoluteTolerance = session.AbsoluteTolerance;
+		this.relativeTolerance = session.RelativeTolerance;
+		this.decimalPlaces = session.DecimalPlaces;
+		this.roundAwayFromZero = session.RoundAwayFromZero;
 		this.nextGroupId = 0;
 	}
 
@@ -511,10 +511,10 @@ internal class CellGrid
 				{
 					string parentText = parentCell.text;
 					bool flag = false;
-					if (this.format == WorkbookSession.FormatKind.RoundedDigits)
+					if (this.numericMode == WorkbookSession.FormatKind.RoundedDigits)
 					{
 						bool flag2;
-						if (AppHelpers.NumbersEqualRounded(text, parentText, this.priority, this.isCompressed, out flag2))
+						if (AppHelpers.NumbersEqualRounded(text, parentText, this.decimalPlaces, this.roundAwayFromZero, out flag2))
 						{
 							parentCells.ClearCell(column);
 							return;
@@ -524,10 +524,10 @@ internal class CellGrid
 							flag = true;
 						}
 					}
-					else if (this.format == WorkbookSession.FormatKind.AbsoluteDifference)
+					else if (this.numericMode == WorkbookSession.FormatKind.AbsoluteDifference)
 					{
 						bool flag3;
-						if (AppHelpers.IsWithinAbsolute(text, parentText, this.zoomLevel, out flag3))
+						if (AppHelpers.IsWithinAbsolute(text, parentText, this.absoluteTolerance, out flag3))
 						{
 							parentCells.ClearCell(column);
 							return;
@@ -537,10 +537,10 @@ internal class CellGrid
 							flag = true;
 						}
 					}
-					else if (this.format == WorkbookSession.FormatKind.PercentDifference)
+					else if (this.numericMode == WorkbookSession.FormatKind.PercentDifference)
 					{
 						bool flag4;
-						if (AppHelpers.IsWithinPercent(parentText, text, this.aspectRatio, out flag4))
+						if (AppHelpers.IsWithinPercent(parentText, text, this.relativeTolerance, out flag4))
 						{
 							parentCells.ClearCell(column);
 							return;
@@ -550,7 +550,7 @@ internal class CellGrid
 							flag = true;
 						}
 					}
-					if (!flag && AppHelpers.CompareWithOptions(text, parentText, this.isHidden, this.encoding, this.isMacroEnabled) == 0)
+					if (!flag && AppHelpers.CompareWithOptions(text, parentText, this.ignoreCase, this.whitespaceHandling, this.ignoreSmartCharDiffs) == 0)
 					{
 						parentCells.ClearCell(column);
 						return;
@@ -606,7 +606,7 @@ internal class CellGrid
 						{
 							flag2 = true;
 						}
-						if (flag2 && AppHelpers.CompareWithOptions(left.formula, cell.formula, this.isHidden, this.encoding, this.isMacroEnabled) == 0)
+						if (flag2 && AppHelpers.CompareWithOptions(left.formula, cell.formula, this.ignoreCase, this.whitespaceHandling, this.ignoreSmartCharDiffs) == 0)
 						{
 							CellGrid.CellGroup group = left.group;
 							group.AddCell(cell.row, cell.column);
@@ -614,7 +614,7 @@ internal class CellGrid
 						}
 						else
 						{
-							if (flag && AppHelpers.CompareWithOptions(above.formula, cell.formula, this.isHidden, this.encoding, this.isMacroEnabled) == 0)
+							if (flag && AppHelpers.CompareWithOptions(above.formula, cell.formula, this.ignoreCase, this.whitespaceHandling, this.ignoreSmartCharDiffs) == 0)
 							{
 								CellGrid.CellGroup group2 = above.group;
 								group2.AddCell(cell.row, cell.column);

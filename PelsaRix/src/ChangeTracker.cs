@@ -7,21 +7,21 @@ internal class ChangeTracker
 
 	private List<int> changedRows;
 
-	private bool isHidden;
+	private bool ignoreCase;
 
-	private WorkbookSession.EncodingKind encoding;
+	private WorkbookSession.EncodingKind whitespaceHandling;
 
-	private bool isMacroEnabled;
+	private bool ignoreSmartCharDiffs;
 
-	private WorkbookSession.FormatKind format;
+	private WorkbookSession.FormatKind numericMode;
 
-	private double zoomLevel;
+	private double absoluteTolerance;
 
-	private double aspectRatio;
+	private double relativeTolerance;
 
-	private int priority;
+	private int decimalPlaces;
 
-	private bool isCompressed;
+	private bool roundAwayFromZero;
 
 	private ChangeTracker parent;
 
@@ -57,14 +57,14 @@ internal class ChangeTracker
 		this.rows = new Dictionary<int, SparseTextStore>(16411);
 		this.isStandalone = true;
 		this.changedRows = changedRows;
-		this.isHidden = session.IgnoreCase;
-		this.encoding = session.WhitespaceHandling;
-		this.isMacroEnabled = session.IgnoreSmartCharDiffs;
-		this.format = session.NumericMode;
-		this.zoomLevel = session.AbsoluteTolerance;
-		this.aspectRatio = session.RelativeTolerance;
-		this.priority = session.DecimalPlaces;
-		this.isCompressed = session.RoundAwayFromZero;
+		this.ignoreCase = session.IgnoreCase;
+		this.whitespaceHandling = session.WhitespaceHandling;
+		this.ignoreSmartCharDiffs = session.IgnoreSmartCharDiffs;
+		this.numericMode = session.NumericMode;
+		this.absoluteTolerance = session.AbsoluteTolerance;
+		this.relativeTolerance = session.RelativeTolerance;
+		this.decimalPlaces = session.DecimalPlaces;
+		this.roundAwayFromZero = session.RoundAwayFromZero;
 	}
 
 	public void SetCellValue(int rowIndex, int columnIndex, string value)
@@ -85,10 +85,10 @@ internal class ChangeTracker
 				}
 				string text = parentStore[columnIndex - 1];
 				bool flag = false;
-				if (this.format == WorkbookSession.FormatKind.RoundedDigits)
+				if (this.numericMode == WorkbookSession.FormatKind.RoundedDigits)
 				{
 					bool flag2;
-					if (AppHelpers.NumbersEqualRounded(value, text, this.priority, this.isCompressed, out flag2))
+					if (AppHelpers.NumbersEqualRounded(value, text, this.decimalPlaces, this.roundAwayFromZero, out flag2))
 					{
 						parentStore.RemoveText(columnIndex - 1);
 						return;
@@ -98,10 +98,10 @@ internal class ChangeTracker
 						flag = true;
 					}
 				}
-				else if (this.format == WorkbookSession.FormatKind.AbsoluteDifference)
+				else if (this.numericMode == WorkbookSession.FormatKind.AbsoluteDifference)
 				{
 					bool flag3;
-					if (AppHelpers.IsWithinAbsolute(value, text, this.zoomLevel, out flag3))
+					if (AppHelpers.IsWithinAbsolute(value, text, this.absoluteTolerance, out flag3))
 					{
 						parentStore.RemoveText(columnIndex - 1);
 						return;
@@ -111,10 +111,10 @@ internal class ChangeTracker
 						flag = true;
 					}
 				}
-				else if (this.format == WorkbookSession.FormatKind.PercentDifference)
+				else if (this.numericMode == WorkbookSession.FormatKind.PercentDifference)
 				{
 					bool flag4;
-					if (AppHelpers.IsWithinPercent(text, value, this.aspectRatio, out flag4))
+					if (AppHelpers.IsWithinPercent(text, value, this.relativeTolerance, out flag4))
 					{
 						parentStore.RemoveText(columnIndex - 1);
 						return;
@@ -124,7 +124,7 @@ internal class ChangeTracker
 						flag = true;
 					}
 				}
-				if (!flag && AppHelpers.CompareWithOptions(value, text, this.isHidden, this.encoding, this.isMacroEnabled) == 0)
+				if (!flag && AppHelpers.CompareWithOptions(value, text, this.ignoreCase, this.whitespaceHandling, this.ignoreSmartCharDiffs) == 0)
 				{
 					parentStore.RemoveText(columnIndex - 1);
 					return;

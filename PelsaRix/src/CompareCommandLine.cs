@@ -260,9 +260,9 @@ class CompareCommandLine
   }
 
 
-  // the comparison options; c1..c5 are the colours used where no colour option is given
+  // the comparison options; the colours are used where no colour option is given
   public WorkbookSession CreateComparisonOptions
-    (int c1, int c2, int c3, int c4, int c5)
+    (int modifiedColor, int deletedColor, int addedColor, int alignRowColor, int alignColumnColor)
   {
     WorkbookSession.FormatKind format = WorkbookSession.FormatKind.Exact;
     if (options.ContainsKey("comparemaxdecimalplaces"))
@@ -283,8 +283,8 @@ class CompareCommandLine
       EnsureWorksInternationally, keyColumns, keyRows,
       GetFlag("removeexistingcolor", false), GetFlag("unhidesheetsrowscols", true),
       HideRowsKinds[GetInteger("hiderows", 0)],
-      GetColor("modifiedcolor", c1), GetColor("deletedcolor", c2), GetColor("addedcolor", c3),
-      GetColor("alignrowcolor", c4), GetColor("aligncolcolor", c5),
+      GetColor("modifiedcolor", modifiedColor), GetColor("deletedcolor", deletedColor), GetColor("addedcolor", addedColor),
+      GetColor("alignrowcolor", alignRowColor), GetColor("aligncolcolor", alignColumnColor),
       GetPath("outbook1"), GetPath("outbook2"), GetPath("report"),
       format, GetNumber("compareminimumdifference", 0.001), GetNumber("compareminpercentdifference", 1d),
       GetInteger("comparemaxdecimalplaces", 15), GetFlag("roundawayfromzero", true),

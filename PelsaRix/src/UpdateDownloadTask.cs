@@ -109,10 +109,10 @@ class UpdateDownloadTask : BackgroundTask
             throw new CommandLineException(ResourceStrings.GetString(65265));
         }
 
-        bool b1;
+        bool downloaded;
         if (scoreFilePath != null)
         {
-            b1 = AppHelpers.DownloadFileWithProxy(
+            downloaded = AppHelpers.DownloadFileWithProxy(
                 scoreFileUrl,
                 scoreFilePath,
                 new AppHelpers.ProgressHandler(this.ReportProgress),
@@ -120,7 +120,7 @@ class UpdateDownloadTask : BackgroundTask
                 proxyServerPort,
                 proxyUser,
                 proxyPassword);
-            if (!b1)
+            if (!downloaded)
             {
                 throw new CommandLineException(ResourceStrings.GetString(65041));
             }
@@ -128,7 +128,7 @@ class UpdateDownloadTask : BackgroundTask
 
         if (sourceDictFilePath != null)
         {
-            b1 = AppHelpers.DownloadFileWithProxy(
+            downloaded = AppHelpers.DownloadFileWithProxy(
                 sourceDictFileUrl,
                 sourceDictFilePath,
                 new AppHelpers.ProgressHandler(this.ReportProgress),
@@ -136,7 +136,7 @@ class UpdateDownloadTask : BackgroundTask
                 proxyServerPort,
                 proxyUser,
                 proxyPassword);
-            if (!b1)
+            if (!downloaded)
             {
                 throw new CommandLineException(ResourceStrings.GetString(65080));
             }
@@ -144,7 +144,7 @@ class UpdateDownloadTask : BackgroundTask
 
         if (targetDictFilePath != null)
         {
-            b1 = AppHelpers.DownloadFileWithProxy(
+            downloaded = AppHelpers.DownloadFileWithProxy(
                 targetDictFileUrl,
                 targetDictFilePath,
                 new AppHelpers.ProgressHandler(this.ReportProgress),
@@ -152,7 +152,7 @@ class UpdateDownloadTask : BackgroundTask
                 proxyServerPort,
                 proxyUser,
                 proxyPassword);
-            if (!b1)
+            if (!downloaded)
             {
                 throw new CommandLineException(ResourceStrings.GetString(65102));
             }
