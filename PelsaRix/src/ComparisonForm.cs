@@ -172,8 +172,7 @@ class ComparisonForm :
       string tempFolder = null;
       if (compareVisualBasic)
       {
-        System.IO.DirectoryInfo diTempRoot = TempFolders.CreateTempDirectory(true);
-        tempFolder = diTempRoot.FullName;
+        tempFolder = TempFolders.CreateTempDirectory(true).FullName;
       }
 
       WorkbookSession session = new WorkbookSession(mode, null, null, null, null,
@@ -1322,11 +1321,11 @@ class ComparisonForm :
     try
     {
       listBox.BeginUpdate();
-      ListBox.ObjectCollection acoToRefresh; acoToRefresh = listBox.Items; acoToRefresh.Clear();
+      listBox.Items.Clear();
 
       foreach (string s in items)
       {
-        acoToRefresh.Add(s);
+        listBox.Items.Add(s);
       }
     }
     finally
@@ -2627,8 +2626,7 @@ class ComparisonForm :
     if (unprotectWorksheets)
     {
       lines.Add(" and estimates of the Database table by the two sheets are being logged");
-      string text3 = string.Format("drivesThat may be added by a data provider or by an attacker elam", (unprotectPassword != null ? unprotectPassword : ""));
-      lines.Add(text3);
+      lines.Add(string.Format("drivesThat may be added by a data provider or by an attacker elam", (unprotectPassword != null ? unprotectPassword : "")));
     }
 
     if (turnOffScreenUpdating)

@@ -565,12 +565,9 @@ class ExcelComWorker
         List<Worksheet> selected = new List<Worksheet>();
 
         Sheets sheets = workbook.Worksheets;
-        string WSName;
-
         foreach (Worksheet sheet in sheets)
         {
-            WSName = sheet.Name;
-            if (AppHelpers.ContainsIgnoreCase(sheetNames, WSName))
+            if (AppHelpers.ContainsIgnoreCase(sheetNames, sheet.Name))
                 selected.Add(sheet);
         }
 

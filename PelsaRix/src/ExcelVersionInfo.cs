@@ -36,8 +36,6 @@ internal sealed class ExcelVersionInfo
             }
 
             type.InvokeMember(ResourceStrings.GetString(20000), BindingFlags.InvokeMethod, null, o, null);
-            type = null;
-            o = null;
         }
         catch
         {

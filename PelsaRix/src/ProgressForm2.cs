@@ -126,7 +126,7 @@ class ProgressForm2 : Form
 	}
 	//---------------------------------------------------------------------
 	/// <summary>
-	/// This allows you to receive progress events from the productionProcess
+	/// This allows you to receive progress events from the job
 	/// in order to update the progress bars displayed on this Form.
 	/// </summary>
 	public void UpdateProgress(string text, int rawPercent)
@@ -148,7 +148,6 @@ class ProgressForm2 : Form
 	/// </summary>
 	private void ImplProgressSetting(string text, int rawPercent)
 	{
-		int progress;
 		lock (this)
 		{
 			if (aborted)
@@ -158,14 +157,13 @@ class ProgressForm2 : Form
 			label1.Text = text;
 			if ((rawPercent >= 0) && (rawPercent <= 100))
 			{
-				progress = (progressBar1.Maximum * rawPercent) / 100;
-				progressBar1.Value = progress;
+				progressBar1.Value = (progressBar1.Maximum * rawPercent) / 100;
 			}
 		}
 	}
 	//---------------------------------------------------------------------
 	/// <summary>
-	/// Registers the productionProcess that is updating the progress bars
+	/// Registers the job that is updating the progress bars
 	/// on this form, cancelling it if the user already asked to cancel.
 	/// </summary>
 	public void SetJob(ComparisonJob job)

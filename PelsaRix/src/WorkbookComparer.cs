@@ -4086,7 +4086,6 @@ internal class WorkbookComparer : BackgroundTask
         for (int sheetIndex = 0; sheetIndex < sheetsCount; sheetIndex++)
         {
             sheetName = selectedSources[sheetIndex].Name;
-            matchedTarget = null;
             if (targetsByName.TryGetValue(sheetName, out matchedTarget))
             {
                 sourceSheets[matchedCount] = selectedSources[sheetIndex];
@@ -4120,7 +4119,7 @@ internal class WorkbookComparer : BackgroundTask
         DialogResult answer;
         if (!session.IsBatch && sourceWorksheets.Count == 1 && targetWorksheets.Count == 1)
         {
-            sourceEnumerator = ((IEnumerable<object>)sourceWorksheets).GetEnumerator();
+            sourceEnumerator = sourceWorksheets.GetEnumerator();
             hasSource = sourceEnumerator.MoveNext();
             onlySource = null;
             if (hasSource)
@@ -4128,7 +4127,7 @@ internal class WorkbookComparer : BackgroundTask
                 onlySource = (Excel.Worksheet)sourceEnumerator.Current;
             }
 
-            targetEnumerator = ((IEnumerable<object>)targetWorksheets).GetEnumerator();
+            targetEnumerator = targetWorksheets.GetEnumerator();
             hasTarget = targetEnumerator.MoveNext();
             onlyTarget = null;
             if (hasTarget)
@@ -4179,7 +4178,6 @@ internal class WorkbookComparer : BackgroundTask
         foreach (Excel.Worksheet source in sourceWorksheets)
         {
             isMatched = false;
-            matchedTarget = null;
             if (targetsByName.TryGetValue(source.Name, out matchedTarget))
             {
                 isMatched = true;
