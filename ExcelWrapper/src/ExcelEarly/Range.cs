@@ -180,8 +180,7 @@ namespace ExcelEarly
         {
             get
             {
-                object formula = rangeType.InvokeMember("Formula", BindingFlags.GetProperty, null, range, null);
-                return formula;
+                return rangeType.InvokeMember("Formula", BindingFlags.GetProperty, null, range, null);
             }
         }
 
@@ -256,17 +255,17 @@ namespace ExcelEarly
         {
             ExcelWrapperInterfaces.Application app = Application;
             int excelMajorVersion = ExcelWrapper.Utility.GetExcelMajorVersion(app);
-            object txt = null;
+            object value = null;
 
-            if (excelMajorVersion < 10) // Excel 2000 and earlier; use Value2 property
+            if (excelMajorVersion < ExcelWrapper.Constants.EXCEL_2002_MAJOR_VERSION) // Excel 2000 and earlier; use Value2 property
             {
-                txt = Value2;
+                value = Value2;
             }
             else // Excel 2002 or later; optional parameter exists
             {
                 try
                 {
-                    txt = rangeType.InvokeMember("Value",
+                    value = rangeType.InvokeMember("Value",
                                              BindingFlags.GetProperty,
                                              null,
                                              range,
@@ -275,11 +274,11 @@ namespace ExcelEarly
                 catch (TargetInvocationException)
                 {
                     // Fall back to Value2 if the call with the optional parameter fails.
-                    txt = Value2;
+                    value = Value2;
                 }
             }
 
-            return txt;
+            return value;
         }
 
         /// <summary>
@@ -293,7 +292,7 @@ namespace ExcelEarly
             ExcelWrapperInterfaces.Application app = Application;
             int excelMajorVersion = ExcelWrapper.Utility.GetExcelMajorVersion(app);
 
-            if (excelMajorVersion < 10) // Excel 2000 and earlier; use Value2 property
+            if (excelMajorVersion < ExcelWrapper.Constants.EXCEL_2002_MAJOR_VERSION) // Excel 2000 and earlier; use Value2 property
             {
                 Value2 = val;
             }
@@ -326,8 +325,7 @@ namespace ExcelEarly
         {
             get
             {
-                object val = rangeType.InvokeMember("HasArray", BindingFlags.GetProperty, null, range, null);
-                return val;
+                return rangeType.InvokeMember("HasArray", BindingFlags.GetProperty, null, range, null);
             }
         }
 
@@ -367,8 +365,7 @@ namespace ExcelEarly
         {
             get
             {
-                object val = rangeType.InvokeMember("MergeCells", BindingFlags.GetProperty, null, range, null);
-                return val;
+                return rangeType.InvokeMember("MergeCells", BindingFlags.GetProperty, null, range, null);
             }
         }
 
@@ -491,8 +488,7 @@ namespace ExcelEarly
         {
             get
             {
-                object val = rangeType.InvokeMember("Value2", BindingFlags.GetProperty, null, range, null);
-                return val;
+                return rangeType.InvokeMember("Value2", BindingFlags.GetProperty, null, range, null);
             }
             set
             {
@@ -584,7 +580,7 @@ namespace ExcelEarly
             ExcelWrapperInterfaces.Application app = Application;
             int excelMajorVersion = ExcelWrapper.Utility.GetExcelMajorVersion(app);
 
-            if (excelMajorVersion == 8) // Excel 97.  Doesn't have FormatOrigin
+            if (excelMajorVersion == ExcelWrapper.Constants.EXCEL_97_MAJOR_VERSION) // Excel 97.  Doesn't have FormatOrigin
             {
                 rangeType.InvokeMember("Insert",
                                        BindingFlags.InvokeMethod,
@@ -592,7 +588,7 @@ namespace ExcelEarly
                                        range,
                                        new object[] { shift });
             }
-            else if (excelMajorVersion == 9) // Excel 2000. Doesn't have FormatOrigin
+            else if (excelMajorVersion == ExcelWrapper.Constants.EXCEL_2000_MAJOR_VERSION) // Excel 2000. Doesn't have FormatOrigin
             {
                 ret = rangeType.InvokeMember("Insert",
                                              BindingFlags.InvokeMethod,
@@ -628,7 +624,7 @@ namespace ExcelEarly
             ExcelWrapperInterfaces.Application app = Application;
             int excelMajorVersion = ExcelWrapper.Utility.GetExcelMajorVersion(app);
 
-            if (excelMajorVersion == 8) // Excel 97.  The return value is not kept
+            if (excelMajorVersion == ExcelWrapper.Constants.EXCEL_97_MAJOR_VERSION) // Excel 97.  The return value is not kept
             {
                 rangeType.InvokeMember("Delete",
                                        BindingFlags.InvokeMethod,
@@ -682,8 +678,7 @@ namespace ExcelEarly
             // be supporting that, since we are doing everything with late binding so it doesn't add to the
             // interface, so we'll simply allow the default author.
 
-            object com = null;
-            com = rangeType.InvokeMember("AddComment",
+            object com = rangeType.InvokeMember("AddComment",
                                                    BindingFlags.InvokeMethod,
                                                    null,
                                                    range,

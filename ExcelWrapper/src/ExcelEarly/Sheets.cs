@@ -67,7 +67,7 @@ namespace ExcelEarly
 
 		private bool IsChart(Object obj)
 		{
-			bool isTrue = true;
+			bool isChart = true;
 
 			try
 			{
@@ -75,30 +75,30 @@ namespace ExcelEarly
 			}
 			catch
 			{
-				isTrue = false;
+				isChart = false;
 			}
 
-			return isTrue;
+			return isChart;
 		}
 
 		private bool IsWorksheet(Object obj)
 		{
-			bool isTrue = false;
+			bool isWorksheet = false;
 
 			try
 			{
 				Object type = obj.GetType().InvokeMember("Type", BindingFlags.GetProperty, null, obj, null);
 				if((XlSheetType) type == XlSheetType.xlWorksheet)
 				{
-					isTrue = true;
+					isWorksheet = true;
 				}
 			}
 			catch
 			{
-				isTrue = false;
+				isWorksheet = false;
 			}
 
-			return isTrue;
+			return isWorksheet;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -15,7 +15,7 @@ namespace ExcelLate
 		{
 			get
 			{
-				return (object) interior.ColorIndex;
+				return interior.ColorIndex;
 			}
 			set
 			{
@@ -27,7 +27,7 @@ namespace ExcelLate
 		{
 			get
 			{
-				return (object) interior.Color;
+				return interior.Color;
 			}
 			set
 			{

@@ -304,14 +304,12 @@ namespace ExcelLate
 
 		public object Insert(object shift, object copyOrigin)
 		{
-			object o = range.Insert(shift, copyOrigin);
-			return o;
+			return range.Insert(shift, copyOrigin);
 		}
 
 		public object Delete(object shift)
 		{
-			object o = range.Delete(shift);
-			return o;
+			return range.Delete(shift);
 		}
 
 		public ExcelWrapperInterfaces.Interior Interior
