@@ -8,7 +8,7 @@ namespace PelsaRix.Tests
     {
         private const string TestRoot = @"SOFTWARE\PelsaRixTest";
         private readonly string key = TestRoot + @"\" + Guid.NewGuid().ToString("N");
-        private readonly string exe = TestPrograms.Exe("003_PelsaRixRegistration", "PelsaRixRegistration.exe");
+        private readonly string exe = TestPrograms.Exe("PelsaRixRegistration", "PelsaRixRegistration.exe");
 
         public void Dispose()
         {
