@@ -19,7 +19,7 @@ namespace PelsaRix.Tests
             File.WriteAllText(package, "");
             string log = Path.Combine(folder, "msiexec.log");
 
-            int exitCode = TestPrograms.Run(TestPrograms.Exe("004_WixUpdaterApplication", "PelsaRixUpdater.exe"), "\"" + package + "\"",
+            int exitCode = TestPrograms.Run(TestPrograms.Exe("PelsaRixUpdater", "PelsaRixUpdater.exe"), "\"" + package + "\"",
                 new Dictionary<string, string> { { "MSIEXEC_LOG", log } });
 
             Assert.Equal(0, exitCode);
