@@ -9,7 +9,7 @@ using Wrapper = ExcelWrapperInterfaces;
 
 namespace PelsaRix.Tests
 {
-    // The wrappers (CyraRen 005, ExcelWrapper 002) on the Excel stand-in; its version picks the binding. Tests of one class run one at a time.
+    // The wrappers (CyraRen, ExcelWrapper) on the Excel stand-in; its version picks the binding. Tests of one class run one at a time.
     public class ExcelStandInTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

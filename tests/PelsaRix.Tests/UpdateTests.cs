@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PelsaRix.Tests
 {
-    // The update: the package downloaded from stubs/update-server under the progress window, then the updater (004) started by RunRepair.
+    // The update: the package downloaded from stubs/update-server under the progress window, then the updater (PelsaRixUpdater) started by RunRepair.
     // Its windows must not meet another test's: the tests that open windows run one at a time (one collection).
     [Collection("Registry")]
     public class UpdateTests : IDisposable
