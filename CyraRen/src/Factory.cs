@@ -11,11 +11,11 @@ namespace CyraRen
         {
             Application applicationInstance;
             int version = Utility.GetExcelMajorVersion(xl);
-            if (version < 9)
+            if (version < Constants.EXCEL_2000_MAJOR_VERSION)
             {
                 throw new ExcelInteropLayerException("Versions before 2000 are not supported.");
             }
-            if (version == 15)
+            if (version == Constants.EXCEL_2013_MAJOR_VERSION)
             {
                 applicationInstance = new EarlyBinding.Application(xl);
             }

@@ -30,7 +30,7 @@ namespace CyraRen
 
         public static Boolean IsLegacyWorkbookFile(String filename)
         {
-            if (filename.EndsWith(".xls", StringComparison.OrdinalIgnoreCase))
+            if (filename.EndsWith(Constants.LEGACY_WORKBOOK_FILE_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -39,7 +39,7 @@ namespace CyraRen
 
         public static Boolean IsWorkbookFile(String filename)
         {
-            if (filename.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase))
+            if (filename.EndsWith(Constants.WORKBOOK_FILE_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -48,7 +48,7 @@ namespace CyraRen
 
         public static Boolean IsMacroEnabledWorkbookFile(String filename)
         {
-            if (filename.EndsWith(".xlsm", StringComparison.OrdinalIgnoreCase))
+            if (filename.EndsWith(Constants.MACRO_ENABLED_WORKBOOK_FILE_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
@@ -57,7 +57,7 @@ namespace CyraRen
 
         public static Boolean IsBinaryWorkbookFile(String filename)
         {
-            if (filename.EndsWith(".xlsb", StringComparison.OrdinalIgnoreCase))
+            if (filename.EndsWith(Constants.BINARY_WORKBOOK_FILE_EXTENSION, StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

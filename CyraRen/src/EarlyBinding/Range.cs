@@ -305,7 +305,7 @@ namespace CyraRen.EarlyBinding
                 }
                 catch (COMException)
                 {
-                    this.range.Value2 = "Error: Bad characters.";
+                    this.range.Value2 = CyraRen.Constants.ERROR_SETTING_RANGE_VALUE;
                 }
             }
         }
@@ -331,8 +331,7 @@ namespace CyraRen.EarlyBinding
 
         public object Insert(object shift, object copyOrigin)
         {
-            object range = this.range.Insert(shift, copyOrigin);
-            return range;
+            return this.range.Insert(shift, copyOrigin);
         }
 
         public IFace.Interior Interior

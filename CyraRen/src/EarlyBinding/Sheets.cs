@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace CyraRen.EarlyBinding
 {
-    public partial class Sheets : IFace.Sheets, IEnumerable<object>
+    public class Sheets : IFace.Sheets, IEnumerable<object>
     {
         private Excel.Sheets sheets = null;
 
@@ -19,23 +19,23 @@ namespace CyraRen.EarlyBinding
 
         public void Add(object before, object after, object count, object type)
         {
-            object b = Missing.Value;
-            object a = Missing.Value;
+            object beforeSheet = Missing.Value;
+            object afterSheet = Missing.Value;
 
             if (before is IFace.IExcelInteropLayerOptional)
             {
-                IFace.IExcelInteropLayerOptional copyableObject =
+                IFace.IExcelInteropLayerOptional wrapper =
                     (IFace.IExcelInteropLayerOptional)before;
-                b = copyableObject.GetUnderlyingObject();
+                beforeSheet = wrapper.GetUnderlyingObject();
             }
             if (after is IFace.IExcelInteropLayerOptional)
             {
-                IFace.IExcelInteropLayerOptional copyableObject =
+                IFace.IExcelInteropLayerOptional wrapper =
                     (IFace.IExcelInteropLayerOptional)after;
-                a = copyableObject.GetUnderlyingObject();
+                afterSheet = wrapper.GetUnderlyingObject();
             }
 
-            this.sheets.Add(b, a, count, type);
+            this.sheets.Add(beforeSheet, afterSheet, count, type);
         }
 
         public int Count

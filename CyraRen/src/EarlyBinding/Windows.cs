@@ -4,7 +4,7 @@ using CyraRen.ExcelInteropLayerInterfaces;
 
 namespace CyraRen.EarlyBinding
 {
-    public partial class Windows : ExcelInteropLayerInterfaces.Windows, IEnumerable<ExcelInteropLayerInterfaces.Window>
+    public class Windows : ExcelInteropLayerInterfaces.Windows, IEnumerable<ExcelInteropLayerInterfaces.Window>
     {
         Microsoft.Office.Interop.Excel.Windows windows;
 

@@ -1,26 +1,25 @@
 using System;
 using Microsoft.Office.Interop.Excel;
-using Wrappers = CyraRen.ExcelInteropLayerInterfaces;
 
 namespace CyraRen.ExcelInteropLayerInterfaces
 {
     public interface Range : IExcelInteropLayerOptional
     {
         Application Application { get; }
-        Wrappers.Areas Areas { get; }
+        Areas Areas { get; }
         int Column { get; }
-        Wrappers.Range Columns { get; }
+        Range Columns { get; }
         int ColumnWidth { set; }
         int Count { get; }
-        Wrappers.Range CurrentArray { get; }
+        Range CurrentArray { get; }
         object HorizontalAlignment { set; }
         object Insert(object shift, object copyOrigin);
         string get_Address(object rowAbsolute, object columnAbsolute, XlReferenceStyle referenceStyle, object external, object relativeTo);
-        Wrappers.Characters get_Characters(object start, object length);
+        Characters get_Characters(object start, object length);
         object get_Value(object rangeValueDataType);
-        Wrappers.Range EntireColumn { get; }
-        Wrappers.Range EntireRow { get; }
-        Wrappers.Font Font { get; }
+        Range EntireColumn { get; }
+        Range EntireRow { get; }
+        Font Font { get; }
         object Formula { get; }
         object FormulaLocal { get; }
         object FormulaR1C1 { get; }
@@ -29,13 +28,13 @@ namespace CyraRen.ExcelInteropLayerInterfaces
         object HasArray { get; }
         object HasFormula { get; }
         object Hidden { get; set; }
-        Wrappers.Hyperlinks Hyperlinks { get; }
-        Wrappers.Interior Interior { get; }
+        Hyperlinks Hyperlinks { get; }
+        Interior Interior { get; }
         object NumberFormat { set; }
         int Row { get; }
         object RowHeight { set; }
-        Wrappers.Range Rows { get; }
-        Wrappers.Range SpecialCells(XlCellType type, object val);
+        Range Rows { get; }
+        Range SpecialCells(XlCellType type, object val);
         object VerticalAlignment { set; }
         object WrapText { get; set; }
         object Value2 { get; set; }

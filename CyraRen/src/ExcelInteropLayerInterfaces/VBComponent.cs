@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Office.Interop.Excel;
-using Wrappers = CyraRen.ExcelInteropLayerInterfaces;
 
 namespace CyraRen.ExcelInteropLayerInterfaces
 {
@@ -8,7 +7,7 @@ namespace CyraRen.ExcelInteropLayerInterfaces
     {
         string Name { get; set; }
         vbext_ComponentType Type { get;}
-        Wrappers.CodeModule CodeModule { get; }
+        CodeModule CodeModule { get; }
     }
 
     public enum vbext_ComponentType

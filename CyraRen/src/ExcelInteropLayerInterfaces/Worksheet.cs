@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Office.Interop.Excel;
-using Wrappers = CyraRen.ExcelInteropLayerInterfaces;
 
 namespace CyraRen.ExcelInteropLayerInterfaces
 {
@@ -9,17 +8,17 @@ namespace CyraRen.ExcelInteropLayerInterfaces
         Application Application { get; }
         void Activate();
         bool AutoFilterMode { get; }
-        Wrappers.Range Cells { get; }
-        Wrappers.Range Columns { get; }
-        Wrappers.Comments Comments { get; }
-        Wrappers.Range get_Range(object cell1, object cell2);
-        Wrappers.Hyperlinks Hyperlinks { get; }
+        Range Cells { get; }
+        Range Columns { get; }
+        Comments Comments { get; }
+        Range get_Range(object cell1, object cell2);
+        Hyperlinks Hyperlinks { get; }
         bool FilterMode { get; }
         string Name { get; set; }
-        Wrappers.Names Names { get; }
-        Wrappers.PageSetup PageSetup { get; }
+        Names Names { get; }
+        PageSetup PageSetup { get; }
         bool ProtectContents { get; }
-        Wrappers.Range Rows { get; }
+        Range Rows { get; }
         void ShowAllData();
         double StandardHeight { get; }
         void Unprotect(object password);

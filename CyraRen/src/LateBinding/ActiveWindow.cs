@@ -17,8 +17,8 @@ namespace CyraRen.LateBinding
         {            
             set
             {
-                Type typWindow = window.GetType();
-                typWindow.InvokeMember("DisplayGridlines", BindingFlags.SetProperty, null, window, new object[] { value });
+                Type windowType = window.GetType();
+                windowType.InvokeMember("DisplayGridlines", BindingFlags.SetProperty, null, window, new object[] { value });
             }
         }
     }

@@ -55,8 +55,7 @@ namespace CyraRen.LateBinding
                 
                 if (obj.GetType() == typeof(System.Double))
                 {
-                    Double dblobj = (Double)obj;
-                    return (XlCalculation)dblobj;
+                    return (XlCalculation)(Double)obj;
                 }                
                 else
                     return (XlCalculation)obj;                                

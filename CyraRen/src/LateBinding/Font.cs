@@ -15,7 +15,7 @@ namespace CyraRen.LateBinding {
 
 		public bool Bold {
 			set {
-				fontType.InvokeMember("Bold", BindingFlags.SetProperty, null, font, new object[]{Convert.ToBoolean(value)});
+				fontType.InvokeMember("Bold", BindingFlags.SetProperty, null, font, new object[]{value});
 			}
 		}
 

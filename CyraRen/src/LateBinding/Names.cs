@@ -39,8 +39,8 @@ namespace CyraRen.LateBinding {
 			int count = this.Count;
 
 			for (int i = 1; i <= count; i++) {
-				object nm = System.Reflection.Missing.Value;
-				CyraRen.ExcelInteropLayerInterfaces.Name name = this.Item(i, nm, nm);
+				object missing = System.Reflection.Missing.Value;
+				CyraRen.ExcelInteropLayerInterfaces.Name name = this.Item(i, missing, missing);
 				yield return name;
 			}
 		}

@@ -164,7 +164,7 @@ namespace CyraRen.LateBinding {
 			int excelMajorVersion							= Utility.GetExcelMajorVersion(application);
 		
 			object val = null;
-			if (excelMajorVersion < 10) {
+			if (excelMajorVersion < Constants.EXCEL_2002_MAJOR_VERSION) {
 				val = this.Value2;
 			} else {
 				try {
@@ -180,7 +180,7 @@ namespace CyraRen.LateBinding {
 			ExcelInteropLayerInterfaces.Application application = this.Application;
 			int excelMajorVersion = Utility.GetExcelMajorVersion(application);
 		
-			if (excelMajorVersion < 10) {
+			if (excelMajorVersion < Constants.EXCEL_2002_MAJOR_VERSION) {
 				this.Value2 = val;
 			} else {
 				try {
@@ -270,7 +270,7 @@ namespace CyraRen.LateBinding {
 				try {
 					rangeType.InvokeMember("Value2", BindingFlags.PutDispProperty, null, range, new object[]{value});
 				} catch (TargetInvocationException ) {
-					rangeType.InvokeMember("Value2", BindingFlags.PutDispProperty, null, range, new object[]{"Error: Bad characters."});
+					rangeType.InvokeMember("Value2", BindingFlags.PutDispProperty, null, range, new object[]{Constants.ERROR_SETTING_RANGE_VALUE});
 				}
 			}
 		}
@@ -303,7 +303,7 @@ namespace CyraRen.LateBinding {
 			ExcelInteropLayerInterfaces.Application application	= this.Application;
 			int excelMajorVersion							= Utility.GetExcelMajorVersion(application);
 			try {
-				if (excelMajorVersion == 9) {
+				if (excelMajorVersion == Constants.EXCEL_2000_MAJOR_VERSION) {
 					retObj	= rangeType.InvokeMember("Insert", BindingFlags.InvokeMethod, null, range, new object[]{shift});
 				} else {
 					retObj	= rangeType.InvokeMember("Insert", BindingFlags.InvokeMethod, null, range, new object[]{shift, copyOrigin});

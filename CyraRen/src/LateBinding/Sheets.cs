@@ -78,7 +78,7 @@ namespace CyraRen.LateBinding
                         System.Reflection.BindingFlags.GetProperty,
                             null, obj, null);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 isChart = false;
             }
@@ -100,7 +100,7 @@ namespace CyraRen.LateBinding
                     isWorksheet = true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 isWorksheet = false;
             }

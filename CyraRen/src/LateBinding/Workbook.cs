@@ -50,7 +50,7 @@ namespace CyraRen.LateBinding
             {
                 CyraRen.ExcelInteropLayerInterfaces.Application app = this.Application;
                 int version = CyraRen.Utility.GetExcelMajorVersion(app);
-                if (version < 12)
+                if (version < CyraRen.Constants.EXCEL_2007_MAJOR_VERSION)
                 {
                     return true;
                 }
@@ -118,7 +118,6 @@ namespace CyraRen.LateBinding
   
         public void SaveAs(object filename, CyraRen.ExcelInteropLayerInterfaces.XlFileFormat fileFormat)
         {
-            Type bookType = book.GetType();
             try
             {
                 bookType.InvokeMember("SaveAs",
@@ -137,11 +136,11 @@ namespace CyraRen.LateBinding
             CyraRen.ExcelInteropLayerInterfaces.Application app = this.Application;
             int version = CyraRen.Utility.GetExcelMajorVersion(app);
 
-            if (version < 11)
+            if (version < CyraRen.Constants.EXCEL_2003_MAJOR_VERSION)
             {
                 this.SaveAs(filename);
             }
-            else if (version == 11)
+            else if (version == CyraRen.Constants.EXCEL_2003_MAJOR_VERSION)
             {
                 if (CyraRen.Utility.IsLegacyWorkbookFile(filename))
                 {

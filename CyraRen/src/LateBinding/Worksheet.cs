@@ -118,7 +118,7 @@ namespace CyraRen.LateBinding
                         null, worksheet, new object[] { cell1, cell2 });
                 return (range == null) ? null : new Range(range);
             }
-            catch (TargetInvocationException targetInvEx)
+            catch (TargetInvocationException)
             {
                 //the default dot-net separator char is a comma
                 //which works in the USA but not in other locales
@@ -153,7 +153,7 @@ namespace CyraRen.LateBinding
                         System.Reflection.BindingFlags.GetProperty,
                             null, worksheet, null);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     hyperlinks = null;
                 }
