@@ -2154,10 +2154,10 @@ class ComparisonForm :
   private void ShowSheetOptions
     ()
   {
-    OptionsDialog2 dialog = null;
+    ExcelSettingsDialog dialog = null;
     try
     {
-      dialog = new OptionsDialog2(turnOffScreenUpdating, turnOffEvents, turnOffAutoCalc, turnOffUpdateLinks);
+      dialog = new ExcelSettingsDialog(turnOffScreenUpdating, turnOffEvents, turnOffAutoCalc, turnOffUpdateLinks);
       System.Windows.Forms.DialogResult result = dialog.ShowDialog();
 
       // get the values out

@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 /// <summary>
-/// Form to get the comparison preferences from the user.
+/// Form to get the Excel settings that are turned off during a comparison.
 /// </summary>
-internal class OptionsDialog2 : Form
+internal class ExcelSettingsDialog : Form
 {
   /// <summary>
   /// Design variable.
@@ -92,7 +92,7 @@ internal class OptionsDialog2 : Form
   /// <param name="turnOffUpdateLinks">
   /// The initial state of "turn off link updates".
   /// </param>
-  public OptionsDialog2(bool turnOffScreenUpdating, bool turnOffEvents, bool turnOffAutoCalc, bool turnOffUpdateLinks)
+  public ExcelSettingsDialog(bool turnOffScreenUpdating, bool turnOffEvents, bool turnOffAutoCalc, bool turnOffUpdateLinks)
   {
     InitializeComponent();
     optionOneCheckBox.Checked = turnOffScreenUpdating;
@@ -157,7 +157,7 @@ internal class OptionsDialog2 : Form
   /// </summary>
   private void InitializeComponent()
   {
-    System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(OptionsDialog2));
+    System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ExcelSettingsDialog));
     instructionsLabel = new System.Windows.Forms.Label();
     optionOneCheckBox = new System.Windows.Forms.CheckBox();
     optionTwoCheckBox = new System.Windows.Forms.CheckBox();
